@@ -1,0 +1,8 @@
+using DALTAVO.Abstraction;
+
+namespace DALTAVO.Model.CloseJob
+{
+    public class AdditionalFieldModel : AbstractAdditionalField
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using DALTAVO.Abstraction;
+
+
+namespace DALTAVO.Model.CloseJob
+{
+    public class EquipmentModel: AbstractEquipment
+    {      
+    }
+    
+}

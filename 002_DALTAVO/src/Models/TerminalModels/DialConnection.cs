@@ -1,0 +1,7 @@
+namespace DALTAVO.Models.TerminalModels
+{
+    public class DialConnection
+    {
+        public string DialNumber { get; set; }
+    }
+}

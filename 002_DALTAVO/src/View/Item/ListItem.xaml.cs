@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DALTAVO.View.Item
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ListItem : ContentPage
+    {
+        /// <summary>
+        /// Page with only a static label; no view model is bound.
+        /// </summary>
+        public ListItem()
+        {
+            InitializeComponent();
+        }
+    }
+}
