@@ -21,7 +21,7 @@ namespace DALTAVO.Model
         /// </summary>
         public bool IsScanRequire { get; set; }
         public bool IsSerial { get; set; }
-        public Guid FTP3SanminaId { get; set; }
+        public Guid FTP3MelvonorId { get; set; }
         public Guid JobReceiveId { get; set; }
         public string PhoneNo { get; set; }
         public bool IsNewInsert { get; set; }

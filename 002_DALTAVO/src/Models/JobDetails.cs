@@ -30,7 +30,7 @@ namespace DALTAVO.Models
         public string CloseJobUser { get; set; }
         public string KCIResult { get; set; }
         public DateTime? KCIDateTime { get; set; }
-        public string KCISuccessPhoneNo { get; set; }
+        public string SOLVALIASuccessPhoneNo { get; set; }
         public string CallReason { get; set; }
         public bool IsCallComplete { get; set; }
         public string CallPhoneNo { get; set; }

@@ -1,7 +1,6 @@
 using DALTAVO.Helper.UI;
 using DALTAVO.Models;
 using DALTAVO.Model.CloseJob;
-using DALTAVO.Shared.Enum;
 using DALTAVO.ViewModels.CloseJob;
 using System;
 using System.Collections.Generic;
@@ -12,6 +11,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DALTAVO.ModernViews
 {
+    using View = Xamarin.Forms.View;
+
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactMerchantPage : ContentPage
     {
@@ -95,7 +96,7 @@ namespace DALTAVO.ModernViews
 			foreach (var f in vm.Additionals)
 			{
 				var additionalfield = new AdditionalFieldHelper();
-				List<View> views = additionalfield.GetFieldViews(
+				IList<View> views = additionalfield.GetFieldViews(
 						f.FieldName,
 						f.DataType,
 						f.LabelName,

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DALTAVO.Interface;
-using DALTAVO.Utilities.Config;
-using DALTAVO.Utilities.Services;
 
 namespace DALTAVO.Pages
 {

@@ -1,4 +1,3 @@
-using METS;
 using System.Threading.Tasks;
 using DALTAVO.CommonLibrary.Network;
 using DALTAVO.Interface;

@@ -1,4 +1,3 @@
-using DALTAVO.CommonLibrary.Forms;
 using DALTAVO.Interface;
 using System;
 using System.IO;
@@ -6,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using ZXing;
 using ZXing.Mobile;
-using MessageBox = DALTAVO.CommonLibrary.Forms.PopupMessageBoxView.DialogMessageBox;
 
 namespace DALTAVO.Services
 {

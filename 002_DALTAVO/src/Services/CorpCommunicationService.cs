@@ -4,7 +4,6 @@ using System.Net;
 using System.Threading.Tasks;
 using DALTAVO.CommonLibrary.Extensions;
 using DALTAVO.CommonLibrary.Network;
-using DALTAVO.CommonLibrary.Threading;
 using DALTAVO.Model.CorpCommunication;
 using DALTAVO.Messages;
 using DALTAVO.ViewModel;

@@ -1,12 +1,10 @@
 using DALTAVO.CommonLibrary.Network;
-using DALTAVO.CommonLibrary.Threading;
 using DALTAVO.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DALTAVO.ViewModel;
-using DALTAVO.Enum;
 using DALTAVO.Messages;
 using DALTAVO.Model;
 using DALTAVO.Model.CloseJob;

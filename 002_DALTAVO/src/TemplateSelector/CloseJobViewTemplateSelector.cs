@@ -7,5 +7,10 @@ namespace DALTAVO.TemplateSelector
     {
         public DataTemplate DefaultViewTemplate { get; set; }
         public DataTemplate GroupViewTemplate { get; set; }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+        {
+            return item is System.Collections.IEnumerable && !(item is string) ? GroupViewTemplate : DefaultViewTemplate;
+        }
     }
 }

@@ -8,5 +8,13 @@ namespace DALTAVO.TemplateSelector
         public DataTemplate JobDetailViewSerialTemplate { get; set; }
         public DataTemplate JobDetailViewNoSerialTemplate { get; set; }
         public DataTemplate JobDetailViewSimTemplate { get; set; }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+        {
+            var data = (Model.ReceiveItemModel)item;
+            if (!string.IsNullOrEmpty(data.PhoneNo))
+                return JobDetailViewSimTemplate;
+            return data.IsSerial ? JobDetailViewSerialTemplate : JobDetailViewNoSerialTemplate;
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace DALTAVO.ViewModels
             if (param is JobCard)
             {
                 var job = param as JobCard;
-                await Application.Current.MainPage.Navigation.PushAsync(new JobDetailPage(job));
+                await Application.Current.MainPage.Navigation.PushAsync(new ModernViews.JobDetailPage(job));
             }
             tcs.SetResult(true);
             

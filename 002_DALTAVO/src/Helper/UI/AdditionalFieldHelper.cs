@@ -7,6 +7,8 @@ using Xamarin.Forms;
 
 namespace DALTAVO.Helper.UI
 {
+    using View = Xamarin.Forms.View;
+
     public class AdditionalFieldHelper : ContentPage
     {
         readonly List<string> Available = new List<string> { "TEXT", "NUMBER", "DATE", "TIME", "DATETIME", "QRCODE" };
@@ -184,7 +186,7 @@ namespace DALTAVO.Helper.UI
                         // The ticks of the full DateTime would set a time of day beyond 24 hours,
                         // so the value the picker shows depends on how TimePicker handles an
                         // out-of-range time.
-                        timePicker.Time = TimeSpan.FromTicks(dt.Ticks);
+                        timePicker.Time = dt.TimeOfDay;
                     }
                     l.Add(datePicker);
                     l.Add(timePicker);

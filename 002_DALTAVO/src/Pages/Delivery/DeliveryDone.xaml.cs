@@ -80,20 +80,20 @@ namespace DALTAVO.Pages.Delivery
             var list = new List<JobReceiveComplete>();
             var service = new DeliveryService();
             var res = await service.GetDeliveryComplete(App.Token, date);
-            if (res.Code == 200)
+            if ((int)res.Code == 200)
             {
                 // Only a 200 reply replaces the empty list, so any other code leaves the page with
                 // no rows.
                 list = (List<JobReceiveComplete>)res.Data;
             }
-            else if (res.Code == 401)
+            else if ((int)res.Code == 401)
             {
                 await DisplayAlert("แจ้งเตือน", res.Message, "ตกลง");
                 // Both 401 and 400 are taken as a rejected session and send the user back to sign
                 // in.
                 await Navigation.PushAsync(new Account.Login());
             }
-            else if (res.Code == 400)
+            else if ((int)res.Code == 400)
             {
                 await DisplayAlert("แจ้งเตือน", res.Message, "ตกลง");
                 await Navigation.PushAsync(new Account.Login());

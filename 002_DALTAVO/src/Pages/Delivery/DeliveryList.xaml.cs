@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using DALTAVO.Services;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using ZXing.Net.Mobile.Forms;
 using DALTAVO.Pages.Account;
 
 namespace DALTAVO.Pages.Delivery

@@ -1,4 +1,3 @@
-using DALTAVO.Model.Response;
 using DALTAVO.Services;
 using DALTAVO.ViewModel;
 using Newtonsoft.Json;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 
-using DALTAVO.Pages.Menu;
 
 namespace DALTAVO.Pages.Delivery
 {

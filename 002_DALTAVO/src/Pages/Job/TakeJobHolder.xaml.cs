@@ -120,17 +120,17 @@ namespace DALTAVO.Pages.Job
          
             // 401 and 400 are both treated as an authorization failure: show the server message,
             // then push the login screen on top of this one.
-            if (response.Code == 200)
+            if ((int)response.Code == 200)
             {
                 result = (List<ViewModel.TakeJobHolderViewModel>)response.Data;
                
             }
-            else if (response.Code == 401)
+            else if ((int)response.Code == 401)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Account.Login());
             }
-            else if (response.Code == 400)
+            else if ((int)response.Code == 400)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Account.Login());
@@ -147,16 +147,16 @@ namespace DALTAVO.Pages.Job
             Services.JobHolderService service = new Services.JobHolderService();
             ViewModel.ResponseServiceViewModel response = await service.TakeJob(App.Token, JobNo);
 
-            if (response.Code == 200)
+            if ((int)response.Code == 200)
             {
                 return true;
             }
-            else if (response.Code == 401)
+            else if ((int)response.Code == 401)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Account.Login());
             }
-            else if (response.Code == 400)
+            else if ((int)response.Code == 400)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Account.Login());

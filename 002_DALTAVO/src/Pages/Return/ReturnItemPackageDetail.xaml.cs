@@ -6,8 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using DALTAVO.Model;
-using DALTAVO.Classes;
-using DALTAVO.ViewModel.Return;
 using DALTAVO.ViewModel;
 namespace DALTAVO.Pages.Return
 {

@@ -80,8 +80,8 @@ namespace DALTAVO.Pages.Return
             addItem.PhoneNo = simNo.Text;
             // A SIM return is always one serialised unit, so quantity and received quantity are
             // both 1.
-            addItem.Qty = 1d;
-            addItem.QtyReceived = 1d;
+            addItem.Qty = 1;
+            addItem.QtyReceived = 1;
             addItem.JobNo = jobNo.Text;
 
 

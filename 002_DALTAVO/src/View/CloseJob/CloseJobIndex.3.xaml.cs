@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using DALTAVO.Constance;
 using DALTAVO.Helper.UI;
 using DALTAVO.Model;
 using DALTAVO.Services;
@@ -35,7 +34,7 @@ namespace DALTAVO.View.CloseJob
                     FileStream = media.GetStream()
                 });
 
-                if (res.Code == StatusCodeType.Successful)
+                if (res.Code == System.Net.HttpStatusCode.OK)
                 {
                     var evt = res.Data as MobileResultModel;
                     indicator.SetMessage(evt.Message);
@@ -72,7 +71,7 @@ namespace DALTAVO.View.CloseJob
                     FileStream = media.GetStream()
                 });
 
-                if (res.Code == StatusCodeType.Successful)
+                if (res.Code == System.Net.HttpStatusCode.OK)
                 {
                     var evt = res.Data as MobileResultModel;
                     indicator.SetMessage(evt.Message);
@@ -106,7 +105,7 @@ namespace DALTAVO.View.CloseJob
                     FileStream = media.GetStream()
                 });
 
-                if (res.Code == StatusCodeType.Successful)
+                if (res.Code == System.Net.HttpStatusCode.OK)
                 {
                     var evt = res.Data as MobileResultModel;
                     indicator.SetMessage(evt.Message);
@@ -124,6 +123,9 @@ namespace DALTAVO.View.CloseJob
         #endregion
 
         #region "Layout"
+
+        StackLayout container;
+        StackLayout action;
 
         /// <summary>
         /// Only the container scrolls. The action stack sits outside the ScrollView, so its buttons

@@ -91,7 +91,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCustomerSignature.OnClick += (s, e) =>
             {
-                CustomerSignatureView statusView = new CustomerSignatureView(_jobView);
+                var statusView = new ProcessStep.MerchantSignPage(_jobView);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -103,7 +103,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuMerchantItem.OnClick += (s, e) =>
             {
-                MerchantItemChecklistView statusView = new MerchantItemChecklistView();
+                var statusView = new ProcessStep.ItemsOld(_jobView);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -116,7 +116,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuUseItem.OnClick += (s, e) =>
             {
-                UseItemChecklistView statusView = new UseItemChecklistView();
+                var statusView = new ProcessStep.ItemsUse(_jobView.OutboundRequestId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -128,7 +128,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuReturnItem.OnClick += (s, e) =>
             {
-                ReturnItemChecklistView statusView = new ReturnItemChecklistView();
+                var statusView = new ProcessStep.ItemsReturn(_jobView.OutboundRequestId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -141,7 +141,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureIdCard.OnClick += (s, e) =>
             {
-                CaptureIdCardView statusView = new CaptureIdCardView(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureIdCard.IsRequire == true, menuCaptureIdCard.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -154,7 +154,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureInstallationSite.OnClick += (s, e) =>
             {
-                CaptureInstallationSiteView statusView = new CaptureInstallationSiteView(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureInstallationSite.IsRequire == true, menuCaptureInstallationSite.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -168,7 +168,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureSlip.OnClick += (s, e) =>
             {
-                CaptureTestResultSlipView statusView = new CaptureTestResultSlipView(_jobView);
+                var statusView = new ProcessStep.UploadSlip();
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -193,7 +193,7 @@ namespace DALTAVO.View.CloseJob
                         return;
                     }
                 }
-                CaptureChecklistView statusView = new CaptureChecklistView(_jobView);
+                var statusView = new ProcessStep.UploadCheckList();
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -206,7 +206,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureMerchantLabel.OnClick += (s, e) =>
             {
-                CaptureMerchantLabelView statusView = new CaptureMerchantLabelView(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureMerchantLabel.IsRequire == true, menuCaptureMerchantLabel.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -219,7 +219,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureWorksheet.OnClick += (s, e) =>
             {
-                CaptureWorksheetView statusView = new CaptureWorksheetView(_jobView);
+                var statusView = new ProcessStep.UploadWorksheet(_jobView.OutboundRequestId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -231,7 +231,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureAlipay.OnClick += (s, e) =>
             {
-                CaptureTestResultAlipay statusView = new CaptureTestResultAlipay(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureAlipay.IsRequire == true, menuCaptureAlipay.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -243,7 +243,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureWeChat.OnClick += (s, e) =>
             {
-                CaptureTestResultWeChat statusView = new CaptureTestResultWeChat(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureWeChat.IsRequire == true, menuCaptureWeChat.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -255,7 +255,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCapturePOS.OnClick += (s, e) =>
             {
-                CaptureTestResultPOS statusView = new CaptureTestResultPOS(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCapturePOS.IsRequire == true, menuCapturePOS.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -267,7 +267,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureEDC.OnClick += (s, e) =>
             {
-                CaptureTestResultEDC statusView = new CaptureTestResultEDC(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureEDC.IsRequire == true, menuCaptureEDC.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -279,7 +279,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCaptureBluetoothPairing.OnClick += (s, e) =>
             {
-                CaptureTestResultBluetoothPairing statusView = new CaptureTestResultBluetoothPairing(_jobView);
+                var statusView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, menuCaptureBluetoothPairing.IsRequire == true, menuCaptureBluetoothPairing.CloseJobProcessStepId);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -293,7 +293,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuConfirmInfo.OnClick += (s, e) =>
             {
-                ConfirmInfoView statusView = new ConfirmInfoView();
+                var statusView = new ConfirmInfoControl(_jobView);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -306,7 +306,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuConfirmInstallationSite.OnClick += (s, e) =>
             {
-                ConfirmInstallationAddressView statusView = new ConfirmInstallationAddressView();
+                var statusView = new ContentPage { Content = new ConfirmInstallationSiteControl() };
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -319,7 +319,7 @@ namespace DALTAVO.View.CloseJob
             menuConfirmEmail.OnClick += (s, e) =>
             {
                 // The contact page receives the contact kind as a string argument.
-                ConfirmContactView statusView = new ConfirmContactView("Email");
+                var statusView = new ContentPage { Content = new ConfirmMerchantEmailControl() };
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -331,7 +331,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuConfirmPaperWorksheet.OnClick += (s, e) =>
             {
-                ConfirmPaperWorksheetView statusView = new ConfirmPaperWorksheetView();
+                var statusView = new ContentPage { Content = new ConfirmPaperWorksheet() };
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -344,7 +344,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuRecordLocation.OnClick += (s, e) =>
             {
-                RecordLocationView statusView = new RecordLocationView(_jobView);
+                var statusView = new ContentPage { Content = new RecordMerchantLocationControl(_jobView.OutboundRequestId) };
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -356,7 +356,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuRecordSolution.OnClick += (s, e) =>
             {
-                RecordSolutionView statusView = new RecordSolutionView(_jobView);
+                var statusView = new ProcessStep.WriteOperationResult(_jobView);
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -383,7 +383,7 @@ namespace DALTAVO.View.CloseJob
             };
             stepVoc.OnClick += (s, e) =>
             {
-                RateServiceView cs = new RateServiceView(_jobView);
+                var cs = new ProcessStep.ShowVOC(_jobView, _bank);
                 Navigation.PushAsync(cs);
                 OnCheckout(s, e);
             };
@@ -547,7 +547,7 @@ namespace DALTAVO.View.CloseJob
                             // OnCheckout. It only opens the upload page for this step.
                             upload.OnClick += (s, e) =>
                             {
-                                UploadingPictureView upView = new UploadingPictureView(item,_jobView);
+                                var upView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, item.IsRequire == true, item.CloseJobProcessStepId);
                                 Navigation.PushAsync(upView);
                             };
                             container.Children.Add(upload);

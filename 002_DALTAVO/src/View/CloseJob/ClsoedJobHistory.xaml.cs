@@ -1,9 +1,7 @@
 using DALTAVO.Helper;
-using DALTAVO.Resources;
 using DALTAVO.Services;
 using DALTAVO.View.CloseJob.ProcessStep;
 using DALTAVO.ViewModel;
-using DALTAVO.ViewModel.Account;
 using DALTAVO.ViewModel.CloseJob;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
@@ -81,7 +79,7 @@ namespace DALTAVO.View.CloseJob
                 // ReadJobClosed returns a result whose Data is cast to a list of JobMobileModel
                 // when Code is 200; any other code shows Message and leaves the page.
                 var data = await service.ReadJobClosed(App.Token);
-                if (data.Code == 200)
+                if ((int)data.Code == 200)
                 {
                     // The Select is deferred, so the mapping runs inside the foreach below, after
                     // Items has been cleared.

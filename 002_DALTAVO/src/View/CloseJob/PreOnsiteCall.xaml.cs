@@ -2,7 +2,6 @@ using DALTAVO.CommonLibrary.Extensions;
 using DALTAVO.CommonLibrary.Network;
 using DALTAVO.Helper.UI;
 using DALTAVO.Model;
-using DALTAVO.Model.Settings;
 using DALTAVO.Services;
 using DALTAVO.ViewModel;
 using DALTAVO.ViewModel.CloseJob;
@@ -17,7 +16,6 @@ using Xamarin.Forms.Xaml;
 using DALTAVO.Model.CloseJob;
 using System.Collections.Specialized;
 using DALTAVO.Model.Location;
-using DALTAVO.Settings;
 namespace DALTAVO.View.CloseJob
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

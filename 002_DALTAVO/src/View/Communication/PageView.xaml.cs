@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALTAVO.View.Communication
 {
-	[XamlFilePath("View\\Communication\\PageView.xaml")]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PageView : ContentPage
 	{

@@ -1,7 +1,6 @@
 using DALTAVO.Convertibility;
 using DALTAVO.CommonLibrary.Network;
 using DALTAVO.Helper.UI;
-using DALTAVO.Model.AssignJob;
 using DALTAVO.Model.CloseJob;
 using DALTAVO.Model.Location;
 using DALTAVO.Services;

@@ -241,7 +241,7 @@ namespace DALTAVO.View.Job
                 listView.IsRefreshing = true;
                 var response = await service.ReadPersonalSpecialJob(App.Token);
                 // On any non-OK code, the page closes itself instead of showing an empty list.
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     var objs = (response.Data as List<JobMobileModel>).Select(x => new JobListViewModel
                     {
@@ -318,7 +318,7 @@ namespace DALTAVO.View.Job
                 // Value throws if OutboundRequestId is null. The same applies to every other
                 // .Value use on this id.
                 var response = await service.WriteCheckIn(App.Token, job.OutboundRequestId.Value, location.Latitude, location.Longitude);
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     MobileResultModel result = response.Data as MobileResultModel;
                     if (result.Result)
@@ -372,7 +372,7 @@ namespace DALTAVO.View.Job
                 indicator.Show("กำลังยกเลิกการบันทึกเวลาเริ่มงาน");
                 CloseJobService service = new CloseJobService();
                 var response = await service.DeleteCheckIn(App.Token, item.OutboundRequestId);
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     if ((response.Data as MobileResultModel).Result)
                     {
@@ -412,7 +412,7 @@ namespace DALTAVO.View.Job
                 indicator.Show("กำลังบันทึกเวลาเสร็จงาน");
                 CloseJobService service = new CloseJobService();
                 var response = await service.WriteCheckOut(App.Token, job.OutboundRequestId.Value);
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     // A refused check-out is shown as an error, left-aligned, while other results
                     // use SetMessage.
@@ -452,7 +452,7 @@ namespace DALTAVO.View.Job
                 indicator.Show("กำลังยกเลิกการบันทึกออกร้านค้า");
                 CloseJobService service = new CloseJobService();
                 var response = await service.DeleteCheckOut(App.Token, job.OutboundRequestId);
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     if ((response.Data as MobileResultModel).Result)
                     {
@@ -571,7 +571,7 @@ namespace DALTAVO.View.Job
                 indicator.Show("กำลังอ่านข้อมูลงาน");
                 CloseJobService service = new CloseJobService();
                 var response = await service.ReadJobByOutboundRequestId(App.Token, jobListViewModel.OutboundRequestId.Value);
-                if (response.Code == HttpCodeResponse.OK)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     JobModel job = response.Data as JobModel;
                     return new JobDetailViewModel

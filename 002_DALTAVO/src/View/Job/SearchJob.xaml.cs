@@ -1,5 +1,3 @@
-using DALTAVO.Api;
-using DALTAVO.Constant;
 using DALTAVO.Extensions;
 using DALTAVO.Helper;
 using DALTAVO.Helper.UI;

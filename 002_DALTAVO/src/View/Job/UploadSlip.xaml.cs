@@ -159,7 +159,7 @@ namespace DALTAVO.View.Job
 
                     var response = await service.ReadOrganizeJobByIdOrTerminal<JobMobileModel>(App.Token, searchBar.Text, "slip");
 
-                    if (response.Code == HttpCode.Success)
+                    if (response.Code == System.Net.HttpStatusCode.OK)
                     {
                         if (response.Data != null)
                         {

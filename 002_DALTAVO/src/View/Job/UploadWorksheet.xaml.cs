@@ -138,7 +138,7 @@ namespace DALTAVO.View.Job
 
                     var result = await service.ReadOrganizeJobByIdOrTerminal<JobMobileModel>(App.Token, searchBar.Text, "worksheet");
 
-                    if (result.Code == ResponseCode.OK)
+                    if (result.Code == System.Net.HttpStatusCode.OK)
                     {
                         if (result.Data != null)
                         {

@@ -1,9 +1,5 @@
-using DALTAVO.AppCreditial;
-using DALTAVO.Core.Shared;
 using DALTAVO.Interface;
-using DALTAVO.Model.Job;
 using DALTAVO.Model.Location;
-using DALTAVO.Resources.Language;
 using DALTAVO.ViewModel.CloseJob;
 using System;
 using Xamarin.Forms;

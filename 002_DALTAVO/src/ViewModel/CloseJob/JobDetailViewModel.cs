@@ -514,6 +514,10 @@ namespace DALTAVO.ViewModel.CloseJob
 
         public int? OdometerStart { get; set; }
         public int? OdometerEnd { get; set; }
+        /// <summary>
+        /// Checklist results recorded for the job; the checklist photo step needs at least one.
+        /// </summary>
+        public List<string> JobChecklist { get; set; } = new List<string>();
         public string KCIResult { get; set; }
         //#tag UpdateCSV
         public DateTime? ActionDateTime { get; set; }

@@ -120,8 +120,8 @@ namespace DALTAVO.ViewModels.CloseJob
                         if (res != null)
                         {
                             Item = res;
-                            Latitude = res.MerchantLatitude ?? 0.0;
-                            Longitude = res.MerchantLongitude ?? 0.0;
+                            Latitude = (double)(res.MerchantLatitude ?? 0m);
+                            Longitude = (double)(res.MerchantLongitude ?? 0m);
                             SetToolbarCommandText();
                         }
                     }
@@ -143,7 +143,7 @@ namespace DALTAVO.ViewModels.CloseJob
             var service = new CloseJobService();
             var res = await service.ReadCloseJobProcessStepModel<List<CloseJobProcessStepModel>>(App.Token, reqId);
 
-            if (res.Code == RESPONSE_CODE.SUCCESS)
+            if (res.Code == System.Net.HttpStatusCode.OK)
             {
                 if (res.Data is List<CloseJobProcessStepModel> list)
                 {

@@ -1,7 +1,6 @@
 using DALTAVO.Model.CloseJob;
 using DALTAVO.Services;
 using DALTAVO.Services.Apps;
-using DALTAVO.Views.CloseJob;
 using Xamarin.Forms;
 
 namespace DALTAVO.ViewModels.CloseJob

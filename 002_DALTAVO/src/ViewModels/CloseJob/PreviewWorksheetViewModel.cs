@@ -157,7 +157,7 @@ namespace DALTAVO.ViewModels.CloseJob
                 qr_stream.CopyTo(_saveme);
                 _saveme.Position = 0;
 
-                var _fileName = fileSvc.SavePicture($"{ Item.JobNo }.jpeg", _saveme, "Mirivio Customer QR");
+                fileSvc.SavePicture($"{ Item.JobNo }.jpeg", _saveme, "Mirivio Customer QR");
 
                 MessageService.Show("บันทึกรูปภาพเรียบร้อย");
             }

@@ -1,6 +1,5 @@
 using DALTAVO.Helper.UI;
 using DALTAVO.Models.EquipmentReturn;
-using DALTAVO.Resource;
 using DALTAVO.Services;
 using System;
 using System.Collections.Generic;

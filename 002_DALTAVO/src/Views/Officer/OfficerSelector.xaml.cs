@@ -1,4 +1,3 @@
-using CoreLibrary.Helper.XamarinForms;
 using DALTAVO.Models;
 using DALTAVO.ViewModels.Picker;
 using Xamarin.Forms;

@@ -18,8 +18,6 @@ using DALTAVO.Services;
 using DALTAVO.Views.Return.ViewModel;
 using DALTAVO.Views.Return.Service;
 using DALTAVO.Views.Equipment;
-using DALTAVO.Core.Helpers;
-using DALTAVO.Constant;
 using CoreLibrary.Network;
 
 namespace DALTAVO.Views.Return

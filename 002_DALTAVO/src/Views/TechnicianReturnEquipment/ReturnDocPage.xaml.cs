@@ -1,5 +1,4 @@
 using DALTAVO.Models.EquipmentReturn;
-using DALTAVO.Models.MaterialIssue;
 using DALTAVO.ViewModels.TechnicianReturn;
 using System;
 using Xamarin.Forms;

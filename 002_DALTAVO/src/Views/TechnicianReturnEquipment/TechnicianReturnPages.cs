@@ -2,18 +2,12 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DALTAVO.ViewModels;
-using DALTAVO.Controls;
 using System.Net.Http;
 using DALTAVO.Models;
 
 
-using DALTAVO.UIHelper.PopUpWindows;
 using DALTAVO.Services;
 using Acr.UserDialogs;
-using DALTAVO.Data;
-using Generic_App.Utils;
-using DALTAVO.Dao;
-using DALTAVO.Dto;
 
 namespace DALTAVO.Views.TechnicianReturnEquipment
 {

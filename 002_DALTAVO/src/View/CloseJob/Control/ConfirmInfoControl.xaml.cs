@@ -1,5 +1,3 @@
-using DALTAVO.Common;
-using DALTAVO.Service;
 using DALTAVO.ViewModel.CloseJob;
 using Plugin.Media.Abstractions;
 using System;

@@ -1,6 +1,5 @@
 using DALTAVO;
 using DALTAVO.CommonLibrary.Network;
-using DALTAVO.CommonLibrary.Utilities;
 using DALTAVO.Model.CloseJob;
 using DALTAVO.Model.Location;
 using DALTAVO.Services;

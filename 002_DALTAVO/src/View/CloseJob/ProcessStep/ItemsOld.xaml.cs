@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using DALTAVO.CommonLibrary.Network;
 using DALTAVO.Helper.UI;
 using DALTAVO.Model;
-using DALTAVO.Model.Inventory;
-using DALTAVO.Model.Services;
 using DALTAVO.Pages.Delivery;
 using DALTAVO.Services;
 using DALTAVO.Views.Inventory;

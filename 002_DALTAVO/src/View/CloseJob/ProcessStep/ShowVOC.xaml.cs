@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DALTAVO.ViewModel.CloseJob;
-using DALTAVO.Model.Static;
 using DALTAVO.Model.CloseJob;
 using DALTAVO.ViewModel;
 using DALTAVO.Services;
@@ -108,7 +107,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
             {
                 var response = await service.GetVocLink(App.Token, _job.OutboundRequestId);
                 // On any other response code QR is never set, so the frame stays empty.
-                if (response.Code == Model.Static.ResponseCode.SUCCESS)
+                if (response.Code == System.Net.HttpStatusCode.OK)
                 {
                     var qr_stream = new System.IO.MemoryStream();
                     // The 220 by 220 size matches the Image's WidthRequest and HeightRequest in

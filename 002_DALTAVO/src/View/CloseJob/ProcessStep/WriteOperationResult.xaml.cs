@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using DALTAVO.Helper.UI;
 using System.Net;
-using DALTAVO.Helper.MDM;
 namespace DALTAVO.View.CloseJob.ProcessStep
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,4 +1,3 @@
-using DALTAVO.Views.Shared;
 using System;
 using System.Collections.Generic;
 
