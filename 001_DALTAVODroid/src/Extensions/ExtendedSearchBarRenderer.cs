@@ -3,7 +3,6 @@ using Xamarin.Forms.Platform.Android;
 using DALTAVO.Extensions;
 using DALTAVO.Droid.Extensions;
 using Android.Content;
-using DALTAVO.Effects;
 using Android.Views.InputMethods;
 using Xamarin.Forms.Internals;
 

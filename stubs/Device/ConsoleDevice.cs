@@ -1,0 +1,342 @@
+// The phone, played on the console: it starts the activity marked MainLauncher in the Android head,
+// prints the page on screen as text and reads one command a line (README lists them). It is the
+// host's part only; the app does the rest.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Android.Host;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace DALTAVO.Device
+{
+    using View = Xamarin.Forms.View;
+
+    public static class ConsoleDevice
+    {
+        public static void Main()
+        {
+            Start();
+            Console.WriteLine(Render());
+            string line;
+            while (!AndroidHost.Killed && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                Execute(line);
+                if (!AndroidHost.Killed)
+                    Console.WriteLine(Render());
+            }
+        }
+
+        /// <summary>Starts the app as the launcher does, on this thread, and runs it until it is idle.</summary>
+        public static void Start()
+        {
+            AndroidHost.MainLoop.Attach();
+            AndroidHost.Launch(typeof(Droid.MainActivity).Assembly);
+            AndroidHost.MainLoop.RunUntilIdle();
+        }
+
+        /// <summary>Runs one command, then the app's work until it is idle.</summary>
+        public static void Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "":
+                case "show":
+                    break;
+                case "tap":
+                    Tap(arg);
+                    break;
+                case "type":
+                    var words = arg.Split(new[] { ' ' }, 2);
+                    var input = Find(OnScreen, e => e is InputView || e is SearchBar).FirstOrDefault(e => Matches(e, words[0]));
+                    if (input == null)
+                        Console.WriteLine($"[no input {words[0]}]");
+                    else
+                        input.SetValue(input is SearchBar ? SearchBar.TextProperty : InputView.TextProperty, words.Length > 1 ? words[1] : "");
+                    break;
+                case "pick":
+                    var list = Find(OnScreen, e => e is ListView).Cast<ListView>().FirstOrDefault();
+                    var rows = list == null ? new List<(int, int, Cell)>() : Rows(list);
+                    if (int.TryParse(arg, out var n) && n >= 1 && n <= rows.Count)
+                        Pick(list, rows[n - 1]);
+                    else
+                        Console.WriteLine($"[no row {arg}]");
+                    break;
+                case "tab":
+                    var tabbed = Visible(Screen.Top).OfType<TabbedPage>().LastOrDefault();
+                    if (tabbed != null && int.TryParse(arg, out var t) && t >= 1 && t <= tabbed.Children.Count)
+                        tabbed.CurrentPage = tabbed.Children[t - 1];
+                    else
+                        Console.WriteLine($"[no tab {arg}]");
+                    break;
+                case "menu":
+                    var masterDetail = Visible(Screen.Top).OfType<MasterDetailPage>().LastOrDefault();
+                    if (masterDetail != null)
+                        masterDetail.IsPresented = true;
+                    break;
+                case "back":
+                    var masterShown = Visible(Screen.Top).OfType<MasterDetailPage>().LastOrDefault(m => m.IsPresented);
+                    if (masterShown != null)
+                        masterShown.IsPresented = false;
+                    else
+                        ((FormsAppCompatActivity)Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity).OnBackPressed();
+                    break;
+                case "gps":
+                    var c = arg.Split(' ');
+                    Android.Locations.LocationManager.SetPosition(double.Parse(c[0], CultureInfo.InvariantCulture), double.Parse(c[1], CultureInfo.InvariantCulture));
+                    break;
+                default:
+                    Console.WriteLine($"[unknown command {parts[0]}]");
+                    break;
+            }
+            AndroidHost.MainLoop.RunUntilIdle();
+        }
+
+        /// <summary>The pages the user sees, outermost first: the top page and the page shown inside it.</summary>
+        static IEnumerable<Page> Visible(Page page)
+        {
+            while (page != null)
+            {
+                yield return page;
+                switch (page)
+                {
+                    case NavigationPage navigation: page = navigation.CurrentPage; break;
+                    case MasterDetailPage masterDetail: page = masterDetail.IsPresented ? masterDetail.Master : masterDetail.Detail; break;
+                    case TabbedPage tabbed: page = tabbed.CurrentPage; break;
+                    default: page = null; break;
+                }
+            }
+        }
+
+        static Page OnScreen => Visible(Screen.Top).LastOrDefault();
+
+        public static string Render()
+        {
+            var sb = new StringBuilder();
+            var pages = Visible(Screen.Top).ToList();
+            var page = pages.LastOrDefault();
+            if (page == null)
+                return "(no page)";
+            sb.AppendLine($"=== {page.Title ?? page.GetType().Name} ===");
+            var tabbed = pages.OfType<TabbedPage>().LastOrDefault();
+            if (tabbed != null)
+                sb.AppendLine("tabs: " + string.Join("  ", tabbed.Children.Select((p, i) => p == tabbed.CurrentPage ? $"{i + 1}.*{p.Title}*" : $"{i + 1}.{p.Title}")));
+            var toolbar = pages.SelectMany(p => p.ToolbarItems).ToList();
+            if (toolbar.Count > 0)
+                sb.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(i => $"[{i.Text}]")));
+            Write(sb, page, Names(page));
+            return sb.ToString().TrimEnd();
+        }
+
+        static void Write(StringBuilder sb, Element element, Dictionary<Element, string> names)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is ContentView || element is Page)
+                foreach (var pair in Names(element))
+                    names[pair.Key] = pair.Value;
+            names.TryGetValue(element, out var name);
+            switch (element)
+            {
+                case Label label:
+                    var text = Text(label);
+                    if (!string.IsNullOrWhiteSpace(text))
+                        sb.AppendLine(Tappable(label) ? $"{text} (tap)" : text);
+                    return;
+                case Button button:
+                    sb.AppendLine(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)");
+                    return;
+                case SearchBar search:
+                    sb.AppendLine($"search {name} \"{search.Placeholder}\": {search.Text}");
+                    return;
+                case Entry entry:
+                    sb.AppendLine($"entry {name} \"{entry.Placeholder}\": {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
+                    return;
+                case Editor editor:
+                    sb.AppendLine($"editor {name} \"{editor.Placeholder}\": {editor.Text}");
+                    return;
+                case Switch toggle:
+                    sb.AppendLine($"switch {name}: {(toggle.IsToggled ? "on" : "off")}");
+                    return;
+                case Xamarin.Forms.CheckBox check:
+                    sb.AppendLine($"checkbox {name}: {(check.IsChecked ? "on" : "off")}");
+                    return;
+                case Picker picker:
+                    sb.AppendLine($"picker {name} \"{picker.Title}\": {picker.SelectedItem}");
+                    return;
+                case DatePicker date:
+                    sb.AppendLine($"date {name}: {date.Date:yyyy-MM-dd}");
+                    return;
+                case TimePicker time:
+                    sb.AppendLine($"time {name}: {time.Time:hh\\:mm}");
+                    return;
+                case ActivityIndicator spinner:
+                    if (spinner.IsRunning)
+                        sb.AppendLine("(loading…)");
+                    return;
+                case ListView list:
+                    var rows = Rows(list);
+                    sb.AppendLine(rows.Count == 0 ? "(empty list)" : string.Join(Environment.NewLine, rows.Select((r, i) => $"{i + 1}. {CellText(r.Cell)}")));
+                    return;
+            }
+            if (element is View view && Tappable(view) && !(element is Layout<View> layout && layout.Children.OfType<Button>().Any()))
+            {
+                var inner = TextIn(view);
+                if (!string.IsNullOrWhiteSpace(inner))
+                {
+                    sb.AppendLine($"[{inner}] (tile)");
+                    return;
+                }
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                Write(sb, child, names);
+        }
+
+        static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        static string Text(Label label) =>
+            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+
+        static string TextIn(Element element)
+        {
+            var texts = new List<string>();
+            Collect(element, texts);
+            return string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t)));
+        }
+
+        static void Collect(Element element, List<string> texts)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is Label label)
+                texts.Add(Text(label));
+            else if (element is Button button)
+                texts.Add(button.Text);
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                Collect(child, texts);
+        }
+
+        static string CellText(Cell cell)
+        {
+            switch (cell)
+            {
+                case TextCell text: return string.IsNullOrEmpty(text.Detail) ? text.Text : $"{text.Text} | {text.Detail}";
+                case ViewCell viewCell: return TextIn(viewCell.View);
+                default: return cell?.BindingContext?.ToString();
+            }
+        }
+
+        static List<(int Group, int Index, Cell Cell)> Rows(ListView list)
+        {
+            var rows = new List<(int, int, Cell)>();
+            var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                for (int g = 0; g < items.Count; g++)
+                {
+                    var group = items.GetGroup(g);
+                    for (int i = 0; i < group.Count; i++)
+                        rows.Add((g, i, group[i]));
+                }
+            }
+            else
+            {
+                for (int i = 0; i < items.Count; i++)
+                    rows.Add((-1, i, items[i]));
+            }
+            return rows;
+        }
+
+        static void Pick(ListView list, (int Group, int Index, Cell Cell) row)
+        {
+            if (row.Group < 0)
+                list.NotifyRowTapped(row.Index, row.Cell);
+            else
+                list.NotifyRowTapped(row.Group, row.Index, row.Cell);
+        }
+
+        /// <summary>Taps the first toolbar item, button, tappable label or tile, or list row whose text contains the given text.</summary>
+        static void Tap(string text)
+        {
+            bool Has(string s) => s != null && s.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
+            var item = Visible(Screen.Top).SelectMany(p => p.ToolbarItems).FirstOrDefault(i => Has(i.Text));
+            if (item != null)
+            {
+                ((IMenuItemController)item).Activate();
+                return;
+            }
+            var page = OnScreen;
+            var button = Find(page, e => e is Button b && b.IsEnabled && Has(b.Text)).Cast<Button>().FirstOrDefault();
+            if (button != null)
+            {
+                button.SendClicked();
+                return;
+            }
+            var tappable = Find(page, e => e is View v && Tappable(v) && Has(TextIn(v))).Cast<View>().LastOrDefault();
+            if (tappable != null)
+            {
+                foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                {
+                    tap.SendTapped(tappable);
+                    if (tap.Command?.CanExecute(tap.CommandParameter) == true)
+                        tap.Command.Execute(tap.CommandParameter);
+                }
+                return;
+            }
+            foreach (ListView list in Find(page, e => e is ListView))
+            {
+                var row = Rows(list).FirstOrDefault(r => Has(CellText(r.Cell)));
+                if (row.Cell != null)
+                {
+                    Pick(list, row);
+                    return;
+                }
+            }
+            Console.WriteLine($"[nothing to tap: {text}]");
+        }
+
+        static IEnumerable<Element> Find(Element root, Func<Element, bool> match)
+        {
+            if (root == null || root is VisualElement v && !v.IsVisible)
+                yield break;
+            if (match(root))
+                yield return root;
+            foreach (var child in ((IElementController)root).LogicalChildren)
+                foreach (var found in Find(child, match))
+                    yield return found;
+        }
+
+        /// <summary>An input matches by its x:Name or its placeholder.</summary>
+        static bool Matches(Element input, string key)
+        {
+            var owner = input.Parent;
+            while (owner != null && !(owner is Page))
+                owner = owner.Parent;
+            var names = new Dictionary<Element, string>();
+            for (var e = input.Parent; e != null; e = e.Parent)
+                if (e is ContentView || e is Page)
+                    foreach (var pair in Names(e))
+                        names[pair.Key] = pair.Value;
+            var placeholder = input is SearchBar s ? s.Placeholder : (input as InputView)?.Placeholder;
+            return (names.TryGetValue(input, out var name) && string.Equals(name, key, StringComparison.OrdinalIgnoreCase))
+                || string.Equals(placeholder, key, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>x:Name of the elements a page or view holds: XAML compilation makes a field of each.</summary>
+        static Dictionary<Element, string> Names(Element owner)
+        {
+            var names = new Dictionary<Element, string>();
+            for (var type = owner.GetType(); type != null && type.Assembly != typeof(Element).Assembly; type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(owner) is Element e && !names.ContainsKey(e))
+                        names[e] = field.Name;
+            return names;
+        }
+    }
+}
