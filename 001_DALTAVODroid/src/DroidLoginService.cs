@@ -62,7 +62,7 @@ namespace DALTAVO.Droid
         public async Task<ResponseServiceViewModel> Login(object sender, UserAuthenticationViewModel user)
         {
             ResponseServiceViewModel result = new ResponseServiceViewModel();
-            string TokenEndpoint = "https://service.example/token";
+            string TokenEndpoint = Conf.Route("https://service.example/token");
             var _destinationList = new List<KeyValuePair<string, string>>();
             _destinationList.Add(new KeyValuePair<string, string>("username", user.username));
             _destinationList.Add(new KeyValuePair<string, string>("password", user.password));
@@ -98,7 +98,7 @@ namespace DALTAVO.Droid
         public async Task<bool> Logout(object sender, string Token)
         {
             bool result = false;
-            string LogoutUrl = "https://service.example/api/account/logout";
+            string LogoutUrl = Conf.Route("https://service.example/api/account/logout");
             var client = new HttpClient(new HttpClientHandler());
             // Token is sent verbatim; RetrieveCredentials returns it as "<token_type>
             // <access_token>", ready for this header.

@@ -48,6 +48,7 @@ public class RestClientAsync
 			_httpClient = new HttpClientAsync(handler, timeout);
 		}
 
+		baseUrl = new Uri(DALTAVO.Conf.Route(baseUrl.AbsoluteUri));
 		_uri = new UriBuilder
 		{ Host = baseUrl.Host, Scheme = baseUrl.Scheme, Port = baseUrl.Port };
 		_queries = new List<string>();

@@ -374,7 +374,7 @@ namespace Xamarin.Forms.Platform.Android
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("The app keeps no Forms properties on this device.");
 
         /// <summary>The device has no browser or store: a link opened is printed.</summary>
-        public void OpenUriAction(Uri uri) => AndroidHost.Print($"[open] {uri}");
+        public void OpenUriAction(Uri uri) => AndroidHost.Print($"[open] {uri.OriginalString}");
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {

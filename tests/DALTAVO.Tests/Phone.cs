@@ -15,10 +15,11 @@ namespace DALTAVO.Tests
         readonly TextWriter stdout = Console.Out;
         bool started;
 
-        public Phone()
+        /// <summary>A new phone, or the same phone restarted when its private folder is given.</summary>
+        public Phone(string personalFolder = null)
         {
             AndroidHost.Reset();
-            AndroidHost.PersonalFolder = Path.Combine(Path.GetTempPath(), "daltavo-test-" + Guid.NewGuid().ToString("N"));
+            AndroidHost.PersonalFolder = personalFolder ?? Path.Combine(Path.GetTempPath(), "daltavo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(AndroidHost.PersonalFolder);
         }
 
@@ -31,7 +32,7 @@ namespace DALTAVO.Tests
         public string Run(params string[] lines)
         {
             var output = new StringWriter();
-            Console.SetIn(new StringReader(string.Join("\n", lines) + "\n"));
+            Console.SetIn(new StringReader(string.Join("\n", lines)));
             Console.SetOut(output);
             try
             {
@@ -63,7 +64,8 @@ namespace DALTAVO.Tests
         {
             Console.SetIn(stdin);
             Console.SetOut(stdout);
-            Directory.Delete(AndroidHost.PersonalFolder, true);
+            if (Directory.Exists(AndroidHost.PersonalFolder))
+                Directory.Delete(AndroidHost.PersonalFolder, true);
         }
     }
 }

@@ -334,7 +334,7 @@ namespace DALTAVO.Services
 
                 string url = $"{HOST}/api/closejob/get";
 
-                var response = await client.PostAsync(url, null);
+                var response = await client.PostAsync(Conf.Route(url), null);
                 if (response.IsSuccessStatusCode)
                 {
                     string json = await response.Content.ReadAsStringAsync();

@@ -34,7 +34,7 @@ namespace DALTAVO.Services
 				client.DefaultRequestHeaders.Add("Authorization", token);
 				var url = "https://delivery-server.example/api/Holder/GetJob";
 				// The POST carries no body; the server identifies the holder from the token.
-				var request = await client.PostAsync(url, null);
+				var request = await client.PostAsync(Conf.Route(url), null);
 
 				if (request.IsSuccessStatusCode)
 				{
@@ -80,7 +80,7 @@ namespace DALTAVO.Services
 				client.DefaultRequestHeaders.Add("Authorization", token);
 				// JobNo is appended unencoded to the query string.
 				var url = "https://delivery-server.example/api/holder/takejob?jobno=" + JobNo;
-				var response = await client.PostAsync(url, null);
+				var response = await client.PostAsync(Conf.Route(url), null);
 
 				if (response.IsSuccessStatusCode)
 				{

@@ -30,7 +30,7 @@ namespace DALTAVO.Services
 				// The category name is appended unencoded, so names with spaces or "&" alter the
 				// query.
 				var url = "https://delivery-server.example/api/stockitem?stockitemcategoryname=" + StockItemCategoryName;
-				var response = await client.GetAsync(url);
+				var response = await client.GetAsync(Conf.Route(url));
 				if (response.IsSuccessStatusCode)
 				{
 					result = JsonConvert.DeserializeObject<List<EquipmentModel>>(await response.Content.ReadAsStringAsync());

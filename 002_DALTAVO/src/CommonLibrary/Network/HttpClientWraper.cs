@@ -60,7 +60,7 @@ namespace DALTAVO.CommonLibrary.Network {
                     http.DefaultRequestHeaders.Add(h.Key, h.Value);
                 }
                 http.Timeout = this._timeout;
-                var response = await http.GetAsync(url);
+                var response = await http.GetAsync(Conf.Route(url));
                 // Unauthorized gets a fixed re-login message instead of the server text.
                 if (response.StatusCode == HttpStatusCode.Unauthorized) {
                     result.IsSuccessStatusCode = false;
@@ -118,7 +118,7 @@ namespace DALTAVO.CommonLibrary.Network {
                     http.DefaultRequestHeaders.Add(h.Key, h.Value);
                 }
                 http.Timeout = this._timeout;
-                var response = await http.PostAsync(url, httpContent);
+                var response = await http.PostAsync(Conf.Route(url), httpContent);
                 // Unlike GetAsync, Content is not copied for Unauthorized, so Parse has no body to
                 // read.
                 if (response.StatusCode == HttpStatusCode.Unauthorized) {

@@ -113,7 +113,7 @@ namespace CoreLibrary.Network
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
 
-            var httpResult = await _client.GetAsync(url, _cancellationSource.Token);
+            var httpResult = await _client.GetAsync(DALTAVO.Conf.Route(url), _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -125,7 +125,7 @@ namespace CoreLibrary.Network
             }
 
             // Sends a POST with no body at all.
-            var httpResult = await _client.PostAsync(url, null, _cancellationSource.Token);
+            var httpResult = await _client.PostAsync(DALTAVO.Conf.Route(url), null, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -139,7 +139,7 @@ namespace CoreLibrary.Network
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             httpContent = new StringContent(JsonConvert.SerializeObject(content), System.Text.Encoding.UTF8, "application/json");
-            var httpResult = await _client.PostAsync(url, httpContent, _cancellationSource.Token);
+            var httpResult = await _client.PostAsync(DALTAVO.Conf.Route(url), httpContent, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -149,7 +149,7 @@ namespace CoreLibrary.Network
             {
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
-            var httpResult = await _client.PostAsync(url, content, _cancellationSource.Token);
+            var httpResult = await _client.PostAsync(DALTAVO.Conf.Route(url), content, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -160,7 +160,7 @@ namespace CoreLibrary.Network
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
 
-            var httpResult = await _client.PostAsync(url, content, _cancellationSource.Token);
+            var httpResult = await _client.PostAsync(DALTAVO.Conf.Route(url), content, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -172,7 +172,7 @@ namespace CoreLibrary.Network
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             var httpContent = new StringContent(JsonConvert.SerializeObject(content), System.Text.Encoding.UTF8, "application/json");
-            var httpResult = await _client.PutAsync(url, httpContent, _cancellationSource.Token);
+            var httpResult = await _client.PutAsync(DALTAVO.Conf.Route(url), httpContent, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -183,7 +183,7 @@ namespace CoreLibrary.Network
             {
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
-            var httpResult = await _client.PutAsync(url, httpContent, _cancellationSource.Token);
+            var httpResult = await _client.PutAsync(DALTAVO.Conf.Route(url), httpContent, _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 
@@ -194,7 +194,7 @@ namespace CoreLibrary.Network
             {
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
-            var httpResult = await _client.DeleteAsync(url, _cancellationSource.Token);
+            var httpResult = await _client.DeleteAsync(DALTAVO.Conf.Route(url), _cancellationSource.Token);
             return await HttpResponseMessageParser(httpResult);
         }
 

@@ -57,11 +57,11 @@ namespace DALTAVO.Pages.Account
             // message.
             if (result.Code == System.Net.HttpStatusCode.OK)
             {
+                userAuthen = (UserAuthenticationViewModel)result.Data;
                 if (userAuthen.OrganizationName == "Software Development")
                 {
                     App.IsSysAdmin = true;
                 }
-                userAuthen = (UserAuthenticationViewModel)result.Data;
                 // Stored as "<token_type> <access_token>", e.g. "Bearer" and "abc" give "Bearer
                 // abc".
                 App.Token = userAuthen.token_type + " " + userAuthen.access_token;

@@ -1,0 +1,1 @@
+DALTAVO.Server.StubServer.Create(args).Run();

@@ -1,0 +1,35 @@
+// The back end's data: seeded from seed.json, then changed by the requests the app sends.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace DALTAVO.Server
+{
+    public class User
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string FullName { get; set; }
+        public string OrganizationName { get; set; }
+        public string Position { get; set; }
+    }
+
+    public class State
+    {
+        public Dictionary<string, int> VersionCodes { get; set; } = new Dictionary<string, int>();
+        public List<User> Users { get; set; } = new List<User>();
+
+        /// <summary>Access tokens issued and not logged out, with their user.</summary>
+        public Dictionary<string, User> Tokens { get; } = new Dictionary<string, User>();
+
+        /// <summary>Each user's push-notification token, by token type.</summary>
+        public Dictionary<string, (string Type, string Token)> PushTokens { get; } = new Dictionary<string, (string, string)>();
+
+        public static State Load(string path) =>
+            JsonSerializer.Deserialize<State>(File.ReadAllText(path), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+
+        public User FindUser(string userName) => Users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
+    }
+}
