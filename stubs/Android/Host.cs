@@ -50,12 +50,12 @@ namespace Android.Host
         /// <summary>
         /// Runs posted work until none is left: the loop is idle once nothing has been posted for a
         /// short while with no async handler still running, or for <paramref name="longWait"/> while one
-        /// waits on something that never comes.
+        /// still waits (on the network, or on the user).
         /// </summary>
         public void RunUntilIdle(TimeSpan? longWait = null)
         {
             var shortWait = TimeSpan.FromMilliseconds(150);
-            var patience = longWait ?? TimeSpan.FromSeconds(12);
+            var patience = longWait ?? TimeSpan.FromSeconds(3);
             var waited = TimeSpan.Zero;
             while (!AndroidHost.Killed)
             {

@@ -53,7 +53,9 @@ namespace DALTAVO.Device
                     Tap(arg);
                     break;
                 case "type":
-                    var words = arg.Split(new[] { ' ' }, 2);
+                    var words = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0
+                        ? new[] { arg.Substring(1, arg.IndexOf('"', 1) - 1), arg.Substring(arg.IndexOf('"', 1) + 1).Trim() }
+                        : arg.Split(new[] { ' ' }, 2);
                     var input = Find(OnScreen, e => e is InputView || e is SearchBar).FirstOrDefault(e => Matches(e, words[0]));
                     if (input == null)
                         Console.WriteLine($"[no input {words[0]}]");
@@ -67,6 +69,11 @@ namespace DALTAVO.Device
                         Pick(list, rows[n - 1]);
                     else
                         Console.WriteLine($"[no row {arg}]");
+                    break;
+                case "refresh":
+                    var pulled = Find(OnScreen, e => e is ListView l && l.IsPullToRefreshEnabled).Cast<ListView>().FirstOrDefault();
+                    if (pulled != null)
+                        pulled.SendRefreshing();
                     break;
                 case "tab":
                     var tabbed = Visible(Screen.Top).OfType<TabbedPage>().LastOrDefault();
@@ -141,7 +148,8 @@ namespace DALTAVO.Device
             if (element is ContentView || element is Page)
                 foreach (var pair in Names(element))
                     names[pair.Key] = pair.Value;
-            names.TryGetValue(element, out var name);
+            if (!names.TryGetValue(element, out var name))
+                name = element.AutomationId;
             switch (element)
             {
                 case Label label:
@@ -187,15 +195,21 @@ namespace DALTAVO.Device
             }
             if (element is View view && Tappable(view) && !(element is Layout<View> layout && layout.Children.OfType<Button>().Any()))
             {
-                var inner = TextIn(view);
-                if (!string.IsNullOrWhiteSpace(inner))
-                {
-                    sb.AppendLine($"[{inner}] (tile)");
-                    return;
-                }
+                sb.AppendLine($"[{Caption(view)}] (tile)");
+                return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren)
                 Write(sb, child, names);
+        }
+
+        /// <summary>A tappable's text; with none, the file name of its picture, or (empty).</summary>
+        static string Caption(View view)
+        {
+            var text = TextIn(view);
+            if (!string.IsNullOrWhiteSpace(text))
+                return text;
+            var image = Find(view, e => e is Image).Cast<Image>().FirstOrDefault();
+            return image == null ? "(empty)" : image.Source is FileImageSource file ? file.File : "image";
         }
 
         static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
@@ -278,15 +292,11 @@ namespace DALTAVO.Device
                 button.SendClicked();
                 return;
             }
-            var tappable = Find(page, e => e is View v && Tappable(v) && Has(TextIn(v))).Cast<View>().LastOrDefault();
+            var tappable = Find(page, e => e is View v && Tappable(v) && Has(Caption(v))).Cast<View>().LastOrDefault();
             if (tappable != null)
             {
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                {
                     tap.SendTapped(tappable);
-                    if (tap.Command?.CanExecute(tap.CommandParameter) == true)
-                        tap.Command.Execute(tap.CommandParameter);
-                }
                 return;
             }
             foreach (ListView list in Find(page, e => e is ListView))
@@ -312,7 +322,7 @@ namespace DALTAVO.Device
                     yield return found;
         }
 
-        /// <summary>An input matches by its x:Name or its placeholder.</summary>
+        /// <summary>An input matches by its x:Name, its AutomationId or its placeholder.</summary>
         static bool Matches(Element input, string key)
         {
             var owner = input.Parent;
@@ -325,6 +335,7 @@ namespace DALTAVO.Device
                         names[pair.Key] = pair.Value;
             var placeholder = input is SearchBar s ? s.Placeholder : (input as InputView)?.Placeholder;
             return (names.TryGetValue(input, out var name) && string.Equals(name, key, StringComparison.OrdinalIgnoreCase))
+                || string.Equals(input.AutomationId, key, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(placeholder, key, StringComparison.OrdinalIgnoreCase);
         }
 

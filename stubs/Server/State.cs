@@ -20,6 +20,9 @@ namespace DALTAVO.Server
     {
         public Dictionary<string, int> VersionCodes { get; set; } = new Dictionary<string, int>();
         public List<User> Users { get; set; } = new List<User>();
+        public List<Job> Jobs { get; set; } = new List<Job>();
+        public List<CallReason> CallReasons { get; set; } = new List<CallReason>();
+        public List<Step> Steps { get; set; } = new List<Step>();
 
         /// <summary>Access tokens issued and not logged out, with their user.</summary>
         public Dictionary<string, User> Tokens { get; } = new Dictionary<string, User>();

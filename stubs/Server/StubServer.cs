@@ -42,6 +42,7 @@ namespace DALTAVO.Server
                     await next();
             });
             app.MapAccount(state);
+            app.MapJobs(state);
             app.MapFallback((HttpRequest request) => Error(404, $"No endpoint {request.Method} {request.Path}"));
             return app;
         }

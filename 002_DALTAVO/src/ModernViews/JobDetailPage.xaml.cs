@@ -17,6 +17,7 @@ namespace DALTAVO.ModernViews
         public JobDetailPage(Models.JobCard item)
         {
             InitializeComponent();
+            stepList.ItemTemplate = CreateCloseJobStepTemplate();
             var vm = new DALTAVO.ViewModels.CloseJob.JobDetailViewModel(item);
             
             vm.LocationChange += Vm_LocationChange;
