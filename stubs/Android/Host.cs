@@ -17,12 +17,11 @@ namespace Android.Host
     public sealed class MainLoop : SynchronizationContext
     {
         readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
-        int operations;
-
         public Thread Thread { get; private set; }
 
         public void Attach()
         {
+            HttpRequests.Listen();
             Thread = Thread.CurrentThread;
             SetSynchronizationContext(this);
         }
@@ -41,34 +40,66 @@ namespace Android.Host
                 }
         }
 
-        public override void OperationStarted() => Interlocked.Increment(ref operations);
-
-        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
-
         public override SynchronizationContext CreateCopy() => this;
 
         /// <summary>
-        /// Runs posted work until none is left: the loop is idle once nothing has been posted for a
-        /// short while with no async handler still running, or for <paramref name="longWait"/> while one
-        /// still waits (on the network, or on the user).
+        /// Runs posted work until none is left: the loop is idle once nothing has been posted for two
+        /// short waits in a row with no HTTP request of the app's in flight, or after
+        /// <paramref name="longWait"/> with nothing posted.
         /// </summary>
         public void RunUntilIdle(TimeSpan? longWait = null)
         {
-            var shortWait = TimeSpan.FromMilliseconds(150);
-            var patience = longWait ?? TimeSpan.FromSeconds(3);
+            var shortWait = TimeSpan.FromMilliseconds(100);
+            var patience = longWait ?? TimeSpan.FromSeconds(30);
             var waited = TimeSpan.Zero;
+            int quiet = 0;
             while (!AndroidHost.Killed)
             {
                 if (queue.TryTake(out var work, shortWait))
                 {
                     waited = TimeSpan.Zero;
+                    quiet = 0;
                     work.Item1(work.Item2);
                     continue;
                 }
                 waited += shortWait;
-                if (Volatile.Read(ref operations) <= 0 || waited >= patience)
+                quiet = HttpRequests.InFlight == 0 ? quiet + 1 : 0;
+                if (quiet >= 2 || waited >= patience)
                     return;
             }
+        }
+    }
+
+    /// <summary>Counts the HTTP requests in flight, from the events System.Net.Http reports.</summary>
+    static class HttpRequests
+    {
+        static int inFlight;
+
+        public static int InFlight => Volatile.Read(ref inFlight);
+
+        static HttpRequests() => System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new Observer<System.Diagnostics.DiagnosticListener>(listener =>
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                {
+                    if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                        Interlocked.Increment(ref inFlight);
+                    else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                        Interlocked.Decrement(ref inFlight);
+                }), name => name.StartsWith("System.Net.Http.HttpRequestOut"));
+        }));
+
+        public static void Listen() { }
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+
+            public Observer(Action<T> next) { this.next = next; }
+
+            public void OnNext(T value) => next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
         }
     }
 

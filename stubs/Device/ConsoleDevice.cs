@@ -56,7 +56,9 @@ namespace DALTAVO.Device
                     var words = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0
                         ? new[] { arg.Substring(1, arg.IndexOf('"', 1) - 1), arg.Substring(arg.IndexOf('"', 1) + 1).Trim() }
                         : arg.Split(new[] { ' ' }, 2);
-                    var input = Find(OnScreen, e => e is InputView || e is SearchBar).FirstOrDefault(e => Matches(e, words[0]));
+                    var inputs = Find(OnScreen, e => e is InputView || e is SearchBar).ToList();
+                    var input = words[0].StartsWith("#") && int.TryParse(words[0].Substring(1), out var k) && k >= 1 && k <= inputs.Count
+                        ? inputs[k - 1] : inputs.FirstOrDefault(e => Matches(e, words[0]));
                     if (input == null)
                         Console.WriteLine($"[no input {words[0]}]");
                     else
@@ -150,6 +152,8 @@ namespace DALTAVO.Device
                     names[pair.Key] = pair.Value;
             if (!names.TryGetValue(element, out var name))
                 name = element.AutomationId;
+            if (name == null && (element is InputView || element is SearchBar))
+                name = "#" + (Find(OnScreen, e => e is InputView || e is SearchBar).ToList().IndexOf(element) + 1);
             switch (element)
             {
                 case Label label:
