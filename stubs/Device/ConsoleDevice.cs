@@ -53,6 +53,7 @@ namespace DALTAVO.Device
                     Tap(arg);
                     break;
                 case "type":
+                case "enter":
                     var words = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0
                         ? new[] { arg.Substring(1, arg.IndexOf('"', 1) - 1), arg.Substring(arg.IndexOf('"', 1) + 1).Trim() }
                         : arg.Split(new[] { ' ' }, 2);
@@ -61,8 +62,12 @@ namespace DALTAVO.Device
                         ? inputs[k - 1] : inputs.FirstOrDefault(e => Matches(e, words[0]));
                     if (input == null)
                         Console.WriteLine($"[no input {words[0]}]");
-                    else
+                    else if (parts[0] == "type")
                         input.SetValue(input is SearchBar ? SearchBar.TextProperty : InputView.TextProperty, words.Length > 1 ? words[1] : "");
+                    else if (input is SearchBar searchBar)
+                        searchBar.OnSearchButtonPressed();
+                    else if (input is Entry entered)
+                        entered.SendCompleted();
                     break;
                 case "pick":
                     var list = Find(OnScreen, e => e is ListView).Cast<ListView>().FirstOrDefault();

@@ -95,6 +95,10 @@ namespace DALTAVO.Server
         public List<Guid> Profile { get; set; } = new List<Guid>();
         public List<Guid> ReadySteps { get; set; } = new List<Guid>();
         public List<CallLog> CallLogs { get; set; } = new List<CallLog>();
+        public string Node { get; set; }
+        public string AssignedBy { get; set; }
+        public bool Closed { get; set; }
+        public List<UploadedFile> Files { get; set; } = new List<UploadedFile>();
     }
 
     public static class Jobs
@@ -149,20 +153,23 @@ namespace DALTAVO.Server
             }
 
             app.MapPost("/api/closejob/get/Person", (HttpRequest request) =>
-                state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && !j.Special).Select(Card));
+                state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && !j.Special && !j.Closed).Select(Card));
 
             app.MapPost("/api/closejob/get/Person/Special", (HttpRequest request) =>
-                state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && j.Special).Select(Card));
+                state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && j.Special && !j.Closed).Select(Card));
 
-            app.MapPost("/api/closejob/detail", (HttpRequest request, Guid outboundRequestId) =>
-                Mine(request, outboundRequestId) is Job job ? Results.Json(Details(job, state)) : StubServer.Error(404, "ไม่พบงาน"));
+            // Any job can be looked at (node lists, search); only the technician's own jobs change.
+            Job Any(Guid id) => state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id);
 
-            app.MapPost("/api/closejob/job", (HttpRequest request, Guid outboundRequestId) =>
-                Mine(request, outboundRequestId) is Job job ? Results.Json(Model(job)) : StubServer.Error(404, "ไม่พบงาน"));
+            app.MapPost("/api/closejob/detail", (Guid outboundRequestId) =>
+                Any(outboundRequestId) is Job job ? Results.Json(Details(job, state)) : StubServer.Error(404, "ไม่พบงาน"));
 
-            app.MapGet("/api/closejob/CloseJobProfile", (HttpRequest request, Guid outboundRequestId) =>
+            app.MapPost("/api/closejob/job", (Guid outboundRequestId) =>
+                Any(outboundRequestId) is Job job ? Results.Json(Model(job)) : StubServer.Error(404, "ไม่พบงาน"));
+
+            app.MapGet("/api/closejob/CloseJobProfile", (Guid outboundRequestId) =>
             {
-                var job = Mine(request, outboundRequestId);
+                var job = Any(outboundRequestId);
                 if (job == null)
                     return StubServer.Error(404, "ไม่พบงาน");
                 return Results.Json(state.Steps.Where(s => job.Profile.Contains(s.CloseJobProcessStepId)).Select(s => new

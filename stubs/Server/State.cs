@@ -14,6 +14,7 @@ namespace DALTAVO.Server
         public string FullName { get; set; }
         public string OrganizationName { get; set; }
         public string Position { get; set; }
+        public Guid ContactId { get; set; }
     }
 
     public class State
