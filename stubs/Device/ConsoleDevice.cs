@@ -207,7 +207,7 @@ namespace DALTAVO.Device
                 sb.AppendLine($"[{Caption(view)}] (tile)");
                 return;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren)
+            foreach (var child in Kids(element))
                 Write(sb, child, names);
         }
 
@@ -219,6 +219,17 @@ namespace DALTAVO.Device
                 return text;
             var image = Find(view, e => e is Image).Cast<Image>().FirstOrDefault();
             return image == null ? "(empty)" : image.Source is FileImageSource file ? file.File : "image";
+        }
+
+        /// <summary>What an element shows inside it; a table's cells and a cell's view included.</summary>
+        static IEnumerable<Element> Kids(Element element)
+        {
+            switch (element)
+            {
+                case TableView table: return table.Root.SelectMany(section => section);
+                case ViewCell cell: return cell.View == null ? Enumerable.Empty<Element>() : new Element[] { cell.View };
+                default: return ((IElementController)element).LogicalChildren;
+            }
         }
 
         static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
@@ -241,7 +252,7 @@ namespace DALTAVO.Device
                 texts.Add(Text(label));
             else if (element is Button button)
                 texts.Add(button.Text);
-            foreach (var child in ((IElementController)element).LogicalChildren)
+            foreach (var child in Kids(element))
                 Collect(child, texts);
         }
 
@@ -326,7 +337,7 @@ namespace DALTAVO.Device
                 yield break;
             if (match(root))
                 yield return root;
-            foreach (var child in ((IElementController)root).LogicalChildren)
+            foreach (var child in Kids(root))
                 foreach (var found in Find(child, match))
                     yield return found;
         }

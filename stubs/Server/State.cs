@@ -24,6 +24,12 @@ namespace DALTAVO.Server
         public List<Job> Jobs { get; set; } = new List<Job>();
         public List<CallReason> CallReasons { get; set; } = new List<CallReason>();
         public List<Step> Steps { get; set; } = new List<Step>();
+        public List<Parcel> Parcels { get; set; } = new List<Parcel>();
+        public List<DeliveryJob> DeliveryJobs { get; set; } = new List<DeliveryJob>();
+        public List<Category> Categories { get; set; } = new List<Category>();
+        public List<AssetModel> AssetModels { get; set; } = new List<AssetModel>();
+        public List<StockItem> StockItems { get; set; } = new List<StockItem>();
+        public List<Asset> Assets { get; set; } = new List<Asset>();
 
         /// <summary>Access tokens issued and not logged out, with their user.</summary>
         public Dictionary<string, User> Tokens { get; } = new Dictionary<string, User>();

@@ -44,6 +44,7 @@ namespace DALTAVO.Server
             app.MapAccount(state);
             app.MapJobs(state);
             app.MapOrganization(state);
+            app.MapDelivery(state);
             app.MapFallback((HttpRequest request) => Error(404, $"No endpoint {request.Method} {request.Path}"));
             return app;
         }

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using DALTAVO.Server;
+using Xunit;
+
+namespace DALTAVO.Tests
+{
+    // D1–D4 receiving goods, H1 taking a job from the holder, I1 the stock-item selectors.
+    public class DeliveryTests
+    {
+        static string[] Tech(params string[] lines) =>
+            new[] { "type txtUser tech1", "type txtPass tech1234", "tap Login" }.Concat(lines).ToArray();
+
+        static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
+
+        [Fact]
+        public void AWaitingParcelIsPickedUpByScanAndAnUnknownAwbIsRefused()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap รับสินค้า", "tap focus.png", "TH9999", "tap focus.png", "TH0001"));
+                Assert.Contains("ไม่พบ AWBNumber TH9999", output);
+                Assert.Contains("รับสินค้าเรียบร้อย", output);
+                Assert.Equal("รับแล้ว", server.State.Parcels.Single(p => p.AWBNumber == "TH0001").DeliveryStatus);
+                Assert.Contains("1. TH0001 | รับแล้ว", LastScreen(output));
+            }
+        }
+    
+        [Fact]
+        public void AJobsItemsAreReceivedBySerialAndSimThenConfirmedAndReopenReadOnly()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "type searchBar JB2612-0101", "enter searchBar",
+                    "tap ยืนยันรับสินค้า", "type searchBar A920SN0002", "enter searchBar",
+                    "pick 2", "type simNo 4567", "enter simNo", "type simSerial 8966000000001", "tap บันทึก",
+                    "tap ยืนยันรับสินค้า", "ตกลง", "pick 1"));
+                Assert.Contains("[alert] แจ้งเตือน: คุณยังไม่ได้รับสินค้า [ยกเลิก]", output);
+                Assert.Contains("[alert] แจ้งเตือน: ยืนยันรับสินค้าสำเร็จ [ตกลง]", output);
+                var job = server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0101");
+                Assert.True(job.IsComplete);
+                Assert.All(job.Items, i => Assert.Equal(1, i.QtyReceived));
+                Assert.Equal("0891234567", job.Items.Single(i => i.ModelName == "AIS 3G").PhoneNo);
+                var reopened = LastScreen(output);
+                Assert.StartsWith("=== JB2612-0101 ===", reopened);
+                Assert.DoesNotContain("ยืนยันรับสินค้า", reopened);
+                Assert.DoesNotContain("+ เพิ่มรายการ", reopened);
+            }
+        }
+
+        [Fact]
+        public void GoodsReceivedTodayAreListedAndAJobOpensByItsNumber()
+        {
+            using (var server = new Backend(s => s.DeliveryJobs.Single(j => j.JobNo == "JB2612-0102").ReceivedDate = DateTime.Today))
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap สินค้าที่รับแล้ว", "type searchBar JB2612-0102", "enter searchBar"));
+                Assert.Contains("JB2612-0102", output);
+                Assert.StartsWith("=== DeliveryJobDetail ===", LastScreen(output));
+                Assert.Contains("1. Paper 57mm | 2 | 0 | PN: ROLL-57", LastScreen(output));
+            }
+        }
+
+        [Fact]
+        public void ATechnicianTakesAJobTheHolderHasAndIsRefusedOneItHasNot()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap ช่างเบิกเครื่อง", "type #1 JB2612-9999", "enter #1", "type #1 JB2612-0102", "enter #1"));
+                Assert.Contains("ไม่พบงาน JB2612-9999 ในรายการที่เบิกได้", output);
+                Assert.Contains("ยืนยันการเบิกเครื่องสำเร็จ", output);
+                Assert.Equal("tech1", server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0102").Holder);
+                Assert.Contains("(empty list)", LastScreen(output));
+            }
+        }
+
+        [Fact]
+        public void AnItemNotOnTheListIsChosenByCategoryModelAndPart()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "pick 1", "tap + เพิ่ม", "tap Confirm",
+                    "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap VX520", "tap แตะเพื่อเลือก Part", "pick 1",
+                    "type #1 VX520SN0001", "tap Confirm"));
+                Assert.Contains("[alert] ตรวจสอบข้อมูล: กรุณาตรวจสอบข้อมูลให้ครบถ้วนและบันทึกอีกครั้ง [Ok]", output);
+                var page = LastScreen(output);
+                Assert.StartsWith("=== JB2612-0101 ===", page);
+                Assert.Contains("3. VX520 | ", page);
+            }
+        }
+    }
+}
