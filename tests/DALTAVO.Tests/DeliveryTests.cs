@@ -93,5 +93,18 @@ namespace DALTAVO.Tests
                 Assert.Contains("3. VX520 | ", page);
             }
         }
+
+        [Fact]
+        public void AnUnknownTokenOnTheDeliveryPagesShowsTheAlertAndReturnsToLogin()
+        {
+            using (new Backend())
+            using (var phone = new Phone())
+            {
+                phone.StoredLogin("tech1", "สมชาย ช่างดี", "TECHNICIAN");
+                var output = phone.Run("tap รับสินค้า");
+                Assert.Contains("[alert] แจ้งเตือน:", output);
+                Assert.StartsWith("=== Login ===", LastScreen(output));
+            }
+        }
     }
 }
