@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALTAVO.CommonLibrary.Extensions;
-using DALTAVO.CommonLibrary.LocalDatabase;
-using DALTAVO.Helper.RequestJob;
 using DALTAVO.Model.CloseJob;
 using DALTAVO.Services;
-using DALTAVO.Services.JobService;
 using DALTAVO.View.CloseJob.Control;
 using DALTAVO.View.CloseJob.ProcessStep;
-using DALTAVO.View.ModalPages;
-using DALTAVO.View.ReceiveJob;
 using DALTAVO.ViewModel;
 using DALTAVO.ViewModels;
 using Xamarin.Forms;
@@ -18,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALTAVO.View.CloseJob
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloseJobIndex : ContentPage
     {
         /// <summary>

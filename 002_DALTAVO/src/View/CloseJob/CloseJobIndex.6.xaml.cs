@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALTAVO.View.CloseJob
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloseJobIndex : ContentPage
     {
         /// <summary>

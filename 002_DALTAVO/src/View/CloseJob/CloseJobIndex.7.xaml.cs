@@ -1,25 +1,17 @@
-using DALTAVO.Resx;
-using DALTAVO.Service;
 using DALTAVO.View.CloseJob.Control;
 using DALTAVO.View.CloseJob.ProcessStep;
-using DALTAVO.View.CloseJob.ProcessStep.Modal;
-using DALTAVO.Services.Common;
 using DALTAVO.Services.Media;
 using System;
 using System.Xml.Serialization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BRINEBEX.Services.Device;
 using Plugin.Share;
-using DALTAVO.Control;
-using DALTAVO.Enums;
 using System.Runtime.CompilerServices;
 using DALTAVO.ViewModel;
 using Acr.UserDialogs;
 
 namespace DALTAVO.View.CloseJob
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloseJobIndex : ContentPage
     {
         /// <summary>

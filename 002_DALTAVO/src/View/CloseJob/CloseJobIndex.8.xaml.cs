@@ -12,7 +12,6 @@ using DALTAVO.Services;
 using Acr.UserDialogs;
 using DALTAVO.CommonLibrary.Network;
 using DALTAVO.Services.Media;
-using static DALTAVO.Helper.UI.MessageDialog;
 using DALTAVO.View.CloseJob.ProcessStep;
 
 

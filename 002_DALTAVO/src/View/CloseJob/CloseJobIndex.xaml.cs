@@ -25,6 +25,9 @@ namespace DALTAVO.View.CloseJob
         /// rather than creating new ones.
         /// </summary>
         List<CloseJobMenuItemView> CloseJobControls;
+        CloseJobMenuItemView menuCustomerSignature, menuMerchantItem, menuUseItem, menuReturnItem, menuCaptureIdCard, menuCaptureInstallationSite, menuCaptureSlip, menuCaptureCheckList,
+            menuCaptureMerchantLabel, menuCaptureWorksheet, menuCaptureAlipay, menuCaptureWeChat, menuCapturePOS, menuCaptureEDC, menuCaptureBluetoothPairing, menuConfirmInfo,
+            menuConfirmInstallationSite, menuConfirmEmail, menuConfirmPaperWorksheet, menuRecordLocation, menuRecordSolution, writeOdometer, stepVoc;
         JobDetailViewModel _jobView;
         string _bank = null;
 
@@ -83,7 +86,7 @@ namespace DALTAVO.View.CloseJob
         {
             List<CloseJobMenuItemView> controls = new List<CloseJobMenuItemView>();
             #region CloseJobMenuItemView init
-            CloseJobMenuItemView menuCustomerSignature = new CloseJobMenuItemView
+            menuCustomerSignature = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("B041FF1B-9879-438E-9597-64C8151874AC"),
                 Text = "ลูกค้าลงลายมือชื่อ",
@@ -95,7 +98,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuMerchantItem = new CloseJobMenuItemView
+            menuMerchantItem = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D"),
                 Text = "บันทีกข้อมูลอุปกรณ์ที่ติดตั้งอยู่เดิม",
@@ -107,7 +110,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuUseItem = new CloseJobMenuItemView
+            menuUseItem = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89"),
                 Text = "บันทึกข้อมูลอุปกรณ์ที่ใช้",
@@ -120,7 +123,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuReturnItem = new CloseJobMenuItemView
+            menuReturnItem = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"),
                 Text = "บันทึกข้อมูลอุปกรณ์ที่นำกลับ",
@@ -132,7 +135,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureIdCard = new CloseJobMenuItemView
+            menuCaptureIdCard = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("5661F8A7-8E28-48F6-86F9-AD50FCDCC03E"),
                 Text = "ถ่ายภาพบัตรประชาชน",
@@ -145,7 +148,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureInstallationSite = new CloseJobMenuItemView
+            menuCaptureInstallationSite = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("0325939F-CFDE-46F1-BE64-34BFFEF1AE28"),
                 Text = "ถ่ายภาพจุดติดตั้ง",
@@ -159,7 +162,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView menuCaptureSlip = new CloseJobMenuItemView
+            menuCaptureSlip = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("8D47EB26-265F-4460-B910-3BB9811CCF9C"),
                 Text = "ถ่ายภาพสลิปผลการทดสอบ",
@@ -172,7 +175,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureCheckList = new CloseJobMenuItemView
+            menuCaptureCheckList = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("857411C8-9C73-44AC-AD36-3DEC9CE0C74C"),
                 Text = "แนบภาพแสกน Check list",
@@ -198,7 +201,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView menuCaptureMerchantLabel = new CloseJobMenuItemView
+            menuCaptureMerchantLabel = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("6098B4FE-235B-4851-9B27-FB5B32AF4C8E"),
                 Text = "ถ่ายภาพป้ายหน้าร้านค้า",
@@ -211,7 +214,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView menuCaptureWorksheet = new CloseJobMenuItemView
+            menuCaptureWorksheet = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("62A4211C-85EE-4123-88D3-5A168B894428"),
                 Text = "ถ่ายภาพ Worksheet ตัวจริง",
@@ -223,7 +226,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureAlipay = new CloseJobMenuItemView
+            menuCaptureAlipay = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("d64eea52-8bfb-4324-a182-92c9c5dd7e2b"),
                 Text = "ถ่ายภาพ EDC+Alipay+Slip",
@@ -235,7 +238,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureWeChat = new CloseJobMenuItemView
+            menuCaptureWeChat = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("f2c654fc-1aed-4788-baea-33518c514cb6"),
                 Text = "ถ่ายภาพ EDC+WeChat+Slip",
@@ -247,7 +250,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCapturePOS = new CloseJobMenuItemView
+            menuCapturePOS = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("d37641b5-ced8-4791-ae07-00384c41c644"),
                 Text = "ถ่ายภาพ POS + Sticker",
@@ -259,7 +262,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureEDC = new CloseJobMenuItemView
+            menuCaptureEDC = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("3eeaea8f-c5e9-43c2-b25e-3864ddbc8ca5"),
                 Text = "ถ่ายภาพ Poster",
@@ -271,7 +274,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuCaptureBluetoothPairing = new CloseJobMenuItemView
+            menuCaptureBluetoothPairing = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("bb7aaf71-ac7d-460f-b370-3dc23764e15a"),
                 Text = "ถ่ายภาพ EDC + สถานะ Bluetooth Pairing",
@@ -285,7 +288,7 @@ namespace DALTAVO.View.CloseJob
             };
 
 
-            CloseJobMenuItemView menuConfirmInfo = new CloseJobMenuItemView
+            menuConfirmInfo = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("F966D1F4-4A79-4965-95E5-2816C5A1B212"),
                 Text = "ทวนข้อมูล ให้ลูกค้าทราบ",
@@ -298,7 +301,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView menuConfirmInstallationSite = new CloseJobMenuItemView
+            menuConfirmInstallationSite = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("47D900CF-642C-4779-8373-654D89DC7E0D"),
                 Text = "ตรวจสอบที่อยู่ที่ติดตั้งปัจจุบัน",
@@ -310,7 +313,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuConfirmEmail = new CloseJobMenuItemView
+            menuConfirmEmail = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("57A598FF-109F-4968-A261-E8E53BB2AF8F"),
                 Text = "ตรวจสอบที่อยู่อีเมล์ที่ใช้รับ Worksheet",
@@ -325,7 +328,7 @@ namespace DALTAVO.View.CloseJob
             };
             // This item has no Text or Description of its own. It gets them only from the server
             // step in SetStep.
-            CloseJobMenuItemView menuConfirmPaperWorksheet = new CloseJobMenuItemView
+            menuConfirmPaperWorksheet = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("E6E2E2EF-ABA4-47FB-B699-50D65608E7AA")
             };
@@ -336,7 +339,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
             
-            CloseJobMenuItemView menuRecordLocation = new CloseJobMenuItemView
+            menuRecordLocation = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("22B46FF1-7C51-453E-989D-94335D169007"),
                 Text = "บันทึกข้อมูลตำแหน่งที่ตั้งของร้านค้า",
@@ -348,7 +351,7 @@ namespace DALTAVO.View.CloseJob
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
-            CloseJobMenuItemView menuRecordSolution = new CloseJobMenuItemView
+            menuRecordSolution = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("DCCC630D-5666-42F4-98D9-D1E69ABB6DE6"),
                 Text = "บันทึกผลการดำเนินงาน",
@@ -361,7 +364,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView writeOdometer = new CloseJobMenuItemView
+            writeOdometer = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("69123473-7942-41A6-8E18-D736FBCB8653"),
                 Text = "บันทึกเลขไมล์",
@@ -375,7 +378,7 @@ namespace DALTAVO.View.CloseJob
                 OnCheckout(s, e);
             };
 
-            CloseJobMenuItemView stepVoc = new CloseJobMenuItemView
+            stepVoc = new CloseJobMenuItemView
             {
                 CloseJobProcessStepId = Guid.Parse("a3a8640b-328a-40d0-a745-9d895d187ba0"),
                 Text = "แบบสำรวจความพึงพอใจในการให้บริการ",
