@@ -90,7 +90,7 @@ namespace DALTAVO.View.CloseJob
 								var res = await service.WriteCheckOut(App.Token, _jobView.OutboundRequestId);
 								// A 200 code only means the call went through. The Result flag in
 								// the body decides whether it is shown as success or error.
-								if (res.Code == 200)
+								if ((int)res.Code == 200)
 								{
 									if ((res.Data as MobileResultModel).Result)
 									{
@@ -537,7 +537,7 @@ namespace DALTAVO.View.CloseJob
 				});
 				// Success is decided by Code 200 alone. Data is cast with as, so a different
 				// payload type gives null.
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -566,7 +566,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -595,7 +595,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -624,7 +624,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -653,7 +653,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -682,7 +682,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -711,7 +711,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
@@ -740,7 +740,7 @@ namespace DALTAVO.View.CloseJob
 					FileName = Path.GetFileName(media.Path),
 					FileStream = media.GetStream()
 				});
-				if (res.Code == 200)
+				if ((int)res.Code == 200)
 				{
 					var result = res.Data as MobileResultModel;
 					indicator.SetMessage(result.Message);
