@@ -98,6 +98,8 @@ namespace DALTAVO.Server
         public string Node { get; set; }
         public string AssignedBy { get; set; }
         public bool Closed { get; set; }
+        public int? OdometerStart { get; set; }
+        public int? OdometerEnd { get; set; }
         public List<UploadedFile> Files { get; set; } = new List<UploadedFile>();
     }
 

@@ -45,6 +45,7 @@ namespace DALTAVO.Server
             app.MapJobs(state);
             app.MapOrganization(state);
             app.MapDelivery(state);
+            app.MapCloseJob(state);
             app.MapFallback((HttpRequest request) => Error(404, $"No endpoint {request.Method} {request.Path}"));
             return app;
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DALTAVO.Core;
-using DALTAVO.View.CloseJob.ProcessStep;
-using Xamarin.Forms;
 
 namespace DALTAVO.Helper.CloseJob
 {
@@ -27,22 +25,6 @@ namespace DALTAVO.Helper.CloseJob
             var detail = JobInstance.Instance.Detail;
             bool found = detail != null && detail.OutboundRequestId == outboundRequestId && detail.JobChecklist.Count > 0;
             return Task.FromResult(new _genericResult { IsSuccess = found, Message = found ? null : "ไม่พบผล CheckList" });
-        }
-    }
-
-    public class JobHelper
-    {
-        public static JobHelper Instance { get; } = new JobHelper();
-
-        /// <summary>
-        /// Opens the mileage readings of the job held by JobInstance, when it is this job.
-        /// </summary>
-        public void CheckAttendance(Guid outboundRequestId)
-        {
-            var detail = JobInstance.Instance.Detail;
-            if (detail == null || detail.OutboundRequestId != outboundRequestId)
-                return;
-            Application.Current.MainPage.Navigation.PushAsync(new OdometerPage(detail.OdometerStart, detail.OdometerEnd));
         }
     }
 }

@@ -22,11 +22,7 @@ namespace DALTAVO.View.CloseJob
         private async void recordMerchant_Location(object sender, System.EventArgs e)
         {
             var control = new RecordMerchantLocationControl(this._jobView.OutboundRequestId) { };
-            control.OnSave += (object xender, LocationEventArgs xe) =>
-            {
-                this.menuMerchantLocation.TaskStatus = xe.IsSuccess;
-                this.DisplayAlert("ปิดงาน", "บันทึกสถานที่ COD เรียบร้อยแล้ว", "OK");
-            };
+            control.OnSave += OnConfirmLocation;
             var saveMerchantLocationItem = new ToolbarItem
             {
                 Text = "บันทึก"
@@ -145,29 +141,9 @@ namespace DALTAVO.View.CloseJob
             {
                 Text = "บันทึก"
             };
-            saveWriteResolveItem.Clicked += async (s, e_) =>
-            {
-                // Saving reports whether an OTP is needed, and in that case the photo step starts
-                // instead of finishing here.
-                var needOtp = await operationMenu.SaveOperationTask();
-                if (needOtp)
-                {
-                    operationMenu.TakePhoto();
-                }
-            };
+            saveWriteResolveItem.Clicked += (s, e_) => operationMenu.Save();
             operationMenu.ToolbarItems.Add(saveWriteResolveItem);
-            operationMenu.OnSave += async (s, e_) =>
-            {
-                // Failure and signature flags are copied to the view model only on a successful
-                // save, so a failed save keeps the previous values.
-                if (e_.IsSuccess)
-                {
-                    (BindingContext as CloseJobIndexViewModel).IsFailure = e_.IsFailure;
-                    (BindingContext as CloseJobIndexViewModel).SignatureEnable = e_.SignatureEnable;
-                    await this.DoPopAsync();
-                }
-                this.menuRecordSolution.TaskStatus = e_.IsSuccess;
-            };
+            operationMenu.OnSave += OnPressWriteOperationResult;
             await Navigation.PushAsync(operationMenu);
         }
         private async void recordOdometer(object sender, System.EventArgs e)
@@ -178,16 +154,7 @@ namespace DALTAVO.View.CloseJob
             {
                 Navigation.PopAsync();
             };
-            control.OnSave += (s, e_) =>
-            {
-                // The readings are stored on the job view before the status update, so reopening
-                // the odometer page starts from the last values saved.
-                this._jobView.OdometerStart = e_.StartNumber;
-                this._jobView.OdometerEnd = e_.EndNumber;
-
-                this.menuOdometer.TaskStatus = e_.IsSuccess;
-                this.DoPopAsync();
-            };
+            control.OnSave += OnPressOdometer;
             var saveOdometerItem = new ToolbarItem
             {
                 Text = "บันทึก"
@@ -207,7 +174,7 @@ namespace DALTAVO.View.CloseJob
             {
                 // A selection of 0 marks the waybill step as not done; any other value marks it
                 // done.
-                this.menuShowWaybill.TaskStatus = e_ == 0 ? false : true;
+                this.stepVoc.TaskStatus = e_ == 0 ? false : true;
             };
             // Signing inside the VOC page sets the VOC step status to false.
             control.OnSign += (s, e_) =>
@@ -220,7 +187,7 @@ namespace DALTAVO.View.CloseJob
             };
             cancelItem.Clicked += (s, e_) =>
             {
-                control.Cancel();
+                control.IsCancel = true;
             };
             control.ToolbarItems.Add(cancelItem);
             await Navigation.PushAsync(control);
@@ -228,7 +195,7 @@ namespace DALTAVO.View.CloseJob
 
         private async void lookCustomerSignature(object sender, System.EventArgs e)
         {
-            var signaturePage = new CustomerSignature(this._jobView.OutboundRequestId) { Title = this.menuCustomerSignature.Text };
+            var signaturePage = new MerchantSignPage(this._jobView) { Title = this.menuCustomerSignature.Text };
             signaturePage.OnSave += async (s, s_e) =>
             {
                 // The signature is saved with null for the third argument; a null result means no

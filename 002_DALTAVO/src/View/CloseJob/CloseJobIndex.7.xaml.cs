@@ -69,16 +69,6 @@ namespace DALTAVO.View.CloseJob
             }
         }
 
-        private async void menuReturnItem_Clicked(object sender, EventArgs e)
-        {
-            // The return page is keyed by the job's outbound request id, and its title reuses the
-            // menu text so both read the same.
-            var page = new ItemsReturn(_jobView.OutboundRequestId) { Title = this.menuReturnItem.Text };
-            // Subscribing before the push means a save on the return page reaches
-            // ItemsReturn_OnSave here.
-            page.OnSave += ItemsReturn_OnSave;
-            await Navigation.PushAsync(page);
-        }
 
         private async void menuCapturePOS_OnClick(object sender, MediaFileArgs e)
         {

@@ -19,52 +19,7 @@ namespace DALTAVO.View.CloseJob
 {
     public partial class CloseJobIndex : ContentPage
     {
-        private async void OnCaptureIdCard(object sender, EventArgs e)
-        {
-            var captureIdCard = new CaptureIdCardControl();
-            // The step is marked done only when the control raises OnSave, which happens after the
-            // toolbar button calls Save; the page is then popped.
-            captureIdCard.OnSave += (async (s, mea) =>
-            {
-                this.menuCaptureIdCard.TaskStatus = true;
-                await DoPopAsync();
-            });
 
-            var btnSave = new ToolbarItem() { Text = "บันทึก" };
-            // Saving starts only from this toolbar button; the control holds no save button of its
-            // own.
-            btnSave.Clicked += (s, args) =>
-            {
-                captureIdCard.Save();
-            };
-
-            var newPage = new CloseJobMenuView { Title = this.menuCaptureIdCard.Text };
-            newPage.ToolbarItems.Add(btnSave);
-            newPage.Content = captureIdCard;
-            await Navigation.PushAsync(newPage);
-        }
-
-        private async void OnCaptureInstallationSite(object sender, EventArgs e)
-        {
-            var captureIdCard = new CaptureInstallationSiteControl();
-            // Marks the step done and pops the page once the control reports a completed save.
-            captureIdCard.OnSave += (async (s, mea) =>
-            {
-                this.menuConfirmInstallationSite.TaskStatus = true;
-                await DoPopAsync();
-            });
-
-            var btnSave = new ToolbarItem() { Text = "บันทึก" };
-            btnSave.Clicked += (s, args) =>
-            {
-                captureIdCard.Save();
-            };
-
-            var newPage = new CloseJobMenuView { Title = this.menuCaptureInstallationSite.Text };
-            newPage.ToolbarItems.Add(btnSave);
-            newPage.Content = captureIdCard;
-            await Navigation.PushAsync(newPage);
-        }
 
         private async void OnConfirmEmail(object sender, ComfirmationEventArgs e)
         {

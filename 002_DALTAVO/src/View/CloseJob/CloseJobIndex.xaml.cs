@@ -94,8 +94,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuCustomerSignature.OnClick += (s, e) =>
             {
-                var statusView = new ProcessStep.MerchantSignPage(_jobView);
-                Navigation.PushAsync(statusView);
+                lookCustomerSignature(s, e);
                 OnCheckout(s, e);
             };
             menuMerchantItem = new CloseJobMenuItemView
@@ -106,8 +105,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuMerchantItem.OnClick += (s, e) =>
             {
-                var statusView = new ProcessStep.ItemsOld(_jobView);
-                Navigation.PushAsync(statusView);
+                recordMerchant_Item(s, e);
                 OnCheckout(s, e);
             };
             menuUseItem = new CloseJobMenuItemView
@@ -119,8 +117,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuUseItem.OnClick += (s, e) =>
             {
-                var statusView = new ProcessStep.ItemsUse(_jobView.OutboundRequestId);
-                Navigation.PushAsync(statusView);
+                UseItem_Clicked(s);
                 OnCheckout(s, e);
             };
             menuReturnItem = new CloseJobMenuItemView
@@ -131,8 +128,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuReturnItem.OnClick += (s, e) =>
             {
-                var statusView = new ProcessStep.ItemsReturn(_jobView.OutboundRequestId);
-                Navigation.PushAsync(statusView);
+                ReturnItem_Clicked(s);
                 OnCheckout(s, e);
             };
             menuCaptureIdCard = new CloseJobMenuItemView
@@ -297,6 +293,7 @@ namespace DALTAVO.View.CloseJob
             menuConfirmInfo.OnClick += (s, e) =>
             {
                 var statusView = new ConfirmInfoControl(_jobView);
+                statusView.OnSave += menuConfirmInfo_OnClick;
                 Navigation.PushAsync(statusView);
                 OnCheckout(s, e);
             };
@@ -334,8 +331,9 @@ namespace DALTAVO.View.CloseJob
             };
             menuConfirmPaperWorksheet.OnClick += (s, e) =>
             {
-                var statusView = new ContentPage { Content = new ConfirmPaperWorksheet() };
-                Navigation.PushAsync(statusView);
+                var control = new ConfirmPaperWorksheet();
+                control.OnSave += OnConfirmWorksheetPaper;
+                Navigation.PushAsync(new ContentPage { Title = menuConfirmPaperWorksheet.Text, Content = control });
                 OnCheckout(s, e);
             };
             
@@ -347,8 +345,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuRecordLocation.OnClick += (s, e) =>
             {
-                var statusView = new ContentPage { Content = new RecordMerchantLocationControl(_jobView.OutboundRequestId) };
-                Navigation.PushAsync(statusView);
+                recordMerchant_Location(s, e);
                 OnCheckout(s, e);
             };
             menuRecordSolution = new CloseJobMenuItemView
@@ -359,8 +356,7 @@ namespace DALTAVO.View.CloseJob
             };
             menuRecordSolution.OnClick += (s, e) =>
             {
-                var statusView = new ProcessStep.WriteOperationResult(_jobView);
-                Navigation.PushAsync(statusView);
+                writeResolve_merchant(s, e);
                 OnCheckout(s, e);
             };
 
@@ -374,7 +370,7 @@ namespace DALTAVO.View.CloseJob
             // JobHelper.CheckAttendance and then raises OnCheckout.
             writeOdometer.OnClick += (s, e) =>
             {
-                JobHelper.Instance.CheckAttendance(_jobView.OutboundRequestId);
+                recordOdometer(s, e);
                 OnCheckout(s, e);
             };
 
@@ -386,8 +382,7 @@ namespace DALTAVO.View.CloseJob
             };
             stepVoc.OnClick += (s, e) =>
             {
-                var cs = new ProcessStep.ShowVOC(_jobView, _bank);
-                Navigation.PushAsync(cs);
+                showVOC(s, e);
                 OnCheckout(s, e);
             };
             #endregion
