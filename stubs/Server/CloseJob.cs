@@ -15,6 +15,27 @@ namespace DALTAVO.Server
 
         public static void MapCloseJob(this WebApplication app, State state)
         {
+            // Closing needs the check-out and every required step of the job's profile done.
+            app.MapPost("/api/closejob/CloseJob", (HttpRequest request, Guid outboundRequestId) =>
+            {
+                lock (state)
+                {
+                    var user = state.UserOf(request);
+                    var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId && j.Technician == user.UserName);
+                    if (job == null)
+                        return Results.Json(Mrm(false, "ไม่พบงานนี้ในรายการของคุณ"));
+                    if (!job.IsCheckOut)
+                        return Results.Json(Mrm(false, "กรุณาบันทึกเวลาเสร็จงานก่อน"));
+                    var missing = state.Steps.Where(s => job.Profile.Contains(s.CloseJobProcessStepId) && s.IsRequire == true && !job.ReadySteps.Contains(s.CloseJobProcessStepId));
+                    if (missing.Any())
+                        return Results.Json(Mrm(false, "ยังไม่ได้ทำ " + string.Join(", ", missing.Select(s => s.StepName))));
+                    job.Closed = true;
+                    job.JobStatus = "Closed";
+                    job.UrgencyStatus = "CLOSED";
+                    return Results.Json(Mrm(true, "ส่งข้อมูลเพื่อปิดงานสำเร็จ"));
+                }
+            });
+
             IResult Step(HttpRequest request, Guid id, Guid step, Func<Job, string> record, string done)
             {
                 lock (state)
