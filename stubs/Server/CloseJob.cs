@@ -10,6 +10,8 @@ namespace DALTAVO.Server
     {
         static readonly Guid OdometerStep = Guid.Parse("69123473-7942-41A6-8E18-D736FBCB8653");
         static readonly Guid LocationStep = Guid.Parse("22B46FF1-7C51-453E-989D-94335D169007");
+        static readonly Guid PaperWorksheetStep = Guid.Parse("E6E2E2EF-ABA4-47FB-B699-50D65608E7AA");
+        static readonly Guid ConfirmInfoStep = Guid.Parse("F966D1F4-4A79-4965-95E5-2816C5A1B212");
 
         static object Mrm(bool result, string message) => new { Result = result, Message = message };
 
@@ -60,6 +62,28 @@ namespace DALTAVO.Server
                     job.OdometerEnd = odometerEnd;
                     return null;
                 }, "บันทึกเลขไมล์สำเร็จ"));
+
+            app.MapPost("/api/closejob/WriteWorksheet", (HttpRequest request, Guid outboundRequestId) =>
+                Step(request, outboundRequestId, PaperWorksheetStep, job => null, "บันทึกการเขียน Worksheet สำเร็จ"));
+
+            app.MapGet("/api/closejob/RepeatJobInformationReason", () => state.RepeatReasons);
+
+            // No reason means the customer confirmed the information; a reason records the change asked for.
+            app.MapPost("/api/closejob/MerchantChangeInformation", (HttpRequest request, Guid outboundRequestId, string repeatJobInformationReasonId, string merchantChangeInformation) =>
+                Step(request, outboundRequestId, ConfirmInfoStep, job =>
+                {
+                    if (!string.IsNullOrEmpty(repeatJobInformationReasonId) && !state.RepeatReasons.Any(r => r.RepeatJobInformationReasonId.ToString() == repeatJobInformationReasonId))
+                        return "ไม่พบเหตุผลการเปลี่ยนแปลงข้อมูล";
+                    job.InformationChange = string.IsNullOrEmpty(repeatJobInformationReasonId) ? null : merchantChangeInformation ?? "";
+                    return null;
+                }, "บันทึกการยืนยันข้อมูลสำเร็จ"));
+
+            app.MapGet("/api/closejob/voc/link", (HttpRequest request, Guid outboundRequestId) =>
+            {
+                var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId);
+                return job == null ? StubServer.Error(404, "ไม่พบงาน")
+                    : Results.Json(new { VoiceOfCustomerId = job.OutboundRequestId, BankContactId = Guid.Empty, URLLink = $"https://som.example/voc/{job.JobNo}" });
+            });
 
             app.MapPost("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId, double ladtitute, double longtitude) =>
                 Step(request, outboundRequestId, LocationStep, job =>

@@ -41,6 +41,13 @@ namespace DALTAVO.Server
         public bool IsCapture { get; set; }
     }
 
+    public class RepeatReason
+    {
+        public Guid RepeatJobInformationReasonId { get; set; }
+        public int Ranking { get; set; }
+        public string ReasonName { get; set; }
+    }
+
     public class CallLog
     {
         public Guid CallLogId { get; set; } = Guid.NewGuid();
@@ -98,6 +105,7 @@ namespace DALTAVO.Server
         public string Node { get; set; }
         public string AssignedBy { get; set; }
         public bool Closed { get; set; }
+        public string InformationChange { get; set; }
         public int? OdometerStart { get; set; }
         public int? OdometerEnd { get; set; }
         public List<UploadedFile> Files { get; set; } = new List<UploadedFile>();

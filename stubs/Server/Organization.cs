@@ -107,7 +107,7 @@ namespace DALTAVO.Server
             app.MapGet("/api/closejob/get/Jobclose", (HttpRequest request) =>
                 state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && j.Closed).Select(j => Row(j, state)));
 
-            foreach (var path in new[] { "/api/closejob/TakePhoto/Worksheet", "/api/closejob/ReTakePhoto/Worksheet", "/api/closejob/ReTakePhoto/Slip" })
+            foreach (var path in new[] { "/api/closejob/TakePhoto/Worksheet", "/api/closejob/ReTakePhoto/Worksheet", "/api/closejob/ReTakePhoto/Slip", "/api/closejob/attachment" })
                 app.MapPost(path, async (HttpRequest request, Guid outboundRequestId, Guid? closeJobProcessStepId) =>
                 {
                     var file = request.HasFormContentType ? (await request.ReadFormAsync()).Files.GetFile("File") : null;
@@ -119,6 +119,8 @@ namespace DALTAVO.Server
                         if (job == null)
                             return Results.Json(Mrm(false, "ไม่พบงาน"));
                         job.Files.Add(new UploadedFile { StepId = closeJobProcessStepId ?? Guid.Empty, FileName = file.FileName, Length = file.Length });
+                        if (closeJobProcessStepId.HasValue && !job.ReadySteps.Contains(closeJobProcessStepId.Value))
+                            job.ReadySteps.Add(closeJobProcessStepId.Value);
                         return Results.Json(Mrm(true, "อัพโหลดรูปภาพสำเร็จ"));
                     }
                 }).DisableAntiforgery();

@@ -24,6 +24,7 @@ namespace DALTAVO.Server
         public List<Job> Jobs { get; set; } = new List<Job>();
         public List<CallReason> CallReasons { get; set; } = new List<CallReason>();
         public List<Step> Steps { get; set; } = new List<Step>();
+        public List<RepeatReason> RepeatReasons { get; set; } = new List<RepeatReason>();
         public List<Parcel> Parcels { get; set; } = new List<Parcel>();
         public List<DeliveryJob> DeliveryJobs { get; set; } = new List<DeliveryJob>();
         public List<Category> Categories { get; set; } = new List<Category>();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // C5 odometer, C12 check-out and C13 submit on the close-job screen.
+    // The close-job screen: C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -26,6 +26,32 @@ namespace DALTAVO.Tests
                 Assert.Contains("บันทึกเลขไมล์สำเร็จ", output);
                 Assert.Equal(1050, job.OdometerEnd);
                 Assert.Contains(Guid.Parse("69123473-7942-41A6-8E18-D736FBCB8653"), job.ReadySteps);
+            }
+        }
+
+        [Fact]
+        public void LocationPhotoWorksheetSurveyAndInformationStepsAreRecorded()
+        {
+            var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "daltavo-site.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+            using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+                System.IO.File.WriteAllBytes(photo, data.ToArray());
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "gps 13.75 100.55", "tap ตำแหน่งที่ตั้ง", "tap บันทึก", "tap OK",
+                    "tap ถ่ายภาพจุดติดตั้ง", "tap บันทึก", "tap OK", "tap Browse", photo, "tap บันทึก",
+                    "tap เขียน Worksheet", "tap เขียนและให้", "tap OK",
+                    "tap แบบสำรวจ", "tap ต้องการ", "back",
+                    "tap ทวนข้อมูล", "tap ข้อมูลถูกต้อง", "Ok" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Equal(13.75, job.MerchantLatitude);
+                Assert.Contains("ไม่สามารถบันทึกรูปภาพได้", output);
+                Assert.Equal(Guid.Parse("0325939F-CFDE-46F1-BE64-34BFFEF1AE28"), Assert.Single(job.Files).StepId);
+                Assert.Contains("กรุณาแสกนคิวอาร์โค้ดด้านล่างนี้", output);
+                Assert.Null(job.InformationChange);
+                Assert.Subset(job.ReadySteps.ToHashSet(), new[] { "22B46FF1-7C51-453E-989D-94335D169007", "0325939F-CFDE-46F1-BE64-34BFFEF1AE28",
+                    "E6E2E2EF-ABA4-47FB-B699-50D65608E7AA", "F966D1F4-4A79-4965-95E5-2816C5A1B212" }.Select(Guid.Parse).ToHashSet());
             }
         }
 

@@ -545,7 +545,20 @@ namespace DALTAVO.View.CloseJob
                             // OnCheckout. It only opens the upload page for this step.
                             upload.OnClick += (s, e) =>
                             {
-                                var upView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, item.IsRequire == true, item.CloseJobProcessStepId);
+                                var upView = new Views.Attachments.UploadAttachment(_jobView.OutboundRequestId, item.IsRequire == true, item.CloseJobProcessStepId)
+                                {
+                                    Title = item.StepName,
+                                    CanCapture = item.IsCapture,
+                                    CanBrowse = item.IsBrowse,
+                                    Description = string.Concat("TID : ", this._jobView.TerminalId, ", MID : ", this._jobView.MerchantId)
+                                };
+                                // Marks the card done only after the upload page reports a save, then pops
+                                // that page.
+                                upView.OnSaved += async delegate (object sender, EventArgs args)
+                                {
+                                    upload.TaskStatus = true;
+                                    await this.DoPopAsync();
+                                };
                                 Navigation.PushAsync(upView);
                             };
                             container.Children.Add(upload);
