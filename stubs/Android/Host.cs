@@ -43,7 +43,7 @@ namespace Android.Host
         public override SynchronizationContext CreateCopy() => this;
 
         /// <summary>
-        /// Runs posted work until none is left: the loop is idle once nothing has been posted for two
+        /// Runs posted work until none is left: the loop is idle once nothing has been posted for three
         /// short waits in a row with no HTTP request of the app's in flight, or after
         /// <paramref name="longWait"/> with nothing posted.
         /// </summary>
@@ -64,7 +64,7 @@ namespace Android.Host
                 }
                 waited += shortWait;
                 quiet = HttpRequests.InFlight == 0 ? quiet + 1 : 0;
-                if (quiet >= 2 || waited >= patience)
+                if (quiet >= 3 || waited >= patience)
                     return;
             }
         }
