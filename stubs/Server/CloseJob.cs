@@ -15,6 +15,22 @@ namespace DALTAVO.Server
 
         static object Mrm(bool result, string message) => new { Result = result, Message = message };
 
+        static readonly Guid UseStep = Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89");
+        static readonly Guid OldStep = Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D");
+        static readonly Guid ReturnStep = Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084");
+
+        static object Row(ReceivedItem i) => new
+        {
+            i.ModelName, i.PartNo, i.SerialNo, i.PhoneNo, i.Qty, i.QtyReceived, IsReceived = i.QtyReceived > 0, i.StockItemId,
+            i.StockItemCategoryId, i.IsSerial, i.FTP3MelvonorId, i.JobReceiveId,
+        };
+
+        static ReceivedItem FromStock(State state, StockItem s, string serial, string phone, int qty) => new ReceivedItem
+        {
+            StockItemId = s.StockItemId, StockItemCategoryId = s.StockItemCategoryId, PartNo = s.PartNo, IsSerial = s.IsSerial,
+            ModelName = state.AssetModels.First(m => m.AssetModelId == s.AssetModelId).Name, SerialNo = serial, PhoneNo = phone, Qty = qty,
+        };
+
         public static void MapCloseJob(this WebApplication app, State state)
         {
             // Closing needs the check-out and every required step of the job's profile done.
@@ -62,6 +78,58 @@ namespace DALTAVO.Server
                     job.OdometerEnd = odometerEnd;
                     return null;
                 }, "บันทึกเลขไมล์สำเร็จ"));
+
+            Job Own(HttpRequest request, Guid id) =>
+                state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && j.Technician == state.UserOf(request).UserName);
+
+            // Equipment used: what was delivered for the job, until the technician records what was used.
+            app.MapGet("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequestId) =>
+            {
+                var job = Own(request, outboundRequestId);
+                if (job == null)
+                    return StubServer.Error(404, "ไม่พบงาน");
+                var delivered = state.DeliveryJobs.FirstOrDefault(d => d.JobNo == job.JobNo)?.Items
+                    .Select(i => FromStock(state, state.StockItems.First(s => s.StockItemId == i.StockItemId), i.SerialNo, i.PhoneNo, i.QtyReceived)) ?? Enumerable.Empty<ReceivedItem>();
+                return Results.Json((job.UsedItems ?? delivered.ToList()).Select(Row));
+            });
+            app.MapGet("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequestId) =>
+                Own(request, outboundRequestId) is Job job ? Results.Json(job.OldItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
+            app.MapGet("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest) =>
+                Own(request, outboundRequest) is Job job ? Results.Json(job.ReturnItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
+
+            app.MapPost("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
+                Step(request, outboundRequest, UseStep, job => { job.UsedItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่ใช้สำเร็จ"));
+            app.MapPost("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
+                Step(request, outboundRequest, OldStep, job => { job.OldItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่มีอยู่เดิมสำเร็จ"));
+            app.MapPost("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
+                Step(request, outboundRequest, ReturnStep, job => { job.ReturnItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่นำกลับสำเร็จ"));
+            app.MapPost("/api/closejob/Reset/ReturnItem", (HttpRequest request, Guid outboundRequestId) =>
+                Step(request, outboundRequestId, ReturnStep, job => { job.ReturnItems.Clear(); job.ReadySteps.Remove(ReturnStep); return null; }, "ล้างรายการอุปกรณ์ที่นำกลับแล้ว"));
+
+            // The equipment registered at the merchant (assets whose owner is its MID) becomes the job's old items.
+            app.MapGet("/api/closejob/equipment/retrieve", (HttpRequest request, Guid outboundRequestId) =>
+            {
+                lock (state)
+                {
+                    var job = Own(request, outboundRequestId);
+                    if (job == null)
+                        return Results.Json(new { Result = false, Message = "ไม่พบงาน", Source = (string)null });
+                    var assets = state.Assets.Where(a => a.Owner == job.MerchantId).ToList();
+                    job.OldItems = assets.Select(a => FromStock(state, state.StockItems.First(s => s.StockItemId == a.StockItemId), a.SerialNo, a.SimNo, 1)).ToList();
+                    return Results.Json(new { Result = assets.Count > 0, Message = assets.Count > 0 ? "ดึงข้อมูลอุปกรณ์เดิมสำเร็จ" : "ไม่พบอุปกรณ์ที่ร้านค้านี้", Source = (string)null });
+                }
+            });
+
+            // A serial is valid for a job when the stock knows it and it is held by the technician's node or by this merchant.
+            app.MapGet("/api/closejob/ValidSerial", (HttpRequest request, Guid outboundRequestId, string type, string sn, string phone) =>
+            {
+                var user = state.UserOf(request);
+                var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId);
+                var asset = state.Assets.FirstOrDefault(a => (!string.IsNullOrEmpty(sn) && a.SerialNo == sn) || (!string.IsNullOrEmpty(phone) && a.SimNo == phone));
+                string error = asset == null ? $"ไม่พบหมายเลข {sn}{phone} ในระบบ"
+                    : asset.Owner != user.OrganizationName && asset.Owner != job?.MerchantId && asset.Owner != user.UserName ? $"หมายเลข {sn}{phone} ไม่ได้อยู่กับคุณหรือร้านค้านี้" : null;
+                return Results.Json(new { SN = sn, HOLDERTYPE = asset == null ? null : asset.Owner == job?.MerchantId ? "MERCHANT" : "NODE", OWNERID = asset?.Owner, ERROR = error });
+            });
 
             app.MapPost("/api/closejob/WriteWorksheet", (HttpRequest request, Guid outboundRequestId) =>
                 Step(request, outboundRequestId, PaperWorksheetStep, job => null, "บันทึกการเขียน Worksheet สำเร็จ"));

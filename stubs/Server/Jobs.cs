@@ -106,6 +106,9 @@ namespace DALTAVO.Server
         public string AssignedBy { get; set; }
         public bool Closed { get; set; }
         public string InformationChange { get; set; }
+        public List<ReceivedItem> UsedItems { get; set; }
+        public List<ReceivedItem> OldItems { get; set; } = new List<ReceivedItem>();
+        public List<ReceivedItem> ReturnItems { get; set; } = new List<ReceivedItem>();
         public int? OdometerStart { get; set; }
         public int? OdometerEnd { get; set; }
         public List<UploadedFile> Files { get; set; } = new List<UploadedFile>();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: C2 equipment at the merchant, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -52,6 +52,19 @@ namespace DALTAVO.Tests
                 Assert.Null(job.InformationChange);
                 Assert.Subset(job.ReadySteps.ToHashSet(), new[] { "22B46FF1-7C51-453E-989D-94335D169007", "0325939F-CFDE-46F1-BE64-34BFFEF1AE28",
                     "E6E2E2EF-ABA4-47FB-B699-50D65608E7AA", "F966D1F4-4A79-4965-95E5-2816C5A1B212" }.Select(Guid.Parse).ToHashSet());
+            }
+        }
+
+        [Fact]
+        public void TheEquipmentAtTheMerchantIsRetrievedAndRecorded()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ติดตั้งอยู่เดิม", "tap ดึงอุปกรณ์เดิม", "tap OK", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Equal("OLDVX0002", Assert.Single(job.OldItems).SerialNo);
+                Assert.Contains(Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D"), job.ReadySteps);
             }
         }
 

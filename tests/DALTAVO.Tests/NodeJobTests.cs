@@ -98,7 +98,7 @@ namespace DALTAVO.Tests
             {
                 var output = phone.Run(As("dev1", "dev1234", "tap ค้นหา", "type searchBar JB2612-0002", "enter searchBar", "pick 1", "ปิดงาน"));
                 Assert.StartsWith("=== JB2612-0002", LastScreen(output));
-                Assert.Contains("[1. บันทึกผลการดำเนินงาน] (tile)", LastScreen(output));
+                Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", LastScreen(output));
                 App.IsSysAdmin = false;
             }
         }

@@ -157,8 +157,8 @@ namespace DALTAVO.Tests
             {
                 var screen = LastScreen(phone.Run(Then("pick 2", "3")));
                 Assert.StartsWith("=== JB2612-0002-ร้านข้าวมันไก่ประตูน้ำ ===", screen);
-                Assert.Contains("[1. บันทึกผลการดำเนินงาน] (tile)", screen);
-                Assert.Contains("[8. ลูกค้าลงลายมือชื่อ] (tile)", screen);
+                Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", screen);
+                Assert.Contains("[11. ลูกค้าลงลายมือชื่อ] (tile)", screen);
             }
         }
     }
