@@ -89,7 +89,7 @@ namespace DALTAVO.Server
                 if (job == null)
                     return StubServer.Error(404, "ไม่พบงาน");
                 var delivered = state.DeliveryJobs.FirstOrDefault(d => d.JobNo == job.JobNo)?.Items
-                    .Select(i => FromStock(state, state.StockItems.First(s => s.StockItemId == i.StockItemId), i.SerialNo, i.PhoneNo, i.QtyReceived)) ?? Enumerable.Empty<ReceivedItem>();
+                    .Select(i => FromStock(state, state.StockItems.First(s => s.StockItemId == i.StockItemId), i.SerialNo, i.PhoneNo, i.QtyReceived > 0 ? i.QtyReceived : i.Qty)) ?? Enumerable.Empty<ReceivedItem>();
                 return Results.Json((job.UsedItems ?? delivered.ToList()).Select(Row));
             });
             app.MapGet("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequestId) =>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C2 equipment at the merchant, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -65,6 +65,21 @@ namespace DALTAVO.Tests
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
                 Assert.Equal("OLDVX0002", Assert.Single(job.OldItems).SerialNo);
                 Assert.Contains(Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D"), job.ReadySteps);
+            }
+        }
+
+        [Fact]
+        public void EquipmentUsedIsAddedOnlyWithASerialTheTechnicianHolds()
+        {
+            using (var server = new Backend(st => { var j = st.Jobs[0]; j.IsCall = true; j.IsCallComplete = true; j.IsCheckIn = true; }))
+            using (var phone = new Phone())
+            {
+                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 1", "3", "tap อุปกรณ์ที่ใช้", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 NOPE123", "tap Confirm", "tap OK", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 A920SN0002", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK");
+                Assert.Contains("ไม่พบหมายเลข NOPE123 ในระบบ", output);
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0001");
+                Assert.Contains(job.UsedItems, i => i.SerialNo == "A920SN0002");
+                Assert.DoesNotContain(job.UsedItems, i => i.SerialNo == "NOPE123");
+                Assert.Contains(Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89"), job.ReadySteps);
             }
         }
 
