@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -80,6 +80,20 @@ namespace DALTAVO.Tests
                 Assert.Contains(job.UsedItems, i => i.SerialNo == "A920SN0002");
                 Assert.DoesNotContain(job.UsedItems, i => i.SerialNo == "NOPE123");
                 Assert.Contains(Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89"), job.ReadySteps);
+            }
+        }
+
+        [Fact]
+        public void EquipmentTakenBackIsRecorded()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap อุปกรณ์ที่นำกลับ", "tap + เพิ่ม", "tap แตะเพื่อเลือกประเภท", "tap EDC",
+                    "tap แตะเพื่อเลือก Model", "tap VX520", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 OLDVX0002", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Equal("OLDVX0002", Assert.Single(job.ReturnItems).SerialNo);
+                Assert.Contains(Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"), job.ReadySteps);
             }
         }
 
