@@ -25,8 +25,6 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
             if (AndroidHost.MainLoop.Thread == null)
@@ -36,7 +34,6 @@ namespace Xamarin.Forms
             Device.Info = new Platform.Android.ConsoleDeviceInfo();
             Ticker.SetDefault(new Platform.Android.ConsoleTicker());
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.ConsoleSystemResources>();
-            IsInitialized = true;
         }
     }
 }

@@ -345,9 +345,6 @@ namespace DALTAVO.Device
         /// <summary>An input matches by its x:Name, its AutomationId or its placeholder.</summary>
         static bool Matches(Element input, string key)
         {
-            var owner = input.Parent;
-            while (owner != null && !(owner is Page))
-                owner = owner.Parent;
             var names = new Dictionary<Element, string>();
             for (var e = input.Parent; e != null; e = e.Parent)
                 if (e is ContentView || e is Page)

@@ -13,8 +13,6 @@ namespace DALTAVO.Server
         static readonly Guid PaperWorksheetStep = Guid.Parse("E6E2E2EF-ABA4-47FB-B699-50D65608E7AA");
         static readonly Guid ConfirmInfoStep = Guid.Parse("F966D1F4-4A79-4965-95E5-2816C5A1B212");
 
-        static object Mrm(bool result, string message) => new { Result = result, Message = message };
-
         static readonly Guid UseStep = Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89");
         static readonly Guid OldStep = Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D");
         static readonly Guid ReturnStep = Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084");
@@ -41,16 +39,16 @@ namespace DALTAVO.Server
                     var user = state.UserOf(request);
                     var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId && j.Technician == user.UserName);
                     if (job == null)
-                        return Results.Json(Mrm(false, "ไม่พบงานนี้ในรายการของคุณ"));
+                        return Results.Json(StubServer.Mrm(false, "ไม่พบงานนี้ในรายการของคุณ"));
                     if (!job.IsCheckOut)
-                        return Results.Json(Mrm(false, "กรุณาบันทึกเวลาเสร็จงานก่อน"));
+                        return Results.Json(StubServer.Mrm(false, "กรุณาบันทึกเวลาเสร็จงานก่อน"));
                     var missing = state.Steps.Where(s => job.Profile.Contains(s.CloseJobProcessStepId) && s.IsRequire == true && !job.ReadySteps.Contains(s.CloseJobProcessStepId));
                     if (missing.Any())
-                        return Results.Json(Mrm(false, "ยังไม่ได้ทำ " + string.Join(", ", missing.Select(s => s.StepName))));
+                        return Results.Json(StubServer.Mrm(false, "ยังไม่ได้ทำ " + string.Join(", ", missing.Select(s => s.StepName))));
                     job.Closed = true;
                     job.JobStatus = "Closed";
                     job.UrgencyStatus = "CLOSED";
-                    return Results.Json(Mrm(true, "ส่งข้อมูลเพื่อปิดงานสำเร็จ"));
+                    return Results.Json(StubServer.Mrm(true, "ส่งข้อมูลเพื่อปิดงานสำเร็จ"));
                 }
             });
 
@@ -62,10 +60,10 @@ namespace DALTAVO.Server
                     var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && j.Technician == user.UserName);
                     var refused = job == null ? "ไม่พบงานนี้ในรายการของคุณ" : !job.IsCheckIn ? "กรุณาบันทึกเวลาเริ่มงานก่อน" : record(job);
                     if (refused != null)
-                        return Results.Json(Mrm(false, refused));
+                        return Results.Json(StubServer.Mrm(false, refused));
                     if (!job.ReadySteps.Contains(step))
                         job.ReadySteps.Add(step);
-                    return Results.Json(Mrm(true, done));
+                    return Results.Json(StubServer.Mrm(true, done));
                 }
             }
 

@@ -88,8 +88,6 @@ namespace DALTAVO.Server
 
     public static class Delivery
     {
-        static object Sir(bool result, string message) => new { Result = result, Message = message };
-
         public static void MapDelivery(this WebApplication app, State state)
         {
             string Node(HttpRequest request) => state.UserOf(request).OrganizationName;
@@ -141,11 +139,11 @@ namespace DALTAVO.Server
                 {
                     var job = state.DeliveryJobs.FirstOrDefault(j => items.Any(i => i.JobReceiveId == j.JobReceiveId));
                     if (job == null)
-                        return Results.Json(Sir(false, "ไม่พบงานที่รับสินค้า"));
+                        return Results.Json(StubServer.Mrm(false, "ไม่พบงานที่รับสินค้า"));
                     if (job.IsComplete)
-                        return Results.Json(Sir(false, "งานนี้ยืนยันรับสินค้าแล้ว"));
+                        return Results.Json(StubServer.Mrm(false, "งานนี้ยืนยันรับสินค้าแล้ว"));
                     if (!items.Any(i => i.QtyReceived > 0))
-                        return Results.Json(Sir(false, "กรุณาระบุจำนวนที่รับ"));
+                        return Results.Json(StubServer.Mrm(false, "กรุณาระบุจำนวนที่รับ"));
                     foreach (var i in items)
                     {
                         var item = job.Items.FirstOrDefault(x => x.FTP3MelvonorId == i.FTP3MelvonorId);
@@ -160,7 +158,7 @@ namespace DALTAVO.Server
                     job.ReceivedDate = DateTime.Today;
                     job.ReceivedBy = state.UserOf(request).UserName;
                     job.Holder = Node(request);
-                    return Results.Json(Sir(true, "ยืนยันรับสินค้าสำเร็จ"));
+                    return Results.Json(StubServer.Mrm(true, "ยืนยันรับสินค้าสำเร็จ"));
                 }
             });
 
@@ -182,9 +180,9 @@ namespace DALTAVO.Server
                 {
                     var job = state.DeliveryJobs.FirstOrDefault(j => j.JobNo == jobNo?.Trim() && j.IsComplete && j.Holder == Node(request));
                     if (job == null)
-                        return Results.Json(Sir(false, $"ไม่พบงาน {jobNo} ในรายการที่เบิกได้"));
+                        return Results.Json(StubServer.Mrm(false, $"ไม่พบงาน {jobNo} ในรายการที่เบิกได้"));
                     job.Holder = state.UserOf(request).UserName;
-                    return Results.Json(Sir(true, "ยืนยันการเบิกเครื่องสำเร็จ"));
+                    return Results.Json(StubServer.Mrm(true, "ยืนยันการเบิกเครื่องสำเร็จ"));
                 }
             });
 

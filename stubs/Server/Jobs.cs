@@ -116,8 +116,6 @@ namespace DALTAVO.Server
 
     public static class Jobs
     {
-        static object Mrm(bool result, string message) => new { Result = result, Message = message };
-
         static object Card(Job j) => new
         {
             j.OutboundRequestId, j.Bank, j.ProjectName, j.JobNo, j.JobType, j.TypeOfServiceFee, j.TID, j.MerchantId, j.MerchantName,
@@ -159,9 +157,9 @@ namespace DALTAVO.Server
                     var job = Mine(request, id);
                     var refused = job == null ? "ไม่พบงานนี้ในรายการของคุณ" : refusal(job);
                     if (refused != null)
-                        return Results.Json(Mrm(false, refused));
+                        return Results.Json(StubServer.Mrm(false, refused));
                     change(job);
-                    return Results.Json(Mrm(true, done));
+                    return Results.Json(StubServer.Mrm(true, done));
                 }
             }
 

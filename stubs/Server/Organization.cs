@@ -19,8 +19,6 @@ namespace DALTAVO.Server
 
     public static class Organization
     {
-        static object Mrm(bool result, string message) => new { Result = result, Message = message };
-
         static object Row(Job j, State state) => new
         {
             j.OutboundRequestId, j.ProjectName, j.JobNo, j.JobType, j.Bank, j.AppointmentDate, j.JobDetail, j.MerchantName, j.TID,
@@ -41,9 +39,9 @@ namespace DALTAVO.Server
                     var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id);
                     var refused = job == null ? "ไม่พบงาน" : refusal(user, job);
                     if (refused != null)
-                        return Results.Json(Mrm(false, refused));
+                        return Results.Json(StubServer.Mrm(false, refused));
                     change(user, job);
-                    return Results.Json(Mrm(true, done));
+                    return Results.Json(StubServer.Mrm(true, done));
                 }
             }
 
@@ -112,16 +110,16 @@ namespace DALTAVO.Server
                 {
                     var file = request.HasFormContentType ? (await request.ReadFormAsync()).Files.GetFile("File") : null;
                     if (file == null || file.Length == 0)
-                        return Results.Json(Mrm(false, "ไม่พบไฟล์รูปภาพ"));
+                        return Results.Json(StubServer.Mrm(false, "ไม่พบไฟล์รูปภาพ"));
                     lock (state)
                     {
                         var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId);
                         if (job == null)
-                            return Results.Json(Mrm(false, "ไม่พบงาน"));
+                            return Results.Json(StubServer.Mrm(false, "ไม่พบงาน"));
                         job.Files.Add(new UploadedFile { StepId = closeJobProcessStepId ?? Guid.Empty, FileName = file.FileName, Length = file.Length });
                         if (closeJobProcessStepId.HasValue && !job.ReadySteps.Contains(closeJobProcessStepId.Value))
                             job.ReadySteps.Add(closeJobProcessStepId.Value);
-                        return Results.Json(Mrm(true, "อัพโหลดรูปภาพสำเร็จ"));
+                        return Results.Json(StubServer.Mrm(true, "อัพโหลดรูปภาพสำเร็จ"));
                     }
                 }).DisableAntiforgery();
         }

@@ -72,6 +72,9 @@ namespace DALTAVO.Server
         public static IResult Error(int status, string message) =>
             Results.Json(new { Message = message, ExceptionMessage = (string)null }, statusCode: status);
 
+        /// <summary>The {Result, Message} answer of the mobile endpoints.</summary>
+        public static object Mrm(bool result, string message) => new { Result = result, Message = message };
+
         public static IResult Unauthorized() => Error(401, "Authorization has been denied for this request.");
     }
 }

@@ -10,8 +10,6 @@ namespace DALTAVO.Tests
     // A2 version check, A3 push token, A4 log in, A5 log out, A6 About, L1 landing tiles, L2 master menu.
     public class AccountTests
     {
-        static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
-
         [Fact]
         public void LogInRefusesEmptyFieldsAndAWrongPasswordThenOpensTheLandingPage()
         {
@@ -22,7 +20,7 @@ namespace DALTAVO.Tests
 
                 Assert.Contains("[alert] Login Fail: Please input user name or password. [OK]", output);
                 Assert.Contains("[alert] Login Fail: The user name or password is incorrect. [OK]", output);
-                var landing = LastScreen(output);
+                var landing = Phone.LastScreen(output);
                 Assert.Contains("สมชาย ช่างดี", landing);
                 Assert.Contains("เวอร์ชั่น 1.0", landing);
                 Assert.Contains(server.State.Tokens.Keys.Single(), File.ReadAllText(Path.Combine(AndroidHost.PersonalFolder, "accounts.json")));
@@ -108,7 +106,7 @@ namespace DALTAVO.Tests
                 Assert.Contains("1. คืนของ\n2. แพ็คของคืน\n3. อุปกรณ์ของฉัน\n4. เกื่ยวกับ\n5. Logout", output.Replace("\r", ""));
                 Assert.Contains("Version 1.0 ©", output);
                 Assert.Contains("Application Code 1", output);
-                Assert.StartsWith("=== Login ===", LastScreen(output));
+                Assert.StartsWith("=== Login ===", Phone.LastScreen(output));
                 Assert.Empty(server.State.Tokens);
                 Assert.DoesNotContain("tech1", File.ReadAllText(Path.Combine(AndroidHost.PersonalFolder, "accounts.json")));
             }
@@ -123,7 +121,7 @@ namespace DALTAVO.Tests
                 phone.StoredLogin("tech1", "สมชาย ช่างดี", "TECHNICIAN");
                 var output = phone.Run("tap งานที่ได้รับมอบหมาย", "tap OK");
                 Assert.Contains("การเข้าถึงไม่ได้รับอนุญาต", output);
-                Assert.StartsWith("=== Login ===", LastScreen(output));
+                Assert.StartsWith("=== Login ===", Phone.LastScreen(output));
             }
         }
     }

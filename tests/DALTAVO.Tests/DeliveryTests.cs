@@ -12,8 +12,6 @@ namespace DALTAVO.Tests
         static string[] Tech(params string[] lines) =>
             new[] { "type txtUser tech1", "type txtPass tech1234", "tap Login" }.Concat(lines).ToArray();
 
-        static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
-
         [Fact]
         public void AWaitingParcelIsPickedUpByScanAndAnUnknownAwbIsRefused()
         {
@@ -24,7 +22,7 @@ namespace DALTAVO.Tests
                 Assert.Contains("ไม่พบ AWBNumber TH9999", output);
                 Assert.Contains("รับสินค้าเรียบร้อย", output);
                 Assert.Equal("รับแล้ว", server.State.Parcels.Single(p => p.AWBNumber == "TH0001").DeliveryStatus);
-                Assert.Contains("1. TH0001 | รับแล้ว", LastScreen(output));
+                Assert.Contains("1. TH0001 | รับแล้ว", Phone.LastScreen(output));
             }
         }
     
@@ -44,7 +42,7 @@ namespace DALTAVO.Tests
                 Assert.True(job.IsComplete);
                 Assert.All(job.Items, i => Assert.Equal(1, i.QtyReceived));
                 Assert.Equal("0891234567", job.Items.Single(i => i.ModelName == "AIS 3G").PhoneNo);
-                var reopened = LastScreen(output);
+                var reopened = Phone.LastScreen(output);
                 Assert.StartsWith("=== JB2612-0101 ===", reopened);
                 Assert.DoesNotContain("ยืนยันรับสินค้า", reopened);
                 Assert.DoesNotContain("+ เพิ่มรายการ", reopened);
@@ -59,8 +57,8 @@ namespace DALTAVO.Tests
             {
                 var output = phone.Run(Tech("tap สินค้าที่รับแล้ว", "type searchBar JB2612-0102", "enter searchBar"));
                 Assert.Contains("JB2612-0102", output);
-                Assert.StartsWith("=== DeliveryJobDetail ===", LastScreen(output));
-                Assert.Contains("1. Paper 57mm | 2 | 0 | PN: ROLL-57", LastScreen(output));
+                Assert.StartsWith("=== DeliveryJobDetail ===", Phone.LastScreen(output));
+                Assert.Contains("1. Paper 57mm | 2 | 0 | PN: ROLL-57", Phone.LastScreen(output));
             }
         }
 
@@ -74,7 +72,7 @@ namespace DALTAVO.Tests
                 Assert.Contains("ไม่พบงาน JB2612-9999 ในรายการที่เบิกได้", output);
                 Assert.Contains("ยืนยันการเบิกเครื่องสำเร็จ", output);
                 Assert.Equal("tech1", server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0102").Holder);
-                Assert.Contains("(empty list)", LastScreen(output));
+                Assert.Contains("(empty list)", Phone.LastScreen(output));
             }
         }
 
@@ -88,7 +86,7 @@ namespace DALTAVO.Tests
                     "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap VX520", "tap แตะเพื่อเลือก Part", "pick 1",
                     "type #1 VX520SN0001", "tap Confirm"));
                 Assert.Contains("[alert] ตรวจสอบข้อมูล: กรุณาตรวจสอบข้อมูลให้ครบถ้วนและบันทึกอีกครั้ง [Ok]", output);
-                var page = LastScreen(output);
+                var page = Phone.LastScreen(output);
                 Assert.StartsWith("=== JB2612-0101 ===", page);
                 Assert.Contains("3. VX520 | ", page);
             }
@@ -103,7 +101,7 @@ namespace DALTAVO.Tests
                 phone.StoredLogin("tech1", "สมชาย ช่างดี", "TECHNICIAN");
                 var output = phone.Run("tap รับสินค้า");
                 Assert.Contains("[alert] แจ้งเตือน:", output);
-                Assert.StartsWith("=== Login ===", LastScreen(output));
+                Assert.StartsWith("=== Login ===", Phone.LastScreen(output));
             }
         }
     }

@@ -15,8 +15,6 @@ namespace DALTAVO.Tests
         static string[] As(string user, string password, params string[] lines) =>
             new[] { $"type txtUser {user}", $"type txtPass {password}", "tap Login" }.Concat(lines).ToArray();
 
-        static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
-
         static Job Job(Backend server, string jobNo) => server.State.Jobs.Single(j => j.JobNo == jobNo);
 
         static string Photo()
@@ -40,7 +38,7 @@ namespace DALTAVO.Tests
                 Assert.Contains("=== งานของโหนด (2) ===", output);
                 Assert.Contains("1. #JB2612-0102", output.Substring(output.IndexOf("searchBar \"Job No. / Terminal ID\": 0102")));
                 Assert.Contains("ยืนยันมอบหมาย JB2612-0101-ร้านขนมไทยบางลำพู ให้ สมชาย ช่างดี", output);
-                Assert.Contains("#JB2612-0101-ร้านขนมไทยบางลำพู", LastScreen(output));
+                Assert.Contains("#JB2612-0101-ร้านขนมไทยบางลำพู", Phone.LastScreen(output));
                 Assert.Equal("tech1", Job(server, "JB2612-0101").Technician);
 
                 using (var phone = new Phone())
@@ -97,8 +95,8 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(As("dev1", "dev1234", "tap ค้นหา", "type searchBar JB2612-0002", "enter searchBar", "pick 1", "ปิดงาน"));
-                Assert.StartsWith("=== JB2612-0002", LastScreen(output));
-                Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", LastScreen(output));
+                Assert.StartsWith("=== JB2612-0002", Phone.LastScreen(output));
+                Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", Phone.LastScreen(output));
                 App.IsSysAdmin = false;
             }
         }
@@ -128,8 +126,8 @@ namespace DALTAVO.Tests
                 var output = phone.Run(As("leader1", "leader1234", "tap Worksheet Upload", "type searchBar 2611", "enter searchBar", "pick 1", photo, "tap ยืนยัน", "tap Upload", "tap OK",
                     "back", "tap Slip Upload", "type searchBar 2611", "enter searchBar", "pick 1", photo, "tap ยืนยัน", "tap Upload", "tap OK"));
                 Assert.Contains("1. JB2611-0050-ร้านอาหารตามสั่งลาดพร้าว | อัพโหลดเสร็จสมบูรณ์", output);
-                Assert.StartsWith("=== Slip Upload", LastScreen(output));
-                Assert.Contains("อัพโหลดเสร็จสมบูรณ์", LastScreen(output));
+                Assert.StartsWith("=== Slip Upload", Phone.LastScreen(output));
+                Assert.Contains("อัพโหลดเสร็จสมบูรณ์", Phone.LastScreen(output));
                 Assert.Equal(new[] { Guid.Parse("62A4211C-85EE-4123-88D3-5A168B894428"), Guid.Empty }, Job(server, "JB2611-0050").Files.Select(f => f.StepId));
             }
         }

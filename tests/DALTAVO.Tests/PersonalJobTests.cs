@@ -17,8 +17,6 @@ namespace DALTAVO.Tests
 
         static string[] Then(params string[] lines) => LogIn.Concat(lines).ToArray();
 
-        static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
-
         static Job Job(Backend server, string jobNo) => server.State.Jobs.Single(j => j.JobNo == jobNo);
 
         [Fact]
@@ -39,7 +37,7 @@ namespace DALTAVO.Tests
                 var reloaded = phone.Run(Then("refresh", "tab 2"));
                 Assert.Contains("=== งานที่ได้รับมอบหมาย(3) ===", reloaded);
                 Assert.Contains("JB2612-0099 ร้านใหม่", reloaded);
-                Assert.Contains("1. JB2612-0003 ร้านหนังสือริมน้ำ", LastScreen(reloaded));
+                Assert.Contains("1. JB2612-0003 ร้านหนังสือริมน้ำ", Phone.LastScreen(reloaded));
             }
         }
 
@@ -50,7 +48,7 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(Then("pick 2", "1"));
-                Assert.StartsWith("=== JB2612-0002 ===\ntoolbar: [กรอกข้อมูลปิดงาน]", LastScreen(output).Replace("\r", ""));
+                Assert.StartsWith("=== JB2612-0002 ===\ntoolbar: [กรอกข้อมูลปิดงาน]", Phone.LastScreen(output).Replace("\r", ""));
                 Assert.Contains("1. ลูกค้าลงลายมือชื่อ", output);
 
                 var page = (ModernViews.JobDetailPage)((NavigationPage)Screen.Application.MainPage).CurrentPage;
@@ -155,7 +153,7 @@ namespace DALTAVO.Tests
             using (var server = new Backend())
             using (var phone = new Phone())
             {
-                var screen = LastScreen(phone.Run(Then("pick 2", "3")));
+                var screen = Phone.LastScreen(phone.Run(Then("pick 2", "3")));
                 Assert.StartsWith("=== JB2612-0002-ร้านข้าวมันไก่ประตูน้ำ ===", screen);
                 Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", screen);
                 Assert.Contains("[11. ลูกค้าลงลายมือชื่อ] (tile)", screen);

@@ -23,6 +23,9 @@ namespace DALTAVO.Tests
             Directory.CreateDirectory(AndroidHost.PersonalFolder);
         }
 
+        /// <summary>The last page the console printed.</summary>
+        public static string LastScreen(string output) => output.Substring(output.LastIndexOf("=== "));
+
         /// <summary>Stores a login as a previous session would have.</summary>
         public void StoredLogin(string user, string fullName, string position) =>
             File.WriteAllText(Path.Combine(AndroidHost.PersonalFolder, "accounts.json"),
