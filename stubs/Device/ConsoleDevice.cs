@@ -101,6 +101,12 @@ namespace DALTAVO.Device
                     else
                         ((FormsAppCompatActivity)Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity).OnBackPressed();
                     break;
+                case "draw":
+                    // A stroke through the points "x,y x,y ..." on the signature pad on screen.
+                    var pad = Find(OnScreen, e => e.GetType().GetProperty("Points")?.PropertyType == typeof(IEnumerable<Point>)).FirstOrDefault();
+                    pad?.GetType().GetProperty("Points").SetValue(pad, arg.Split(' ').Select(p => p.Split(','))
+                        .Select(p => new Point(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture))).ToList());
+                    break;
                 case "gps":
                     var c = arg.Split(' ');
                     Android.Locations.LocationManager.SetPosition(double.Parse(c[0], CultureInfo.InvariantCulture), double.Parse(c[1], CultureInfo.InvariantCulture));
@@ -178,6 +184,9 @@ namespace DALTAVO.Device
                 case Editor editor:
                     sb.AppendLine($"editor {name} \"{editor.Placeholder}\": {editor.Text}");
                     return;
+                case SwitchCell cell:
+                    sb.AppendLine($"switch {cell.Text}: {(cell.On ? "on" : "off")}{(cell.IsEnabled ? "" : " (disabled)")}");
+                    return;
                 case Switch toggle:
                     sb.AppendLine($"switch {name}: {(toggle.IsToggled ? "on" : "off")}");
                     return;
@@ -185,7 +194,7 @@ namespace DALTAVO.Device
                     sb.AppendLine($"checkbox {name}: {(check.IsChecked ? "on" : "off")}");
                     return;
                 case Picker picker:
-                    sb.AppendLine($"picker {name} \"{picker.Title}\": {picker.SelectedItem}");
+                    sb.AppendLine($"picker {name} \"{picker.Title}\": {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")}");
                     return;
                 case DatePicker date:
                     sb.AppendLine($"date {name}: {date.Date:yyyy-MM-dd}");
@@ -306,10 +315,23 @@ namespace DALTAVO.Device
                 return;
             }
             var page = OnScreen;
-            var button = Find(page, e => e is Button b && b.IsEnabled && Has(b.Text)).Cast<Button>().FirstOrDefault();
+            var buttons = Find(page, e => e is Button b && b.IsEnabled && Has(b.Text)).Cast<Button>().ToList();
+            var button = buttons.FirstOrDefault(b => b.Text == text) ?? buttons.FirstOrDefault();
             if (button != null)
             {
                 button.SendClicked();
+                return;
+            }
+            var picker = Find(page, e => e is Picker p && p.IsEnabled && (Has(p.Title) || Matches(p, text))).Cast<Picker>().FirstOrDefault();
+            if (picker != null)
+            {
+                Choose(page, picker);
+                return;
+            }
+            var switchCell = Find(page, e => e is SwitchCell c && c.IsEnabled && Has(c.Text)).Cast<SwitchCell>().FirstOrDefault();
+            if (switchCell != null)
+            {
+                switchCell.On = !switchCell.On;
                 return;
             }
             var tappable = Find(page, e => e is View v && Tappable(v) && Has(Caption(v))).Cast<View>().LastOrDefault();
@@ -329,6 +351,15 @@ namespace DALTAVO.Device
                 }
             }
             Console.WriteLine($"[nothing to tap: {text}]");
+        }
+
+        /// <summary>A picker's choices come as a dialog, as on the phone; the answer becomes its selection.</summary>
+        static async void Choose(Page page, Picker picker)
+        {
+            var items = picker.Items.ToArray();
+            var index = Array.IndexOf(items, await page.DisplayActionSheet(picker.Title, "Cancel", null, items));
+            if (index >= 0)
+                picker.SelectedIndex = index;
         }
 
         static IEnumerable<Element> Find(Element root, Func<Element, bool> match)

@@ -1,5 +1,6 @@
 // Close-job step endpoints: each records the step's result on the job and marks the step ready.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -16,6 +17,15 @@ namespace DALTAVO.Server
         static readonly Guid UseStep = Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89");
         static readonly Guid OldStep = Guid.Parse("ECCA2285-13A1-414E-8659-EC48CBDA128D");
         static readonly Guid ReturnStep = Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084");
+        static readonly Guid SolutionStep = Guid.Parse("DCCC630D-5666-42F4-98D9-D1E69ABB6DE6");
+        static readonly Guid SignatureStep = Guid.Parse("B041FF1B-9879-438E-9597-64C8151874AC");
+
+        /// <summary>A reason's additional fields, with the values the job holds for them.</summary>
+        static IEnumerable<object> Fields(Reason reason, Job job) => reason?.Fields.Select(f => (object)new
+        {
+            f.AdditionalRequireFieldConfigId, ReasonId = reason.Id, f.FieldName, f.LabelName, f.DataType, f.MinLength, f.MaxLength, f.IsRequire,
+            UserData = job != null && job.Values.TryGetValue(f.AdditionalRequireFieldConfigId, out var v) ? v : null,
+        }) ?? Enumerable.Empty<object>();
 
         static object Row(ReceivedItem i) => new
         {
@@ -151,6 +161,82 @@ namespace DALTAVO.Server
                     : Results.Json(new { VoiceOfCustomerId = job.OutboundRequestId, BankContactId = Guid.Empty, URLLink = $"https://som.example/voc/{job.JobNo}" });
             });
 
+            // Operation result: the solutions of the job's type, the overdue reasons, incomplete groups and tasks, and what the job holds.
+            app.MapGet("/api/closejob/OffOnsiteReason", (Guid outboundRequestId) =>
+            {
+                var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId);
+                return state.OnsiteReasons.Where(r => r.JobType == null || r.JobType == job?.JobType).OrderBy(r => r.Ranking)
+                    .Select(r => new { OnsiteReasonId = r.Id, OnsiteReasonName = r.Name, OnsiteReasonTypeName = r.TypeName, r.Ranking, r.IsComplete });
+            });
+            app.MapGet("/api/closejob/OffOnsiteReason/Parameter", (Guid onsiteReasonId) => Fields(state.OnsiteReasons.FirstOrDefault(r => r.Id == onsiteReasonId), null));
+            app.MapGet("/api/closejob/OverSlaReason", () => state.OverSlaReasons.OrderBy(r => r.Ranking).Select(r => new { OverSLAReasonId = r.Id, r.Name, r.Ranking }));
+            app.MapGet("/api/closejob/OverSlaReason/Parameter", (Guid overSLAReasonId) => Fields(state.OverSlaReasons.FirstOrDefault(r => r.Id == overSLAReasonId), null));
+            app.MapGet("/api/closejob/Incompletegroup", () => state.IncompleteGroups.OrderBy(r => r.Ranking).Select(r => new { InCompleteGroupId = r.Id, r.Name, r.Ranking }));
+            app.MapGet("/api/closejob/OperationTask", (HttpRequest request, Guid outboundRequestId) =>
+                Own(request, outboundRequestId) is Job job
+                    ? Results.Json(state.OperationTasks.Where(t => t.JobType == job.JobType).OrderBy(t => t.Ranking).Select(t => new
+                    {
+                        job.OutboundRequestId, OperationTaskListConfigId = t.Id, t.Ranking, ProfileName = job.JobType, TaskName = t.Name,
+                        UserData = job.Tasks.Contains(t.Id) ? "True" : null,
+                    }))
+                    : StubServer.Error(404, "ไม่พบงาน"));
+            app.MapGet("/api/closejob/OperationResult", (HttpRequest request, Guid outboundRequestId) =>
+                Own(request, outboundRequestId) is Job job
+                    ? Results.Json(new
+                    {
+                        job.OnsiteReasonId, OnCallReasonId = job.CallReasonId, job.InCompleteGroupId, job.OverSLAReasonId,
+                        OffOnsiteReason = Fields(state.OnsiteReasons.FirstOrDefault(r => r.Id == job.OnsiteReasonId), job),
+                        OverSlaReason = Fields(state.OverSlaReasons.FirstOrDefault(r => r.Id == job.OverSLAReasonId), job),
+                        Communication = (object)job.Communication ?? new { },
+                    })
+                    : StubServer.Error(404, "ไม่พบงาน"));
+
+            // An overdue job needs an overdue reason, and every required field of both reasons a value.
+            app.MapPost("/api/closejob/OperationResult", (HttpRequest request, Guid outboundRequestId, Guid offOnsiteReasonId, string overSLAReasonId, string inCompleteGroupId, bool isComplete, OperationBody body) =>
+                Step(request, outboundRequestId, SolutionStep, job =>
+                {
+                    var reason = state.OnsiteReasons.FirstOrDefault(r => r.Id == offOnsiteReasonId);
+                    var overdue = state.OverSlaReasons.FirstOrDefault(r => Guid.TryParse(overSLAReasonId, out var id) && r.Id == id);
+                    var values = (body?.OffOnsiteParameters ?? new List<FieldValue>()).Select(v => (Id: v.AdditionalRequireFieldConfigId, v.Value))
+                        .Concat((body?.OverSlaParameters ?? new List<FieldValue>()).Select(v => (Id: v.OverSLAReasonAdditionalRequireFieldConfigId, v.Value)))
+                        .GroupBy(v => v.Id).ToDictionary(g => g.Key, g => g.Last().Value);
+                    var missing = reason?.Fields.Concat(overdue?.Fields ?? new List<AdditionalField>())
+                        .FirstOrDefault(f => f.IsRequire && string.IsNullOrWhiteSpace(values.GetValueOrDefault(f.AdditionalRequireFieldConfigId)));
+                    if (reason == null)
+                        return "ไม่พบ Solution";
+                    if (job.UrgencyStatus.ToUpper().Contains("OVERDUE") && overdue == null)
+                        return "กรุณาเลือก Overdue Reason";
+                    if (missing != null)
+                        return "กรุณาระบุ " + missing.LabelName;
+                    job.OnsiteReasonId = reason.Id;
+                    job.SolutionName = reason.Name;
+                    job.OverSLAReasonId = overdue?.Id;
+                    job.InCompleteGroupId = Guid.TryParse(inCompleteGroupId, out var group) ? group : (Guid?)null;
+                    job.IsComplete = isComplete;
+                    job.Values = values;
+                    job.Communication = body?.Communication;
+                    job.Tasks = (body?.OperationTaskItemList ?? new List<TaskValue>()).Where(t => t.UserData != null).Select(t => t.OperationTaskListConfigId).ToList();
+                    return null;
+                }, "บันทึกผลการดำเนินงานสำเร็จ"));
+
+            // The customer's signature (or the photo of the person who received the work); with none sent,
+            // the signature given for another job of the same merchant.
+            app.MapGet("/api/closejob/Signature", (HttpRequest request, Guid outboundRequestId) =>
+                Own(request, outboundRequestId) is Job job ? Results.Json(job.Signature) : StubServer.Error(404, "ไม่พบงาน"));
+            app.MapPost("/api/closejob/Signature", (HttpRequest request, Guid outboundRequestId, string signatureName, SignatureBody body) =>
+                Step(request, outboundRequestId, SignatureStep, job =>
+                {
+                    var other = state.Jobs.LastOrDefault(j => j != job && j.MerchantId == job.MerchantId && j.Signature != null);
+                    if (string.IsNullOrEmpty(body?.Signature) && other == null)
+                        return "ไม่พบลายมือชื่อจากงานอื่นของร้านค้านี้";
+                    job.Signature = string.IsNullOrEmpty(body?.Signature) ? other.Signature : body.Signature;
+                    job.SignatureName = string.IsNullOrEmpty(body?.Signature) ? other.SignatureName : body.SignatureName ?? signatureName;
+                    job.MerchantUnsatify = body?.MerchantUnsatify;
+                    job.IsSignature = true;
+                    job.WorksheetKey ??= "WS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+                    return null;
+                }, "บันทึกลายมือชื่อสำเร็จ"));
+
             app.MapPost("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId, double ladtitute, double longtitude) =>
                 Step(request, outboundRequestId, LocationStep, job =>
                 {
@@ -159,5 +245,45 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกตำแหน่งร้านค้าสำเร็จ"));
         }
+    }
+
+    /// <summary>An on-site reason (solution), overdue reason, incomplete group or operation task; a JobType limits it to that kind of job.</summary>
+    public class Reason
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string TypeName { get; set; }
+        public int Ranking { get; set; }
+        public string JobType { get; set; }
+        public bool? IsComplete { get; set; }
+        public List<AdditionalField> Fields { get; set; } = new List<AdditionalField>();
+    }
+
+    public class FieldValue
+    {
+        public Guid AdditionalRequireFieldConfigId { get; set; }
+        public Guid OverSLAReasonAdditionalRequireFieldConfigId { get; set; }
+        public string Value { get; set; }
+    }
+
+    public class TaskValue
+    {
+        public Guid OperationTaskListConfigId { get; set; }
+        public string UserData { get; set; }
+    }
+
+    public class OperationBody
+    {
+        public List<FieldValue> OffOnsiteParameters { get; set; }
+        public List<FieldValue> OverSlaParameters { get; set; }
+        public System.Text.Json.JsonElement? Communication { get; set; }
+        public List<TaskValue> OperationTaskItemList { get; set; }
+    }
+
+    public class SignatureBody
+    {
+        public string Signature { get; set; }
+        public string SignatureName { get; set; }
+        public string MerchantUnsatify { get; set; }
     }
 }

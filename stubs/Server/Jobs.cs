@@ -112,6 +112,17 @@ namespace DALTAVO.Server
         public int? OdometerStart { get; set; }
         public int? OdometerEnd { get; set; }
         public List<UploadedFile> Files { get; set; } = new List<UploadedFile>();
+        public Guid? OnsiteReasonId { get; set; }
+        public Guid? OverSLAReasonId { get; set; }
+        public Guid? InCompleteGroupId { get; set; }
+        public bool? IsComplete { get; set; }
+        /// <summary>The additional fields of its solution and overdue reason, by field config id.</summary>
+        public Dictionary<Guid, string> Values { get; set; } = new Dictionary<Guid, string>();
+        public System.Text.Json.JsonElement? Communication { get; set; }
+        public List<Guid> Tasks { get; set; } = new List<Guid>();
+        public string Signature { get; set; }
+        public string SignatureName { get; set; }
+        public string MerchantUnsatify { get; set; }
     }
 
     public static class Jobs

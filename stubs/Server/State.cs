@@ -31,6 +31,10 @@ namespace DALTAVO.Server
         public List<AssetModel> AssetModels { get; set; } = new List<AssetModel>();
         public List<StockItem> StockItems { get; set; } = new List<StockItem>();
         public List<Asset> Assets { get; set; } = new List<Asset>();
+        public List<Reason> OnsiteReasons { get; set; } = new List<Reason>();
+        public List<Reason> OverSlaReasons { get; set; } = new List<Reason>();
+        public List<Reason> IncompleteGroups { get; set; } = new List<Reason>();
+        public List<Reason> OperationTasks { get; set; } = new List<Reason>();
 
         /// <summary>Access tokens issued and not logged out, with their user.</summary>
         public Dictionary<string, User> Tokens { get; } = new Dictionary<string, User>();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C5 odometer, C6 information, C7 location, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C4 operation result, C5 odometer, C6 information, C7 location, C8 signature, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -115,6 +115,79 @@ namespace DALTAVO.Tests
                 Assert.True(job.Closed);
                 Assert.Contains("=== งานที่ได้รับมอบหมาย(1) ===", output);
                 Assert.Contains("#JB2612-0002-ร้านข้าวมันไก่ประตูน้ำ", output.Substring(output.LastIndexOf("=== ")));
+            }
+        }
+
+        [Fact]
+        public void AnOverdueJobsResultNeedsItsOverdueReasonFieldAndKeepsTasksAndCommunication()
+        {
+            using (var server = new Backend(st => { var j = st.Jobs.Single(x => x.JobNo == "JB2612-0003"); j.IsCall = true; j.IsCallComplete = true; j.IsCheckIn = true; }))
+            using (var phone = new Phone())
+            {
+                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "tab 2", "pick 1", "3", "tap บันทึกผลการดำเนินงาน",
+                    "tap Dial", "type txtTelephoneNo 021234567", "tap แตะเพื่อเลือก Solution", "tap ซ่อมเครื่องเรียบร้อย", "tap Overdue Reason", "ร้านค้าขอเลื่อนนัด",
+                    "tap บันทึก", "tap OK", "type RequestedBy คุณสมหญิง", "pick 1", "tap บันทึก", "tap OK");
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0003");
+                Assert.Contains("ชื่อผู้ขอเลื่อนนัด", output);
+                Assert.Equal("ซ่อมเครื่องเรียบร้อย", job.SolutionName);
+                Assert.True(job.IsComplete);
+                Assert.Equal("คุณสมหญิง", job.Values[Guid.Parse("7d2e1c63-1b22-4d7f-8e2b-4f6a8b0cf001")]);
+                Assert.Equal(Guid.Parse("9f4a3e85-3d44-4f91-a04d-6b8c0d2e0003"), Assert.Single(job.Tasks));
+                Assert.Equal("021234567", job.Communication.Value.GetProperty("TelephoneNo").GetString());
+                Assert.Contains(Guid.Parse("DCCC630D-5666-42F4-98D9-D1E69ABB6DE6"), job.ReadySteps);
+            }
+        }
+
+        [Fact]
+        public void AnIncompleteResultKeepsItsGroupAndOpensAgainWithIt()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap บันทึกผลการดำเนินงาน", "tap แตะเพื่อเลือก Solution", "tap เปลี่ยนเครื่องใหม่",
+                    "tap Complete Status", "Incomplete", "tap Incomplete Group", "ช่าง", "tap บันทึก", "tap OK", "tap บันทึกผลการดำเนินงาน" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.False(job.IsComplete);
+                Assert.Equal(Guid.Parse("8e3f2d74-2c33-4e80-9f3c-5a7b9c1d0002"), job.InCompleteGroupId);
+                Assert.Contains("picker incompleteGroupPicker \"แตะเพื่อเลือก Incomplete Group\": ช่าง", output.Substring(output.LastIndexOf("=== ")));
+            }
+        }
+
+        [Fact]
+        public void TheCustomerSignsOnThePadOrDeclinesWithAReason()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ลูกค้าลงลายมือชื่อ", "tap ยอมรับ", "ลงลายมือชื่อ", "type #1 สมศรี ใจดี", "tap บันทึก",
+                    "draw 10,10 50,40 90,20", "tap บันทึก", "tap OK", "back", "tap ลูกค้าลงลายมือชื่อ", "tap ไม่ยอมรับ", "type txtChangeInfo ติดตั้งช้า", "tap บันทึก",
+                    "draw 5,5 60,30", "type #1 สมศรี ใจดี", "tap บันทึก", "tap OK" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Contains("[alert] แจ้งเตือน: กรุณาลงลายมือชื่อ [Ok]", output);
+                Assert.Contains("หมายเลขงาน : JB2612-0002", output);
+                Assert.Equal("สมศรี ใจดี", job.SignatureName);
+                Assert.Equal("ติดตั้งช้า", job.MerchantUnsatify);
+                Assert.Equal(0x89, Convert.FromBase64String(job.Signature)[0]);
+                Assert.Contains(Guid.Parse("B041FF1B-9879-438E-9597-64C8151874AC"), job.ReadySteps);
+            }
+        }
+
+        [Fact]
+        public void TheCustomerIsRecordedByAPhotoAndTheNameTyped()
+        {
+            var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "daltavo-recipient.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+            using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+                System.IO.File.WriteAllBytes(photo, data.ToArray());
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ลูกค้าลงลายมือชื่อ", "tap ยอมรับ", "ถ่ายรูป", "tap Browse", photo, "tap บันทึก", "",
+                    "tap บันทึก", "นายสมปอง รับเครื่อง", "tap OK" }).ToArray());
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Contains("[alert] Warning: โปรดระบุชื่อ-สกุลบุคคลในภาพ [Ok]", output);
+                Assert.Equal("นายสมปอง รับเครื่อง", job.SignatureName);
+                Assert.Equal(System.IO.File.ReadAllBytes(photo), Convert.FromBase64String(job.Signature));
             }
         }
     }

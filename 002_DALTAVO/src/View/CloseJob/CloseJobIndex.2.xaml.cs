@@ -430,8 +430,7 @@ namespace DALTAVO.View.CloseJob
 
 		/// <summary>
 		/// Unlike the other saves, this returns the server's Result flag, so false means the server
-		/// rejected the signature. null means HTTP failure. customerEmail and unsatifyReason are
-		/// accepted here, and the service receives null in their place.
+		/// rejected the signature. null means HTTP failure.
 		/// </summary>
 		public async Task<bool?> SaveMerchantSign(string signature, string signatureName = null, string customerEmail = null, string unsatifyReason = null,SaveOperationTaskModel taskArgs = null)
 		{
@@ -439,7 +438,7 @@ namespace DALTAVO.View.CloseJob
 			{
 				indicator.Show("กำลังบันทึกลายเซ็นต์");
 				var service = new CloseJobService();
-				var res = await service.WriteMerchantSignature(App.Token, _jobView.OutboundRequestId, signature, signatureName,null,null, taskArgs);
+				var res = await service.WriteMerchantSignature(App.Token, _jobView.OutboundRequestId, signature, signatureName,customerEmail,unsatifyReason, taskArgs);
 				if (res.StatusCode == System.Net.HttpStatusCode.OK)
 				{
 					var result = await res.Parse<MobileResultModel>();
