@@ -13,6 +13,16 @@ namespace DALTAVO.Tests
             "type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 2", "3",
         };
 
+        /// <summary>A small PNG in the temp folder, for the photo pickers.</summary>
+        static string Photo(string name)
+        {
+            var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
+            using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+            using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+                System.IO.File.WriteAllBytes(photo, data.ToArray());
+            return photo;
+        }
+
         [Fact]
         public void TheOdometerIsRecordedOnlyWhenTheEndIsNotBelowTheStart()
         {
@@ -32,10 +42,7 @@ namespace DALTAVO.Tests
         [Fact]
         public void LocationPhotoWorksheetSurveyAndInformationStepsAreRecorded()
         {
-            var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "daltavo-site.png");
-            using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
-            using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
-                System.IO.File.WriteAllBytes(photo, data.ToArray());
+            var photo = Photo("daltavo-site.png");
             using (var server = new Backend())
             using (var phone = new Phone())
             {
@@ -175,10 +182,7 @@ namespace DALTAVO.Tests
         [Fact]
         public void TheCustomerIsRecordedByAPhotoAndTheNameTyped()
         {
-            var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "daltavo-recipient.png");
-            using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
-            using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
-                System.IO.File.WriteAllBytes(photo, data.ToArray());
+            var photo = Photo("daltavo-recipient.png");
             using (var server = new Backend())
             using (var phone = new Phone())
             {
