@@ -57,13 +57,13 @@ namespace DALTAVO.Device
                     var words = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0
                         ? new[] { arg.Substring(1, arg.IndexOf('"', 1) - 1), arg.Substring(arg.IndexOf('"', 1) + 1).Trim() }
                         : arg.Split(new[] { ' ' }, 2);
-                    var inputs = Find(OnScreen, e => e is InputView || e is SearchBar).ToList();
+                    var inputs = Find(OnScreen, e => e is InputView || e is SearchBar || e is EntryCell).ToList();
                     var input = words[0].StartsWith("#") && int.TryParse(words[0].Substring(1), out var k) && k >= 1 && k <= inputs.Count
                         ? inputs[k - 1] : inputs.FirstOrDefault(e => Matches(e, words[0]));
                     if (input == null)
                         Console.WriteLine($"[no input {words[0]}]");
                     else if (parts[0] == "type")
-                        input.SetValue(input is SearchBar ? SearchBar.TextProperty : InputView.TextProperty, words.Length > 1 ? words[1] : "");
+                        input.SetValue(input is SearchBar ? SearchBar.TextProperty : input is EntryCell ? EntryCell.TextProperty : InputView.TextProperty, words.Length > 1 ? words[1] : "");
                     else if (input is SearchBar searchBar)
                         searchBar.OnSearchButtonPressed();
                     else if (input is Entry entered)
@@ -100,6 +100,22 @@ namespace DALTAVO.Device
                         masterShown.IsPresented = false;
                     else
                         ((FormsAppCompatActivity)Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity).OnBackPressed();
+                    break;
+                case "toggle":
+                    var switches = Find(OnScreen, e => e is Switch || e is ListView)
+                        .SelectMany(e => e is ListView l ? Rows(l).SelectMany(r => Find(r.Cell, x => x is Switch)) : new[] { e }).Cast<Switch>().ToList();
+                    if (int.TryParse(arg, out var w) && w >= 1 && w <= switches.Count)
+                        switches[w - 1].IsToggled = !switches[w - 1].IsToggled;
+                    else
+                        Console.WriteLine($"[no switch {arg}]");
+                    break;
+                case "hold":
+                    var held = Find(OnScreen, e => e is ListView).Cast<ListView>().FirstOrDefault();
+                    var heldRows = held == null ? new List<(int Group, int Index, Cell Cell)>() : Rows(held);
+                    if (int.TryParse(arg, out var h) && h >= 1 && h <= heldRows.Count && heldRows[h - 1].Cell.ContextActions.Count > 0)
+                        ContextMenu(OnScreen, heldRows[h - 1].Cell);
+                    else
+                        Console.WriteLine($"[no row {arg} with actions]");
                     break;
                 case "draw":
                     // A stroke through the points "x,y x,y ..." on the signature pad on screen.
@@ -163,8 +179,8 @@ namespace DALTAVO.Device
                     names[pair.Key] = pair.Value;
             if (!names.TryGetValue(element, out var name))
                 name = element.AutomationId;
-            if (name == null && (element is InputView || element is SearchBar))
-                name = "#" + (Find(OnScreen, e => e is InputView || e is SearchBar).ToList().IndexOf(element) + 1);
+            if (name == null && (element is InputView || element is SearchBar || element is EntryCell))
+                name = "#" + (Find(OnScreen, e => e is InputView || e is SearchBar || e is EntryCell).ToList().IndexOf(element) + 1);
             switch (element)
             {
                 case Label label:
@@ -184,6 +200,9 @@ namespace DALTAVO.Device
                 case Editor editor:
                     sb.AppendLine($"editor {name} \"{editor.Placeholder}\": {editor.Text}");
                     return;
+                case EntryCell entryCell:
+                    sb.AppendLine($"entry {name} \"{entryCell.Label}\": {entryCell.Text}");
+                    return;
                 case SwitchCell cell:
                     sb.AppendLine($"switch {cell.Text}: {(cell.On ? "on" : "off")}{(cell.IsEnabled ? "" : " (disabled)")}");
                     return;
@@ -201,6 +220,10 @@ namespace DALTAVO.Device
                     return;
                 case TimePicker time:
                     sb.AppendLine($"time {name}: {time.Time:hh\\:mm}");
+                    return;
+                case WebView web:
+                    sb.AppendLine(web.Source is HtmlWebViewSource html ? System.Text.RegularExpressions.Regex.Replace(html.Html ?? "", "<[^>]+>", " ").Trim()
+                        : web.Source is UrlWebViewSource url ? url.Url : "");
                     return;
                 case ActivityIndicator spinner:
                     if (spinner.IsRunning)
@@ -261,6 +284,8 @@ namespace DALTAVO.Device
                 texts.Add(Text(label));
             else if (element is Button button)
                 texts.Add(button.Text);
+            else if (element is Switch toggle)
+                texts.Add(toggle.IsToggled ? "on" : "off");
             foreach (var child in Kids(element))
                 Collect(child, texts);
         }
@@ -334,7 +359,7 @@ namespace DALTAVO.Device
                 switchCell.On = !switchCell.On;
                 return;
             }
-            var tappable = Find(page, e => e is View v && Tappable(v) && Has(Caption(v))).Cast<View>().LastOrDefault();
+            var tappable = Find(page, e => e is View v && Tappable(v) && (Has(Caption(v)) || Matches(v, text))).Cast<View>().LastOrDefault();
             if (tappable != null)
             {
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -350,7 +375,24 @@ namespace DALTAVO.Device
                     return;
                 }
             }
+            foreach (TableView table in Find(page, e => e is TableView))
+            {
+                var cell = table.Root.SelectMany(section => section).FirstOrDefault(c => !(c is SwitchCell) && Has(CellText(c)));
+                if (cell != null)
+                {
+                    ((ITableViewController)table).Model.RowSelected(cell);
+                    return;
+                }
+            }
             Console.WriteLine($"[nothing to tap: {text}]");
+        }
+
+        /// <summary>A long press on a row: its context actions come as a dialog; the one answered runs.</summary>
+        static async void ContextMenu(Page page, Cell cell)
+        {
+            var actions = cell.ContextActions.ToList();
+            var chosen = await page.DisplayActionSheet(null, "Cancel", null, actions.Select(a => a.Text).ToArray());
+            (actions.FirstOrDefault(a => a.Text == chosen) as IMenuItemController)?.Activate();
         }
 
         /// <summary>A picker's choices come as a dialog, as on the phone; the answer becomes its selection.</summary>
@@ -381,7 +423,7 @@ namespace DALTAVO.Device
                 if (e is ContentView || e is Page)
                     foreach (var pair in Names(e))
                         names[pair.Key] = pair.Value;
-            var placeholder = input is SearchBar s ? s.Placeholder : (input as InputView)?.Placeholder;
+            var placeholder = input is SearchBar s ? s.Placeholder : input is EntryCell c ? c.Label : (input as InputView)?.Placeholder;
             return (names.TryGetValue(input, out var name) && string.Equals(name, key, StringComparison.OrdinalIgnoreCase))
                 || string.Equals(input.AutomationId, key, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(placeholder, key, StringComparison.OrdinalIgnoreCase);

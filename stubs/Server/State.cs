@@ -35,6 +35,11 @@ namespace DALTAVO.Server
         public List<Reason> OverSlaReasons { get; set; } = new List<Reason>();
         public List<Reason> IncompleteGroups { get; set; } = new List<Reason>();
         public List<Reason> OperationTasks { get; set; } = new List<Reason>();
+        public List<HeldItem> HeldItems { get; set; } = new List<HeldItem>();
+        public List<ReturnDoc> ReturnDocs { get; set; } = new List<ReturnDoc>();
+        public List<Packing> Packings { get; set; } = new List<Packing>();
+        public List<Product> Products { get; set; } = new List<Product>();
+        public List<Announcement> Announcements { get; set; } = new List<Announcement>();
 
         /// <summary>Access tokens issued and not logged out, with their user.</summary>
         public Dictionary<string, User> Tokens { get; } = new Dictionary<string, User>();

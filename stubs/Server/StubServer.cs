@@ -46,6 +46,7 @@ namespace DALTAVO.Server
             app.MapOrganization(state);
             app.MapDelivery(state);
             app.MapCloseJob(state);
+            app.MapReturns(state);
             app.MapFallback((HttpRequest request) => Error(404, $"No endpoint {request.Method} {request.Path}"));
             return app;
         }
