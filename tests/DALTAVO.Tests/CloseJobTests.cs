@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C4 operation result, C5 odometer, C6 information, C7 location, C8 signature, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: C0 steps ticked from the server, C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C4 operation result, C5 odometer, C6 information, C7 location, C8 signature, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =
@@ -21,6 +21,20 @@ namespace DALTAVO.Tests
             using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
                 System.IO.File.WriteAllBytes(photo, data.ToArray());
             return photo;
+        }
+
+        [Fact]
+        public void TheStepsTheServerHasReadyAreTickedSoCheckOutIsOffered()
+        {
+            using (var server = new Backend(s => s.Jobs.Single(j => j.JobNo == "JB2612-0002").ReadySteps
+                .AddRange(s.Steps.Where(st => st.IsRequire == true).Select(st => st.CloseJobProcessStepId))))
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob);
+                var screen = output.Substring(output.LastIndexOf("=== "));
+                Assert.Contains("[บันทึกเวลาเสร็จงาน]", screen);
+                Assert.DoesNotContain("[ส่งข้อมูลเพื่อปิดงาน]", screen);
+            }
         }
 
         [Fact]
