@@ -71,7 +71,7 @@ namespace DALTAVO.Device
                     break;
                 case "pick":
                     var list = Find(OnScreen, e => e is ListView).Cast<ListView>().FirstOrDefault();
-                    var rows = list == null ? new List<(int, int, Cell)>() : Rows(list);
+                    var rows = Rows(list);
                     if (int.TryParse(arg, out var n) && n >= 1 && n <= rows.Count)
                         Pick(list, rows[n - 1]);
                     else
@@ -111,7 +111,7 @@ namespace DALTAVO.Device
                     break;
                 case "hold":
                     var held = Find(OnScreen, e => e is ListView).Cast<ListView>().FirstOrDefault();
-                    var heldRows = held == null ? new List<(int Group, int Index, Cell Cell)>() : Rows(held);
+                    var heldRows = Rows(held);
                     if (int.TryParse(arg, out var h) && h >= 1 && h <= heldRows.Count && heldRows[h - 1].Cell.ContextActions.Count > 0)
                         ContextMenu(OnScreen, heldRows[h - 1].Cell);
                     else
@@ -300,9 +300,12 @@ namespace DALTAVO.Device
             }
         }
 
+        /// <summary>The rows of a list, none when there is no list.</summary>
         static List<(int Group, int Index, Cell Cell)> Rows(ListView list)
         {
             var rows = new List<(int, int, Cell)>();
+            if (list == null)
+                return rows;
             var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             if (list.IsGroupingEnabled)
             {

@@ -20,13 +20,6 @@ namespace DALTAVO.Server
         static readonly Guid SolutionStep = Guid.Parse("DCCC630D-5666-42F4-98D9-D1E69ABB6DE6");
         static readonly Guid SignatureStep = Guid.Parse("B041FF1B-9879-438E-9597-64C8151874AC");
 
-        /// <summary>A reason's additional fields, with the values the job holds for them.</summary>
-        static IEnumerable<object> Fields(Reason reason, Job job) => reason?.Fields.Select(f => (object)new
-        {
-            f.AdditionalRequireFieldConfigId, ReasonId = reason.Id, f.FieldName, f.LabelName, f.DataType, f.MinLength, f.MaxLength, f.IsRequire,
-            UserData = job != null && job.Values.TryGetValue(f.AdditionalRequireFieldConfigId, out var v) ? v : null,
-        }) ?? Enumerable.Empty<object>();
-
         static object Row(ReceivedItem i) => new
         {
             i.ModelName, i.PartNo, i.SerialNo, i.PhoneNo, i.Qty, i.QtyReceived, IsReceived = i.QtyReceived > 0, i.StockItemId,
@@ -168,9 +161,9 @@ namespace DALTAVO.Server
                 return state.OnsiteReasons.Where(r => r.JobType == null || r.JobType == job?.JobType).OrderBy(r => r.Ranking)
                     .Select(r => new { OnsiteReasonId = r.Id, OnsiteReasonName = r.Name, OnsiteReasonTypeName = r.TypeName, r.Ranking, r.IsComplete });
             });
-            app.MapGet("/api/closejob/OffOnsiteReason/Parameter", (Guid onsiteReasonId) => Fields(state.OnsiteReasons.FirstOrDefault(r => r.Id == onsiteReasonId), null));
+            app.MapGet("/api/closejob/OffOnsiteReason/Parameter", (Guid onsiteReasonId) => Reason.FieldRows(state.OnsiteReasons.FirstOrDefault(r => r.Id == onsiteReasonId), null));
             app.MapGet("/api/closejob/OverSlaReason", () => state.OverSlaReasons.OrderBy(r => r.Ranking).Select(r => new { OverSLAReasonId = r.Id, r.Name, r.Ranking }));
-            app.MapGet("/api/closejob/OverSlaReason/Parameter", (Guid overSLAReasonId) => Fields(state.OverSlaReasons.FirstOrDefault(r => r.Id == overSLAReasonId), null));
+            app.MapGet("/api/closejob/OverSlaReason/Parameter", (Guid overSLAReasonId) => Reason.FieldRows(state.OverSlaReasons.FirstOrDefault(r => r.Id == overSLAReasonId), null));
             app.MapGet("/api/closejob/Incompletegroup", () => state.IncompleteGroups.OrderBy(r => r.Ranking).Select(r => new { InCompleteGroupId = r.Id, r.Name, r.Ranking }));
             app.MapGet("/api/closejob/OperationTask", (HttpRequest request, Guid outboundRequestId) =>
                 Own(request, outboundRequestId) is Job job
@@ -185,8 +178,8 @@ namespace DALTAVO.Server
                     ? Results.Json(new
                     {
                         job.OnsiteReasonId, OnCallReasonId = job.CallReasonId, job.InCompleteGroupId, job.OverSLAReasonId,
-                        OffOnsiteReason = Fields(state.OnsiteReasons.FirstOrDefault(r => r.Id == job.OnsiteReasonId), job),
-                        OverSlaReason = Fields(state.OverSlaReasons.FirstOrDefault(r => r.Id == job.OverSLAReasonId), job),
+                        OffOnsiteReason = Reason.FieldRows(state.OnsiteReasons.FirstOrDefault(r => r.Id == job.OnsiteReasonId), job),
+                        OverSlaReason = Reason.FieldRows(state.OverSlaReasons.FirstOrDefault(r => r.Id == job.OverSLAReasonId), job),
                         Communication = (object)job.Communication ?? new { },
                     })
                     : StubServer.Error(404, "ไม่พบงาน"));
@@ -245,18 +238,6 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกตำแหน่งร้านค้าสำเร็จ"));
         }
-    }
-
-    /// <summary>An on-site reason (solution), overdue reason, incomplete group or operation task; a JobType limits it to that kind of job.</summary>
-    public class Reason
-    {
-        public Guid Id { get; set; }
-        public string Name { get; set; }
-        public string TypeName { get; set; }
-        public int Ranking { get; set; }
-        public string JobType { get; set; }
-        public bool? IsComplete { get; set; }
-        public List<AdditionalField> Fields { get; set; } = new List<AdditionalField>();
     }
 
     public class FieldValue

@@ -19,14 +19,24 @@ namespace DALTAVO.Server
         public bool IsRequire { get; set; }
     }
 
-    public class CallReason
+    /// <summary>A call reason, on-site reason (solution), overdue reason, incomplete group or operation task; a JobType limits it to that kind of job.</summary>
+    public class Reason
     {
-        public Guid CallReasonId { get; set; }
-        public string OncallReasonName { get; set; }
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string TypeName { get; set; }
         public int Ranking { get; set; }
+        public string JobType { get; set; }
         public bool IsCloseJob { get; set; }
         public bool? IsComplete { get; set; }
         public List<AdditionalField> Fields { get; set; } = new List<AdditionalField>();
+
+        /// <summary>A reason's additional fields, with the values the job holds for them (none without a job).</summary>
+        public static IEnumerable<object> FieldRows(Reason reason, Job job) => reason?.Fields.Select(f => (object)new
+        {
+            f.AdditionalRequireFieldConfigId, ReasonId = reason.Id, f.FieldName, f.LabelName, f.DataType, f.MinLength, f.MaxLength, f.IsRequire,
+            UserData = job != null && job.Values.TryGetValue(f.AdditionalRequireFieldConfigId, out var v) ? v : null,
+        }) ?? Enumerable.Empty<object>();
     }
 
     public class Step
@@ -138,7 +148,7 @@ namespace DALTAVO.Server
         {
             j.OutboundRequestId, j.ProjectName, j.JobNo, j.JobType, j.TypeOfServiceFee, j.JobDetail, j.Problem, j.JobStatus,
             CommitDateTime = j.AppointmentDate, ServiceDateTime = j.CheckInTime, FinishDateTime = j.CheckOutTime,
-            CallReason = state.CallReasons.FirstOrDefault(r => r.CallReasonId == j.CallReasonId)?.OncallReasonName,
+            CallReason = state.CallReasons.FirstOrDefault(r => r.Id == j.CallReasonId)?.Name,
             IsCallComplete = j.IsCallComplete == true, j.MerchantId, j.MerchantName, j.MerchantAddress,
             j.MerchantLatitude, j.MerchantLongitude, j.MerchantContact, j.MerchantContactPhone,
             TerminalId = j.TID, j.TerminalSoftware, TerminalRequestModel = j.TerminalModel, Technician = j.Technician,
@@ -203,20 +213,17 @@ namespace DALTAVO.Server
             });
 
             app.MapGet("/api/closejob/OncallReason", () =>
-                state.CallReasons.OrderBy(r => r.Ranking).Select(r => new { r.CallReasonId, r.OncallReasonName, r.Ranking, r.IsCloseJob, r.IsComplete }));
+                state.CallReasons.OrderBy(r => r.Ranking).Select(r => new { CallReasonId = r.Id, OncallReasonName = r.Name, r.Ranking, r.IsCloseJob, r.IsComplete }));
 
             app.MapGet("/api/closejob/OncallReason/Parameter", (Guid callReasonId) =>
-                state.CallReasons.FirstOrDefault(r => r.CallReasonId == callReasonId)?.Fields.Select(f => new
-                {
-                    f.AdditionalRequireFieldConfigId, ReasonId = callReasonId, f.FieldName, f.LabelName, f.DataType, f.MinLength, f.MaxLength, f.IsRequire,
-                }) ?? Enumerable.Empty<object>());
+                Reason.FieldRows(state.CallReasons.FirstOrDefault(r => r.Id == callReasonId), null));
 
             app.MapGet("/api/closejob/CallLog", (HttpRequest request, Guid outboundRequestId) =>
                 Mine(request, outboundRequestId)?.CallLogs.OrderByDescending(l => l.CallDate) ?? Enumerable.Empty<CallLog>());
 
             app.MapPost("/api/closejob/OncallReason", (HttpRequest request, Guid outboundRequest, Guid onsiteReasonId, double ladtitude, double longtitude, OncallBody body) =>
             {
-                var reason = state.CallReasons.FirstOrDefault(r => r.CallReasonId == onsiteReasonId);
+                var reason = state.CallReasons.FirstOrDefault(r => r.Id == onsiteReasonId);
                 var values = body?.OncallParameters ?? new List<OncallValue>();
                 string Value(AdditionalField f) => values.FirstOrDefault(v => v.CallReasonAdditionalRequireFieldConfigId == f.AdditionalRequireFieldConfigId)?.Value;
                 var user = state.UserOf(request);
@@ -228,10 +235,10 @@ namespace DALTAVO.Server
                     {
                         job.IsCall = true;
                         job.IsCallComplete = reason.IsComplete;
-                        job.CallReasonId = reason.CallReasonId;
+                        job.CallReasonId = reason.Id;
                         job.CallLogs.Add(new CallLog
                         {
-                            CallDate = DateTime.Now, CallUser = user.FullName, CallReason = reason.OncallReasonName,
+                            CallDate = DateTime.Now, CallUser = user.FullName, CallReason = reason.Name,
                             Note = string.Join(", ", reason.Fields.Select(f => $"{f.LabelName}: {Value(f)}")) + $" ({ladtitude}, {longtitude})",
                         });
                     }, "บันทึกผลการโทรสำเร็จ");

@@ -22,7 +22,7 @@ namespace DALTAVO.Server
         public Dictionary<string, int> VersionCodes { get; set; } = new Dictionary<string, int>();
         public List<User> Users { get; set; } = new List<User>();
         public List<Job> Jobs { get; set; } = new List<Job>();
-        public List<CallReason> CallReasons { get; set; } = new List<CallReason>();
+        public List<Reason> CallReasons { get; set; } = new List<Reason>();
         public List<Step> Steps { get; set; } = new List<Step>();
         public List<RepeatReason> RepeatReasons { get; set; } = new List<RepeatReason>();
         public List<Parcel> Parcels { get; set; } = new List<Parcel>();
