@@ -39,8 +39,7 @@ namespace DALTAVO.Server
             {
                 lock (state)
                 {
-                    var user = state.UserOf(request);
-                    var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == outboundRequestId && j.Technician == user.UserName);
+                    var job = state.JobOf(request, outboundRequestId);
                     if (job == null)
                         return Results.Json(StubServer.Mrm(false, "ไม่พบงานนี้ในรายการของคุณ"));
                     if (!job.IsCheckOut)
@@ -55,16 +54,17 @@ namespace DALTAVO.Server
                 }
             });
 
-            IResult Step(HttpRequest request, Guid id, Guid step, Func<Job, string> record, string done)
+            IResult Step(HttpRequest request, Guid id, Guid step, Func<Job, string> record, string done, bool ready = true)
             {
                 lock (state)
                 {
-                    var user = state.UserOf(request);
-                    var job = state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && j.Technician == user.UserName);
+                    var job = state.JobOf(request, id);
                     var refused = job == null ? "ไม่พบงานนี้ในรายการของคุณ" : !job.IsCheckIn ? "กรุณาบันทึกเวลาเริ่มงานก่อน" : record(job);
                     if (refused != null)
                         return Results.Json(StubServer.Mrm(false, refused));
-                    if (!job.ReadySteps.Contains(step))
+                    if (!ready)
+                        job.ReadySteps.Remove(step);
+                    else if (!job.ReadySteps.Contains(step))
                         job.ReadySteps.Add(step);
                     return Results.Json(StubServer.Mrm(true, done));
                 }
@@ -80,8 +80,7 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกเลขไมล์สำเร็จ"));
 
-            Job Own(HttpRequest request, Guid id) =>
-                state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && j.Technician == state.UserOf(request).UserName);
+            Job Own(HttpRequest request, Guid id) => state.JobOf(request, id);
 
             // Equipment used: what was delivered for the job, until the technician records what was used.
             app.MapGet("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequestId) =>
@@ -98,14 +97,29 @@ namespace DALTAVO.Server
             app.MapGet("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest) =>
                 Own(request, outboundRequest) is Job job ? Results.Json(job.ReturnItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
 
-            app.MapPost("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
-                Step(request, outboundRequest, UseStep, job => { job.UsedItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่ใช้สำเร็จ"));
-            app.MapPost("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
-                Step(request, outboundRequest, OldStep, job => { job.OldItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่มีอยู่เดิมสำเร็จ"));
-            app.MapPost("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest, System.Collections.Generic.List<ReceivedItem> items) =>
-                Step(request, outboundRequest, ReturnStep, job => { job.ReturnItems = items ?? new System.Collections.Generic.List<ReceivedItem>(); return null; }, "บันทึกอุปกรณ์ที่นำกลับสำเร็จ"));
+            // Each row sent is kept as the reads answer it: OldQty is the row's quantity, Qty the quantity received.
+            string Record(List<EquipmentRow> rows, Action<List<ReceivedItem>> keep)
+            {
+                var stock = (rows ?? new List<EquipmentRow>()).Select(r => (Row: r, Item: state.StockItems.FirstOrDefault(s => s.StockItemId == r.StockItemId))).ToList();
+                if (stock.Any(s => s.Item == null))
+                    return "ไม่พบสินค้าในระบบ";
+                keep(stock.Select(s =>
+                {
+                    var item = FromStock(state, s.Item, s.Row.SerialNo, s.Row.PhoneNo, s.Row.OldQty);
+                    item.QtyReceived = s.Row.Qty;
+                    return item;
+                }).ToList());
+                return null;
+            }
+            app.MapPost("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequest, List<EquipmentRow> items) =>
+                Step(request, outboundRequest, UseStep, job => Record(items, i => job.UsedItems = i), "บันทึกอุปกรณ์ที่ใช้สำเร็จ"));
+            app.MapPost("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequest, List<EquipmentRow> items) =>
+                Step(request, outboundRequest, OldStep, job => Record(items, i => job.OldItems = i), "บันทึกอุปกรณ์ที่มีอยู่เดิมสำเร็จ"));
+            app.MapPost("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest, List<EquipmentRow> items) =>
+                Step(request, outboundRequest, ReturnStep, job => Record(items, i => job.ReturnItems = i), "บันทึกอุปกรณ์ที่นำกลับสำเร็จ"));
+            // A reset empties what was taken back and leaves that step to be done again.
             app.MapPost("/api/closejob/Reset/ReturnItem", (HttpRequest request, Guid outboundRequestId) =>
-                Step(request, outboundRequestId, ReturnStep, job => { job.ReturnItems.Clear(); job.ReadySteps.Remove(ReturnStep); return null; }, "ล้างรายการอุปกรณ์ที่นำกลับแล้ว"));
+                Step(request, outboundRequestId, ReturnStep, job => { job.ReturnItems.Clear(); return null; }, "ล้างรายการอุปกรณ์ที่นำกลับแล้ว", ready: false));
 
             // The equipment registered at the merchant (assets whose owner is its MID) becomes the job's old items.
             app.MapGet("/api/closejob/equipment/retrieve", (HttpRequest request, Guid outboundRequestId) =>
@@ -230,6 +244,13 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกลายมือชื่อสำเร็จ"));
 
+            // The point recorded by the location step; none (nulls) until it is recorded.
+            app.MapGet("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId) =>
+                Own(request, outboundRequestId) is Job job
+                    ? Results.Json(job.ReadySteps.Contains(LocationStep)
+                        ? new { job.OutboundRequestId, Ladtitude = job.MerchantLatitude, Longitude = job.MerchantLongitude }
+                        : new { job.OutboundRequestId, Ladtitude = (double?)null, Longitude = (double?)null })
+                    : StubServer.Error(404, "ไม่พบงาน"));
             app.MapPost("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId, double ladtitute, double longtitude) =>
                 Step(request, outboundRequestId, LocationStep, job =>
                 {
@@ -238,6 +259,15 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกตำแหน่งร้านค้าสำเร็จ"));
         }
+    }
+
+    public class EquipmentRow
+    {
+        public Guid StockItemId { get; set; }
+        public string SerialNo { get; set; }
+        public string PhoneNo { get; set; }
+        public int OldQty { get; set; }
+        public int Qty { get; set; }
     }
 
     public class FieldValue

@@ -84,6 +84,7 @@ namespace DALTAVO.Server
         public string SimNo { get; set; }
         public Guid StockItemId { get; set; }
         public string Owner { get; set; }
+        public string TerminalId { get; set; }
     }
 
     public static class Delivery
@@ -148,12 +149,13 @@ namespace DALTAVO.Server
                     {
                         var item = job.Items.FirstOrDefault(x => x.FTP3MelvonorId == i.FTP3MelvonorId);
                         if (item == null)
-                            job.Items.Add(item = new ReceiveItem { IsNewInsert = true, StockItemId = i.StockItemId, StockItemCategoryId = i.StockItemCategoryId, ModelName = i.ModelName, PartNo = i.PartNo, IsSerial = i.IsSerial });
+                            job.Items.Add(item = new ReceiveItem { IsNewInsert = true, Qty = i.Qty, StockItemId = i.StockItemId, StockItemCategoryId = i.StockItemCategoryId, ModelName = i.ModelName, PartNo = i.PartNo, IsSerial = i.IsSerial });
                         item.QtyReceived = i.QtyReceived;
                         item.IsReceived = i.QtyReceived > 0;
                         item.SerialNo = i.SerialNo ?? item.SerialNo;
                         item.PhoneNo = i.PhoneNo ?? item.PhoneNo;
                     }
+                    job.Reason = confirm.Reason ?? job.Reason;
                     job.IsComplete = true;
                     job.ReceivedDate = DateTime.Today;
                     job.ReceivedBy = state.UserOf(request).UserName;
@@ -212,11 +214,13 @@ namespace DALTAVO.Server
                 if (item == null || item.StockItemCategoryId != type)
                     return StubServer.Error(404, "ไม่พบหมายเลขนี้");
                 var category = state.Categories.First(c => c.StockItemCategoryId == item.StockItemCategoryId);
+                var merchant = state.Jobs.Any(j => j.MerchantId == asset.Owner);
                 return Results.Json(new
                 {
                     item.StockItemCategoryId, CategoryName = category.Name, item.StockItemId, item.AssetModelId,
                     ModelName = state.AssetModels.First(m => m.AssetModelId == item.AssetModelId).Name, item.PartNo,
                     asset.SerialNo, asset.SimNo, asset.Owner, item.IsSerial, Quantity = 1,
+                    HolderType = merchant ? "MER" : null, MerchantId = merchant ? asset.Owner : null, asset.TerminalId,
                 });
             });
         }

@@ -164,12 +164,8 @@ namespace DALTAVO.Server
 
         public static void MapJobs(this WebApplication app, State state)
         {
-            // The caller's own job, or null.
-            Job Mine(HttpRequest request, Guid id)
-            {
-                var user = state.UserOf(request);
-                return state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && j.Technician == user.UserName);
-            }
+            // The caller's own job (any job for a sysadmin), or null.
+            Job Mine(HttpRequest request, Guid id) => state.JobOf(request, id);
 
             IResult Change(HttpRequest request, Guid id, Func<Job, string> refusal, Action<Job> change, string done)
             {
@@ -190,7 +186,7 @@ namespace DALTAVO.Server
             app.MapPost("/api/closejob/get/Person/Special", (HttpRequest request) =>
                 state.Jobs.Where(j => j.Technician == state.UserOf(request).UserName && j.Special && !j.Closed).Select(Card));
 
-            // Any job can be looked at (node lists, search); only the technician's own jobs change.
+            // Any job can be looked at (node lists, search); only the technician's own jobs (any for a sysadmin) change.
             Job Any(Guid id) => state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id);
 
             app.MapPost("/api/closejob/detail", (Guid outboundRequestId) =>

@@ -69,6 +69,13 @@ namespace DALTAVO.Server
                 return token != null && state.Tokens.TryGetValue(token, out var user) ? user : null;
         }
 
+        /// <summary>The job when the caller may change it: his own, or any job for a user of Software Development (the app's sysadmin); else null.</summary>
+        public static Job JobOf(this State state, HttpRequest request, Guid id)
+        {
+            var user = state.UserOf(request);
+            return state.Jobs.FirstOrDefault(j => j.OutboundRequestId == id && (j.Technician == user.UserName || user.OrganizationName == "Software Development"));
+        }
+
         /// <summary>A JSON error body as the app's clients parse it.</summary>
         public static IResult Error(int status, string message) =>
             Results.Json(new { Message = message, ExceptionMessage = (string)null }, statusCode: status);

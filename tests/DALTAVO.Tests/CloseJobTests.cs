@@ -64,9 +64,10 @@ namespace DALTAVO.Tests
                     "tap ถ่ายภาพจุดติดตั้ง", "tap บันทึก", "tap OK", "tap Browse", photo, "tap บันทึก",
                     "tap เขียน Worksheet", "tap เขียนและให้", "tap OK",
                     "tap แบบสำรวจ", "tap ต้องการ", "back",
-                    "tap ทวนข้อมูล", "tap ข้อมูลถูกต้อง", "Ok" }).ToArray());
+                    "tap ทวนข้อมูล", "tap ข้อมูลถูกต้อง", "Ok", "tap OK", "gps 14.01 101.02", "tap ตำแหน่งที่ตั้ง" }).ToArray());
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
                 Assert.Equal(13.75, job.MerchantLatitude);
+                Assert.Contains("13.75,100.55", Phone.LastScreen(output));
                 Assert.Contains("ไม่สามารถบันทึกรูปภาพได้", output);
                 Assert.Equal(Guid.Parse("0325939F-CFDE-46F1-BE64-34BFFEF1AE28"), Assert.Single(job.Files).StepId);
                 Assert.Contains("กรุณาแสกนคิวอาร์โค้ดด้านล่างนี้", output);
@@ -90,17 +91,34 @@ namespace DALTAVO.Tests
         }
 
         [Fact]
+        public void TheMerchantsOwnDeviceIsAddedBySerialAndANodeDeviceIsRefused()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ติดตั้งอยู่เดิม", "tap + เพิ่มอุปกรณ์ที่อยู่ที่ร้านค้า", "tap แตะเพื่อเลือกประเภท", "tap EDC",
+                    "type #1 A920SN0002", "tap image", "tap Confirm", "type #1 OLDVX0002", "tap image", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                Assert.Contains("[alert] ไม่สามารถเพิ่มอุปกรณ์ได้: A920 S/N A920SN0002 ไม่ได้อยู่ที่ร้านค้า ()", output);
+                var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
+                Assert.Equal("OLDVX0002", Assert.Single(job.OldItems).SerialNo);
+            }
+        }
+
+        [Fact]
         public void EquipmentUsedIsAddedOnlyWithASerialTheTechnicianHolds()
         {
             using (var server = new Backend(st => { var j = st.Jobs[0]; j.IsCall = true; j.IsCallComplete = true; j.IsCheckIn = true; }))
             using (var phone = new Phone())
             {
-                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 1", "3", "tap อุปกรณ์ที่ใช้", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 NOPE123", "tap Confirm", "tap OK", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 A920SN0002", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK");
+                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 1", "3", "tap อุปกรณ์ที่ใช้", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 NOPE123", "tap Confirm", "tap OK", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 A920SN0002", "type #2 1", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK", "tap อุปกรณ์ที่ใช้", "tap บันทึก", "ตกลง", "tap OK", "tap ลูกค้าลงลายมือชื่อ");
                 Assert.Contains("ไม่พบหมายเลข NOPE123 ในระบบ", output);
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0001");
                 Assert.Contains(job.UsedItems, i => i.SerialNo == "A920SN0002");
                 Assert.DoesNotContain(job.UsedItems, i => i.SerialNo == "NOPE123");
                 Assert.Contains(Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89"), job.ReadySteps);
+                Assert.DoesNotContain(Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"), job.ReadySteps);
+                Assert.Contains("A920 | 1 | 1 | PN: A920-KIT | SN: A920SN0002", output.Substring(output.LastIndexOf("=== 2.")));
+                Assert.Contains("| P/N: A920-KIT | S/N: A920SN0002", Phone.LastScreen(output));
             }
         }
 

@@ -77,18 +77,19 @@ namespace DALTAVO.Tests
         }
 
         [Fact]
-        public void AnItemNotOnTheListIsChosenByCategoryModelAndPart()
+        public void AnItemNotOnTheListIsChosenByCategoryModelAndPartAndKeptWithItsQuantity()
         {
             using (var server = new Backend())
             using (var phone = new Phone())
             {
                 var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "pick 1", "tap + เพิ่ม", "tap Confirm",
-                    "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap VX520", "tap แตะเพื่อเลือก Part", "pick 1",
-                    "type #1 VX520SN0001", "tap Confirm"));
+                    "tap แตะเพื่อเลือกประเภท", "tap กระดาษ", "tap แตะเพื่อเลือก Model", "tap Paper", "tap แตะเพื่อเลือก Part", "pick 1",
+                    "type #2 3", "tap Confirm", "type searchBar A920SN0002", "enter searchBar", "tap ยืนยันรับสินค้า", "ตกลง", "ตกลง", "pick 1"));
                 Assert.Contains("[alert] ตรวจสอบข้อมูล: กรุณาตรวจสอบข้อมูลให้ครบถ้วนและบันทึกอีกครั้ง [Ok]", output);
+                Assert.Contains("[alert] แจ้งเตือน: รับ AIS 3G ไม่ครบ", output);
                 var page = Phone.LastScreen(output);
                 Assert.StartsWith("=== JB2612-0101 ===", page);
-                Assert.Contains("3. VX520 | ", page);
+                Assert.Contains("3. Paper 57mm | 3 | 3 | ", page);
             }
         }
 

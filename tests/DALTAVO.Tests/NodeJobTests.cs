@@ -94,9 +94,11 @@ namespace DALTAVO.Tests
             using (var server = new Backend())
             using (var phone = new Phone())
             {
-                var output = phone.Run(As("dev1", "dev1234", "tap ค้นหา", "type searchBar JB2612-0002", "enter searchBar", "pick 1", "ปิดงาน"));
+                var output = phone.Run(As("dev1", "dev1234", "tap ค้นหา", "type searchBar JB2612-0002", "enter searchBar", "pick 1", "ปิดงาน",
+                    "tap บันทึกเลขไมล์", "type txtBefore 1000", "type txtAfter 1050", "tap บันทึก", "tap OK"));
                 Assert.StartsWith("=== JB2612-0002", Phone.LastScreen(output));
                 Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", Phone.LastScreen(output));
+                Assert.Equal(1050, Job(server, "JB2612-0002").OdometerEnd);
                 App.IsSysAdmin = false;
             }
         }
