@@ -229,6 +229,11 @@ namespace DALTAVO.Device
                     if (spinner.IsRunning)
                         sb.AppendLine("(loading…)");
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    sb.AppendLine(map.VisibleRegion == null ? "map" : $"map at {map.VisibleRegion.Center} ({map.VisibleRegion.Radius.Meters} m)");
+                    foreach (var pin in map.Pins)
+                        sb.AppendLine($"pin {pin.Label}: {pin.Position}");
+                    return;
                 case ListView list:
                     var rows = Rows(list);
                     sb.AppendLine(rows.Count == 0 ? "(empty list)" : string.Join(Environment.NewLine, rows.Select((r, i) => $"{i + 1}. {CellText(r.Cell)}")));
@@ -236,7 +241,8 @@ namespace DALTAVO.Device
             }
             if (element is View view && Tappable(view) && !(element is Layout<View> layout && layout.Children.OfType<Button>().Any()))
             {
-                sb.AppendLine($"[{Caption(view)}] (tile)");
+                var picture = Picture(view);
+                sb.AppendLine($"[{Caption(view)}] (tile)" + (picture != null && !string.IsNullOrWhiteSpace(TextIn(view)) ? " " + picture : ""));
                 return;
             }
             foreach (var child in Kids(element))
@@ -250,7 +256,20 @@ namespace DALTAVO.Device
             if (!string.IsNullOrWhiteSpace(text))
                 return text;
             var image = Find(view, e => e is Image).Cast<Image>().FirstOrDefault();
-            return image == null ? "(empty)" : image.Source is FileImageSource file ? file.File : "image";
+            return image == null ? "(empty)" : Picture(view) ?? "image";
+        }
+
+        /// <summary>The file name of the first picture in a view, or null.</summary>
+        static string Picture(View view) =>
+            (Find(view, e => e is Image).Cast<Image>().FirstOrDefault()?.Source as FileImageSource)?.File;
+
+        /// <summary>A phone gives no tap to a view that is disabled, or inside a disabled view or cell.</summary>
+        static bool Enabled(Element element)
+        {
+            for (; element != null; element = element.Parent)
+                if (element is VisualElement visual && !visual.IsEnabled || element is Cell cell && !cell.IsEnabled)
+                    return false;
+            return true;
         }
 
         /// <summary>What an element shows inside it; a table's cells and a cell's view included.</summary>
@@ -332,22 +351,38 @@ namespace DALTAVO.Device
                 list.NotifyRowTapped(row.Group, row.Index, row.Cell);
         }
 
-        /// <summary>Taps the first toolbar item, button, tappable label or tile, or list row whose text contains the given text.</summary>
+        /// <summary>
+        /// Taps the first toolbar item, button (those of list rows after the page's), tappable label or tile, or list row
+        /// whose text contains the given text; "TEXT @N" taps the button TEXT in row N of the list.
+        /// </summary>
         static void Tap(string text)
         {
+            var at = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+@(\d+)$");
+            int row = at.Success ? int.Parse(at.Groups[2].Value) : 0;
+            text = at.Success ? at.Groups[1].Value : text;
             bool Has(string s) => s != null && s.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
             var item = Visible(Screen.Top).SelectMany(p => p.ToolbarItems).FirstOrDefault(i => Has(i.Text));
-            if (item != null)
+            if (item != null && row == 0)
             {
                 ((IMenuItemController)item).Activate();
                 return;
             }
             var page = OnScreen;
-            var buttons = Find(page, e => e is Button b && b.IsEnabled && Has(b.Text)).Cast<Button>().ToList();
-            var button = buttons.FirstOrDefault(b => b.Text == text) ?? buttons.FirstOrDefault();
+            var lists = Find(page, e => e is ListView).Cast<ListView>().ToList();
+            var rowButtons = lists.SelectMany(l => Rows(l).Where((r, i) => row == 0 || i == row - 1).SelectMany(r => Find(r.Cell, e => e is Button b && Has(b.Text))));
+            var buttons = (row == 0 ? Find(page, e => e is Button b && Has(b.Text)) : Enumerable.Empty<Element>()).Concat(rowButtons).Cast<Button>().ToList();
+            var button = buttons.FirstOrDefault(b => b.Text == text && Enabled(b)) ?? buttons.FirstOrDefault(Enabled) ?? buttons.FirstOrDefault();
             if (button != null)
             {
-                button.SendClicked();
+                if (Enabled(button))
+                    button.SendClicked();
+                else
+                    Console.WriteLine($"[disabled: {button.Text}]");
+                return;
+            }
+            if (row != 0)
+            {
+                Console.WriteLine($"[no button {text} in row {row}]");
                 return;
             }
             var picker = Find(page, e => e is Picker p && p.IsEnabled && (Has(p.Title) || Matches(p, text))).Cast<Picker>().FirstOrDefault();
@@ -363,18 +398,23 @@ namespace DALTAVO.Device
                 return;
             }
             var tappable = Find(page, e => e is View v && Tappable(v) && (Has(Caption(v)) || Matches(v, text))).Cast<View>().LastOrDefault();
+            if (tappable != null && !Enabled(tappable))
+            {
+                Console.WriteLine($"[disabled: {text}]");
+                return;
+            }
             if (tappable != null)
             {
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                     tap.SendTapped(tappable);
                 return;
             }
-            foreach (ListView list in Find(page, e => e is ListView))
+            foreach (ListView list in lists)
             {
-                var row = Rows(list).FirstOrDefault(r => Has(CellText(r.Cell)));
-                if (row.Cell != null)
+                var tapped = Rows(list).FirstOrDefault(r => Has(CellText(r.Cell)));
+                if (tapped.Cell != null)
                 {
-                    Pick(list, row);
+                    Pick(list, tapped);
                     return;
                 }
             }

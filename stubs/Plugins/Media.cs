@@ -1,5 +1,5 @@
 // Stand-in for Xam.Plugin.Media (not served by NuGet here): a photo is "taken" or "picked" by naming
-// an image file on the device console; an empty answer cancels, as closing the picker would.
+// an image file on the device console; an empty answer, or a path that is no file, cancels, as closing the picker would.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -31,7 +31,10 @@ namespace Plugin.Media
             if (string.IsNullOrEmpty(path))
                 return Task.FromResult<MediaFile>(null);
             if (!File.Exists(path))
-                throw new FileNotFoundException("No such image file", path);
+            {
+                Console.WriteLine($"[no such file: {path}; the pick is cancelled]");
+                return Task.FromResult<MediaFile>(null);
+            }
             return Task.FromResult(new MediaFile(Path.GetFullPath(path)));
         }
     }

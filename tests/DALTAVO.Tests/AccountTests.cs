@@ -78,7 +78,7 @@ namespace DALTAVO.Tests
             {
                 phone.StoredLogin("staff1", "สมศรี ใจดี", "STAFF");
                 var landing = phone.Run();
-                Assert.Equal(10, landing.Split('\n').Count(l => l.EndsWith("(tile)")));
+                Assert.Equal(10, landing.Split('\n').Count(l => l.Contains("] (tile)")));
                 Assert.DoesNotContain("งานของโหนด", landing);
                 Assert.DoesNotContain("ดึงงานคืน", landing);
 

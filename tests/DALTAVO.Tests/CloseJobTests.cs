@@ -33,6 +33,8 @@ namespace DALTAVO.Tests
                 var output = phone.Run(OpenCloseJob);
                 var screen = output.Substring(output.LastIndexOf("=== "));
                 Assert.Contains("[บันทึกเวลาเสร็จงาน]", screen);
+                Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile) check_true.png", screen);
+                Assert.Contains("[6. บันทึกเลขไมล์] (tile) check_false.png", screen);
                 Assert.DoesNotContain("[ส่งข้อมูลเพื่อปิดงาน]", screen);
             }
         }
@@ -61,7 +63,7 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(OpenCloseJob.Concat(new[] { "gps 13.75 100.55", "tap ตำแหน่งที่ตั้ง", "tap บันทึก", "tap OK",
-                    "tap ถ่ายภาพจุดติดตั้ง", "tap บันทึก", "tap OK", "tap Browse", photo, "tap บันทึก",
+                    "tap ถ่ายภาพจุดติดตั้ง", "tap บันทึก", "tap OK", "tap Browse", photo + ".missing", "tap Browse", photo, "tap บันทึก",
                     "tap เขียน Worksheet", "tap เขียนและให้", "tap OK",
                     "tap แบบสำรวจ", "tap ต้องการ", "back",
                     "tap ทวนข้อมูล", "tap ข้อมูลถูกต้อง", "Ok", "tap OK", "gps 14.01 101.02", "tap ตำแหน่งที่ตั้ง" }).ToArray());
@@ -69,6 +71,7 @@ namespace DALTAVO.Tests
                 Assert.Equal(13.75, job.MerchantLatitude);
                 Assert.Contains("13.75,100.55", Phone.LastScreen(output));
                 Assert.Contains("ไม่สามารถบันทึกรูปภาพได้", output);
+                Assert.Contains($"[no such file: {photo}.missing; the pick is cancelled]", output);
                 Assert.Equal(Guid.Parse("0325939F-CFDE-46F1-BE64-34BFFEF1AE28"), Assert.Single(job.Files).StepId);
                 Assert.Contains("กรุณาแสกนคิวอาร์โค้ดด้านล่างนี้", output);
                 Assert.Null(job.InformationChange);
@@ -97,7 +100,8 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ติดตั้งอยู่เดิม", "tap + เพิ่มอุปกรณ์ที่อยู่ที่ร้านค้า", "tap แตะเพื่อเลือกประเภท", "tap EDC",
-                    "type #1 A920SN0002", "tap image", "tap Confirm", "type #1 OLDVX0002", "tap image", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                    "tap แตะเพื่อเลือก Model", "type #1 A920SN0002", "tap image", "tap Confirm", "type #1 OLDVX0002", "tap image", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                Assert.Contains("[disabled: แตะเพื่อเลือก Model]", output);
                 Assert.Contains("[alert] ไม่สามารถเพิ่มอุปกรณ์ได้: A920 S/N A920SN0002 ไม่ได้อยู่ที่ร้านค้า ()", output);
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
                 Assert.Equal("OLDVX0002", Assert.Single(job.OldItems).SerialNo);
@@ -110,11 +114,12 @@ namespace DALTAVO.Tests
             using (var server = new Backend(st => { var j = st.Jobs[0]; j.IsCall = true; j.IsCallComplete = true; j.IsCheckIn = true; }))
             using (var phone = new Phone())
             {
-                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 1", "3", "tap อุปกรณ์ที่ใช้", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 NOPE123", "tap Confirm", "tap OK", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "tap แตะเพื่อเลือก Model", "tap A920", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 A920SN0002", "type #2 1", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK", "tap อุปกรณ์ที่ใช้", "tap บันทึก", "ตกลง", "tap OK", "tap ลูกค้าลงลายมือชื่อ");
-                Assert.Contains("ไม่พบหมายเลข NOPE123 ในระบบ", output);
+                var output = phone.Run("type txtUser tech1", "type txtPass tech1234", "tap Login", "tap งานที่ได้รับมอบหมาย", "pick 1", "3", "tap อุปกรณ์ที่ใช้", "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "type #1 OLDVX0002", "tap image", "tap Confirm", "tap OK",
+                    "tap + เพิ่มอุปกรณ์ที่ใช้", "tap แตะเพื่อเลือกประเภท", "tap EDC", "type #1 A920SN0002", "tap image", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK", "tap อุปกรณ์ที่ใช้", "tap บันทึก", "ตกลง", "tap OK", "tap ลูกค้าลงลายมือชื่อ");
+                Assert.Contains("หมายเลข OLDVX0002 ไม่ได้อยู่กับคุณหรือร้านค้านี้", output);
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0001");
                 Assert.Contains(job.UsedItems, i => i.SerialNo == "A920SN0002");
-                Assert.DoesNotContain(job.UsedItems, i => i.SerialNo == "NOPE123");
+                Assert.DoesNotContain(job.UsedItems, i => i.SerialNo == "OLDVX0002");
                 Assert.Contains(Guid.Parse("D5684154-2AB3-468C-B60C-0D9179E71D89"), job.ReadySteps);
                 Assert.DoesNotContain(Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"), job.ReadySteps);
                 Assert.Contains("A920 | 1 | 1 | PN: A920-KIT | SN: A920SN0002", output.Substring(output.LastIndexOf("=== 2.")));
@@ -129,7 +134,7 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(OpenCloseJob.Concat(new[] { "tap อุปกรณ์ที่นำกลับ", "tap + เพิ่ม", "tap แตะเพื่อเลือกประเภท", "tap EDC",
-                    "tap แตะเพื่อเลือก Model", "tap VX520", "tap แตะเพื่อเลือก Part", "pick 1", "type #1 OLDVX0002", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
+                    "type #1 OLDVX0002", "tap image", "tap Confirm", "tap บันทึก", "ตกลง", "tap OK" }).ToArray());
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
                 Assert.Equal("OLDVX0002", Assert.Single(job.ReturnItems).SerialNo);
                 Assert.Contains(Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"), job.ReadySteps);

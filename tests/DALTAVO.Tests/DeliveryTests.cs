@@ -50,6 +50,22 @@ namespace DALTAVO.Tests
         }
 
         [Fact]
+        public void ARowsCountButtonTakesASerialTypedTwiceAndCountsAnItemWithoutSerialPerTap()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run(Tech("tap รับสินค้า", "tap focus.png", "TH0001", "pick 1", "pick 1", "tap 0 @1", "2",
+                    "type #1 VX520SN0001", "tap ยืนยัน", "tap ยืนยัน", "type #2 VX520SN0001", "tap ยืนยัน", "tap 0 @2", "tap 1 @2"));
+                Assert.Contains("[alert] แจ้งเตือน: กรุณาป้อนข้อมูล Serial [ตกลง]", output);
+                Assert.Contains("[toast] รับ VX520 แล้ว", output);
+                var page = Phone.LastScreen(output);
+                Assert.Contains("1. VX520 | 1 | 1 |", page);
+                Assert.Contains("2. Paper 57mm | 5 | 2 |", page);
+            }
+        }
+
+        [Fact]
         public void GoodsReceivedTodayAreListedAndAJobOpensByItsNumber()
         {
             using (var server = new Backend(s => s.DeliveryJobs.Single(j => j.JobNo == "JB2612-0102").ReceivedDate = DateTime.Today))

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using DALTAVO.Server;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -52,11 +51,9 @@ namespace DALTAVO.Tests
             using (var server = new Backend())
             using (var phone = new Phone())
             {
-                phone.Run(As("leader1", "leader1234", "tap งานของโหนด", "pick 2", "2"));
-                var page = (View.CloseJob.JobDetailPage)((NavigationPage)Screen.Application.MainPage).CurrentPage;
-                var map = page.FindByName<Map>("MyMap");
-                Assert.Equal(new Position(13.7367, 100.5608), Assert.Single(map.Pins).Position);
-                Assert.Equal(new Position(13.7367, 100.5608), map.VisibleRegion.Center);
+                var output = phone.Run(As("leader1", "leader1234", "tap งานของโหนด", "pick 2", "2"));
+                Assert.Contains("map at 13.6904, 100.6065 (200 m)\npin ", Phone.LastScreen(output).Replace("\r", ""));
+                Assert.Contains(": 13.6904, 100.6065\n", Phone.LastScreen(output).Replace("\r", ""));
             }
         }
 

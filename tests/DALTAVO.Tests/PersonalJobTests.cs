@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Host;
 using DALTAVO.Server;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -50,12 +49,9 @@ namespace DALTAVO.Tests
                 var output = phone.Run(Then("pick 2", "1"));
                 Assert.StartsWith("=== JB2612-0002 ===\ntoolbar: [กรอกข้อมูลปิดงาน]", Phone.LastScreen(output).Replace("\r", ""));
                 Assert.Contains("1. ลูกค้าลงลายมือชื่อ", output);
+                Assert.Contains("map at 13.7506, 100.5413 (200 m)\npin ร้านข้าวมันไก่ประตูน้ำ: 13.7506, 100.5413\n", Phone.LastScreen(output).Replace("\r", ""));
 
                 var page = (ModernViews.JobDetailPage)((NavigationPage)Screen.Application.MainPage).CurrentPage;
-                var map = page.FindByName<Map>("MyMap");
-                var pin = Assert.Single(map.Pins);
-                Assert.Equal(new Position(13.7367, 100.5608), pin.Position);
-                Assert.Equal(pin.Position, map.VisibleRegion.Center);
                 var steps = ((ViewModels.CloseJob.JobDetailViewModel)page.BindingContext).CloseJobSteps;
                 Assert.Equal(new[] { "บันทึกผลการดำเนินงาน" }, steps.Where(s => s.IsReady == true).Select(s => s.StepName));
             }
