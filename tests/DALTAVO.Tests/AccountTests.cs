@@ -30,14 +30,19 @@ namespace DALTAVO.Tests
         }
 
         [Fact]
-        public void AUserOfSoftwareDevelopmentIsSysAdmin()
+        public void AUserOfSoftwareDevelopmentIsSysAdminAndTheNextUserOfThePhoneIsNot()
         {
             using (new Backend())
             using (var phone = new Phone())
             {
-                phone.Run("type txtUser dev1", "type txtPass dev1234", "tap Login");
-                Assert.True(App.IsSysAdmin);
-                App.IsSysAdmin = false;
+                string[] search = { "tap ค้นหา", "type searchBar JB2612-0002", "enter searchBar", "pick 1" };
+                var output = phone.Run(new[] { "type txtUser dev1", "type txtPass dev1234", "tap Login" }.Concat(search)
+                    .Concat(new[] { "", "back", "menu", "tap Logout", "type txtUser tech1", "type txtPass tech1234", "tap Login" }).Concat(search).ToArray());
+                var tech1 = output.LastIndexOf("=== Login ===");
+                Assert.Contains("2. ปิดงาน", output.Substring(0, tech1));
+                Assert.Contains("1. แสดงรายละเอียด", output.Substring(tech1));
+                Assert.DoesNotContain(". ปิดงาน", output.Substring(tech1));
+                Assert.False(App.IsSysAdmin);
             }
         }
 

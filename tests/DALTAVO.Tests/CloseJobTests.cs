@@ -153,7 +153,7 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(OpenCloseJob.Concat(new[] { "tap ส่งข้อมูลเพื่อปิดงาน", "tap บันทึกเลขไมล์", "type txtBefore 1000", "type txtAfter 1050", "tap บันทึก", "tap OK",
-                    "tap บันทึกเวลาเสร็จงาน", "type txtTerminalId 11110002", "tap ยืนยัน", "tap OK", "tap ส่งข้อมูลเพื่อปิดงาน", "tap OK", "refresh", "back", "tap ประวัติการปิดงาน" }).ToArray());
+                    "tap บันทึกเวลาเสร็จงาน", "type txtTerminalId 11110002", "tap ยืนยัน", "tap OK", "tap ส่งข้อมูลเพื่อปิดงาน", "tap OK", "back", "tap ประวัติการปิดงาน" }).ToArray());
                 var job = server.State.Jobs.Single(j => j.JobNo == "JB2612-0002");
                 Assert.True(job.IsCheckOut);
                 Assert.True(job.Closed);

@@ -56,12 +56,28 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(Tech("tap รับสินค้า", "tap focus.png", "TH0001", "pick 1", "pick 1", "tap 0 @1", "2",
-                    "type #1 VX520SN0001", "tap ยืนยัน", "tap ยืนยัน", "type #2 VX520SN0001", "tap ยืนยัน", "tap 0 @2", "tap 1 @2"));
+                    "type #1 VX520SN0001", "tap ยืนยัน", "tap ยืนยัน", "type #2 VX520SN0001", "tap ยืนยัน", "tap 0 @2", "tap 1 @2",
+                    "tap + เพิ่ม", "tap แตะเพื่อเลือกประเภท", "tap SIM", "type #1 8966000000001", "tap image", "tap Confirm", "pick 3"));
                 Assert.Contains("[alert] แจ้งเตือน: กรุณาป้อนข้อมูล Serial [ตกลง]", output);
                 Assert.Contains("[toast] รับ VX520 แล้ว", output);
-                var page = Phone.LastScreen(output);
+                Assert.Contains("SIM No.\n0891234567\n", output.Replace("\r", ""));
+                Assert.StartsWith("=== SIM ===", Phone.LastScreen(output));
+                var page = output.Substring(output.LastIndexOf("=== JB2612-0001 ==="));
                 Assert.Contains("1. VX520 | 1 | 1 |", page);
                 Assert.Contains("2. Paper 57mm | 5 | 2 |", page);
+            }
+        }
+
+        [Fact]
+        public void AConfirmOfAJobAnotherPhoneHasConfirmedIsRefused()
+        {
+            using (var server = new Backend())
+            using (var phone = new Phone())
+            {
+                var output = phone.Run("tap ยืนยันรับสินค้า", () => server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0101").IsComplete = true,
+                    Tech("tap รับสินค้า", "pick 2", "pick 1", "type searchBar A920SN0002", "enter searchBar", "tap ยืนยันรับสินค้า", "ตกลง"));
+                Assert.Contains("[alert] แจ้งเตือน: งานนี้ยืนยันรับสินค้าแล้ว [ตกลง]", output);
+                Assert.DoesNotContain("ยืนยันรับสินค้าสำเร็จ", output);
             }
         }
 

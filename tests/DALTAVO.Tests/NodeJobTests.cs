@@ -38,6 +38,9 @@ namespace DALTAVO.Tests
                 Assert.Contains("1. #JB2612-0102", output.Substring(output.IndexOf("searchBar \"Job No. / Terminal ID\": 0102")));
                 Assert.Contains("ยืนยันมอบหมาย JB2612-0101-ร้านขนมไทยบางลำพู ให้ สมชาย ช่างดี", output);
                 Assert.Contains("#JB2612-0101-ร้านขนมไทยบางลำพู", Phone.LastScreen(output));
+                Assert.StartsWith("=== ประวัติการมอบหมาย (4) ===", Phone.LastScreen(output));
+                var nodeList = output.Substring(output.LastIndexOf("=== งานของโหนด"));
+                Assert.DoesNotContain("#JB2612-0101", nodeList.Substring(0, nodeList.IndexOf("=== ประวัติการมอบหมาย")));
                 Assert.Equal("tech1", Job(server, "JB2612-0101").Technician);
 
                 using (var phone = new Phone())
@@ -96,7 +99,6 @@ namespace DALTAVO.Tests
                 Assert.StartsWith("=== JB2612-0002", Phone.LastScreen(output));
                 Assert.Contains("[4. บันทึกผลการดำเนินงาน] (tile)", Phone.LastScreen(output));
                 Assert.Equal(1050, Job(server, "JB2612-0002").OdometerEnd);
-                App.IsSysAdmin = false;
             }
         }
 

@@ -32,10 +32,31 @@ namespace DALTAVO.Tests
                 $"{{\"mIOS\":[{{\"Username\":\"{user}\",\"Properties\":{{\"token\":\"Bearer t-{user}\",\"userName\":\"{user}\",\"fullName\":\"{fullName}\",\"expires\":\"\",\"position\":\"{position}\",\"organization\":\"Node A\"}}}}]}}");
 
         /// <summary>Starts the app and types the commands (one a line); returns all the console showed.</summary>
-        public string Run(params string[] lines)
+        public string Run(params string[] lines) => Run(new StringReader(string.Join("\n", lines)));
+
+        /// <summary>As Run, with the back end changed just before the command given, as another phone would change it.</summary>
+        public string Run(string before, Action change, params string[] lines) => Run(new Meanwhile(string.Join("\n", lines), before, change));
+
+        sealed class Meanwhile : StringReader
+        {
+            readonly string before;
+            readonly Action change;
+
+            public Meanwhile(string text, string before, Action change) : base(text) => (this.before, this.change) = (before, change);
+
+            public override string ReadLine()
+            {
+                var line = base.ReadLine();
+                if (line == before)
+                    change();
+                return line;
+            }
+        }
+
+        string Run(TextReader input)
         {
             var output = new StringWriter();
-            Console.SetIn(new StringReader(string.Join("\n", lines)));
+            Console.SetIn(input);
             Console.SetOut(output);
             try
             {

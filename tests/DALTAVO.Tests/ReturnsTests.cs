@@ -16,9 +16,10 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(Login.Concat(new[] { "tap ช่างคืนของ", "tap เพิ่มรายการในแบบร่าง", "toggle 1", "toggle 2", "tap เพิ่มรายการในแบบร่าง", "tap OK",
-                    "tab 2", "hold 1", "Delete", "ตกลง", "tap ยืนยันแบบร่าง", "ยืนยัน", "tap OK", "tab 3", "type #1 A920SN0041", "enter #1", "pick 1" }).ToArray());
+                    "tab 2", "hold 1", "Delete", "ตกลง", "tab 1", "tab 2", "tap ยืนยันแบบร่าง", "ยืนยัน", "tap OK", "tab 3", "type #1 A920SN0041", "enter #1", "pick 1" }).ToArray());
                 var doc = server.State.ReturnDocs.Single(d => d.MaterialReturnDocNo != "RD2611-0001");
                 Assert.Contains("[toast] กรุณาเลือกรายการ เพื่อสร้างใบคืนของ", output);
+                Assert.Contains("tabs: 1.*ของติดมือช่าง(1)*", output.Substring(output.IndexOf("[alert] ยืนยันลบ VX520")));
                 Assert.Equal(DALTAVO.Server.Returns.WaitingForNode, doc.ReturnStatusId);
                 Assert.Equal("A920SN0041", server.State.HeldItems.Single(i => i.MaterialReturnDocId == doc.MaterialReturnDocId).SerialNo);
                 Assert.Null(server.State.HeldItems.Single(i => i.SerialNo == "OLDVX0050").MaterialReturnDocId);

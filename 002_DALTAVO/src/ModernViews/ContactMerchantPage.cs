@@ -127,11 +127,12 @@ namespace DALTAVO.ModernViews
 
 		protected override bool OnBackButtonPressed()
 		{
-			// Tells listeners that leaving by the back button means nothing was saved.
+			// Tells listeners that leaving by the back button means nothing was saved; a listener
+			// pops the page itself, so the back press is then taken here.
 			if (OnSaveChange != null)
 				OnSaveChange(this, false);
 
-			return base.OnBackButtonPressed();
+			return OnSaveChange != null || base.OnBackButtonPressed();
 		}
 
 		void ContactName_Tapped(object sender, EventArgs e)

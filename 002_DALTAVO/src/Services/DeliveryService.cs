@@ -166,7 +166,8 @@ namespace DALTAVO.Services
 					}
 					else
 					{
-						result.Code = response.StatusCode;
+						// A refusal (Result false) must not read as success to the page.
+						result.Code = System.Net.HttpStatusCode.Conflict;
 						result.Message = resultData.Message;
 						return result;
 					}

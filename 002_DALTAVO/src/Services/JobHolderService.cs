@@ -61,8 +61,8 @@ namespace DALTAVO.Services
 			return result;
 		}
 		/// <summary>
-		/// Returns null when offline. On success Code stays the HTTP status whether or not the
-		/// server accepted the job, so Message carries the outcome.
+		/// Returns null when offline. Code is the HTTP status, or Conflict when the server refused
+		/// the job; Message carries the outcome.
 		/// </summary>
 		public async Task<ResponseServiceViewModel> TakeJob(string token, string JobNo)
 		{

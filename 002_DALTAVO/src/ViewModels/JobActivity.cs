@@ -448,8 +448,7 @@ namespace DALTAVO.ViewModels
 
         /// <summary>
         /// Loads the close-job detail and opens CloseJobIndex titled "JobNo-MerchantName". The task
-        /// completes only from the page's OnJobClosed or OnCheckout events, each through the
-        /// indicator's OnHide.
+        /// completes when the job is closed (OnJobClosed) or the page is left, e.g. after a check-out.
         /// </summary>
         public static async Task<bool> CloseJob<T>(T param)
         {
@@ -457,9 +456,7 @@ namespace DALTAVO.ViewModels
             if (param is JobCard)
             {
                 var job = param as JobCard;
-                // This indicator is created without a using block because the page's event
-                // handlers subscribe to its OnHide later. It is still disposed in the finally
-                // block once the push returns.
+                // The indicator is disposed in the finally block once the push returns.
                 var indicator = new WorkingIndicator();
                 try
                 {
@@ -476,22 +473,24 @@ namespace DALTAVO.ViewModels
                             };
                             // After the job is closed, the page is popped only if CloseJobIndex is
                             // still on top. Then true is reported.
-                            view.OnJobClosed += (s, e) =>
+                            view.OnJobClosed += async (s, e) =>
                             {
-                                indicator.OnHide += async (se, ev) =>
+                                if (Application.Current.MainPage.Navigation.NavigationStack
+                                        .Last().GetType() == typeof(CloseJobIndex))
                                 {
-                                    if (Application.Current.MainPage.Navigation.NavigationStack
-                                            .Last().GetType() == typeof(CloseJobIndex))
-                                    {
-                                        await Application.Current.MainPage.Navigation.PopAsync();
-                                    }
+                                    await Application.Current.MainPage.Navigation.PopAsync();
+                                }
 
-                                    tcs.SetResult(true);
-                                };
+                                tcs.TrySetResult(true);
                             };
-                            // Checkout from inside the close-job page also completes the task with
-                            // true, without popping the page.
-                            view.OnCheckout += (s, e) => { indicator.OnHide += (se, ev) => tcs.SetResult(true); };
+                            // A check-out leaves the page open (OnCheckout is raised for each step
+                            // opened too), so the task completes with true once the page is left and
+                            // the list is read again then.
+                            view.Disappearing += (s, e) =>
+                            {
+                                if (!Application.Current.MainPage.Navigation.NavigationStack.Contains(view))
+                                    tcs.TrySetResult(true);
+                            };
                             await Application.Current.MainPage.Navigation.PushAsync(view, true);
                         }
                     }

@@ -58,10 +58,7 @@ namespace DALTAVO.Pages.Account
             if (result.Code == System.Net.HttpStatusCode.OK)
             {
                 userAuthen = (UserAuthenticationViewModel)result.Data;
-                if (userAuthen.OrganizationName == "Software Development")
-                {
-                    App.IsSysAdmin = true;
-                }
+                App.IsSysAdmin = userAuthen.OrganizationName == "Software Development";
                 // Stored as "<token_type> <access_token>", e.g. "Bearer" and "abc" give "Bearer
                 // abc".
                 App.Token = userAuthen.token_type + " " + userAuthen.access_token;

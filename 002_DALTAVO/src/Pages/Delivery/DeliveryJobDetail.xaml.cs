@@ -520,6 +520,7 @@ namespace DALTAVO.Pages.Delivery
                         QtyReceived = arg.Quantity,
                         StockItemId = arg.StockItemId.Value,
                         StockItemCategoryId = arg.StockItemCategoryId,
+                        StockItemCategoryName = arg.CategoryName,
                         PhoneSerial = !string.IsNullOrEmpty(arg.SimNo) ? arg.SerialNo : null
                     };
                     Items.Add(newItem);

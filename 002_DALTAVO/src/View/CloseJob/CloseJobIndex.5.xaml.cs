@@ -172,7 +172,7 @@ namespace DALTAVO.View.CloseJob
             var control = new ShowVOC(this._jobView, this._bank) { Title = this.stepVoc.Text };
             control.OnSelected += (s, e_) =>
             {
-                // A selection of 0 marks the waybill step as not done; any other value marks it
+                // A selection of 0 marks the survey (VOC) step as not done; any other value marks it
                 // done.
                 this.stepVoc.TaskStatus = e_ == 0 ? false : true;
             };

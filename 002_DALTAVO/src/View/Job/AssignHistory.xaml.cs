@@ -40,6 +40,7 @@ namespace DALTAVO.View.Job
         {
             InitializeComponent();
             BindingContext = this;
+            Items.CollectionChanged += Items_CollectionChanged;
         }
 
         protected override void OnAppearing()

@@ -247,8 +247,11 @@ namespace DALTAVO.View.Job
         {
             // Setting the text raises TextChanged, which calls Search with "" and rebuilds the
             // shown list from Items. That is how a row removed after an assignment also drops out
-            // of a filtered view.
-            searchBar.Text = "";
+            // of a filtered view; an empty box raises nothing, so the list is rebuilt directly.
+            if (searchBar.Text == "")
+                Search("");
+            else
+                searchBar.Text = "";
         }
 
         private async void SetData()

@@ -17,11 +17,15 @@ namespace DALTAVO.Views.TechnicianReturnEquipment
 		public ReturnEquipmentPage()
 		{
 			InitializeComponent();
+			Appearing += ReturnEquipmentPage_Appearing;
 		}
 		private async void ReturnEquipmentPage_Appearing(object sender, EventArgs e)
 		{
-			// Reloads on every appearance, not only the first.
-			await (BindingContext as TechnicianWaitingReturnViewModel).ExecuteLoadItemsCommand();
+			// Reloads on every appearance, not only the first; while the view model's own load is
+			// still running (as on the first), a second one would add every row twice.
+			var vm = BindingContext as TechnicianWaitingReturnViewModel;
+			if (!vm.IsBusy)
+				await vm.ExecuteLoadItemsCommand();
 
 		}
 
