@@ -241,8 +241,9 @@ namespace DALTAVO.Device
             }
             if (element is View view && Tappable(view) && !(element is Layout<View> layout && layout.Children.OfType<Button>().Any()))
             {
+                var caption = Caption(view);
                 var picture = Picture(view);
-                sb.AppendLine($"[{Caption(view)}] (tile)" + (picture != null && !string.IsNullOrWhiteSpace(TextIn(view)) ? " " + picture : ""));
+                sb.AppendLine($"[{caption}] (tile)" + (picture != null && picture != caption ? " " + picture : ""));
                 return;
             }
             foreach (var child in Kids(element))
@@ -255,8 +256,7 @@ namespace DALTAVO.Device
             var text = TextIn(view);
             if (!string.IsNullOrWhiteSpace(text))
                 return text;
-            var image = Find(view, e => e is Image).Cast<Image>().FirstOrDefault();
-            return image == null ? "(empty)" : Picture(view) ?? "image";
+            return Picture(view) ?? (Find(view, e => e is Image).Any() ? "image" : "(empty)");
         }
 
         /// <summary>The file name of the first picture in a view, or null.</summary>
@@ -398,15 +398,13 @@ namespace DALTAVO.Device
                 return;
             }
             var tappable = Find(page, e => e is View v && Tappable(v) && (Has(Caption(v)) || Matches(v, text))).Cast<View>().LastOrDefault();
-            if (tappable != null && !Enabled(tappable))
-            {
-                Console.WriteLine($"[disabled: {text}]");
-                return;
-            }
             if (tappable != null)
             {
-                foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                    tap.SendTapped(tappable);
+                if (!Enabled(tappable))
+                    Console.WriteLine($"[disabled: {text}]");
+                else
+                    foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                        tap.SendTapped(tappable);
                 return;
             }
             foreach (ListView list in lists)

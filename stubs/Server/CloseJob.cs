@@ -26,10 +26,10 @@ namespace DALTAVO.Server
             i.StockItemCategoryId, i.IsSerial, i.FTP3MelvonorId, i.JobReceiveId,
         };
 
-        static ReceivedItem FromStock(State state, StockItem s, string serial, string phone, int qty) => new ReceivedItem
+        static ReceivedItem FromStock(State state, StockItem s, string serial, string phone, int qty, int received = 0) => new ReceivedItem
         {
             StockItemId = s.StockItemId, StockItemCategoryId = s.StockItemCategoryId, PartNo = s.PartNo, IsSerial = s.IsSerial,
-            ModelName = state.AssetModels.First(m => m.AssetModelId == s.AssetModelId).Name, SerialNo = serial, PhoneNo = phone, Qty = qty,
+            ModelName = state.AssetModels.First(m => m.AssetModelId == s.AssetModelId).Name, SerialNo = serial, PhoneNo = phone, Qty = qty, QtyReceived = received,
         };
 
         public static void MapCloseJob(this WebApplication app, State state)
@@ -80,12 +80,10 @@ namespace DALTAVO.Server
                     return null;
                 }, "บันทึกเลขไมล์สำเร็จ"));
 
-            Job Own(HttpRequest request, Guid id) => state.JobOf(request, id);
-
             // Equipment used: what was delivered for the job, until the technician records what was used.
             app.MapGet("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequestId) =>
             {
-                var job = Own(request, outboundRequestId);
+                var job = state.JobOf(request, outboundRequestId);
                 if (job == null)
                     return StubServer.Error(404, "ไม่พบงาน");
                 var delivered = state.DeliveryJobs.FirstOrDefault(d => d.JobNo == job.JobNo)?.Items
@@ -93,22 +91,17 @@ namespace DALTAVO.Server
                 return Results.Json((job.UsedItems ?? delivered.ToList()).Select(Row));
             });
             app.MapGet("/api/closejob/Equipment/Old", (HttpRequest request, Guid outboundRequestId) =>
-                Own(request, outboundRequestId) is Job job ? Results.Json(job.OldItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
+                state.JobOf(request, outboundRequestId) is Job job ? Results.Json(job.OldItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
             app.MapGet("/api/closejob/Equipment/Return", (HttpRequest request, Guid outboundRequest) =>
-                Own(request, outboundRequest) is Job job ? Results.Json(job.ReturnItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
+                state.JobOf(request, outboundRequest) is Job job ? Results.Json(job.ReturnItems.Select(Row)) : StubServer.Error(404, "ไม่พบงาน"));
 
             // Each row sent is kept as the reads answer it: OldQty is the row's quantity, Qty the quantity received.
             string Record(List<EquipmentRow> rows, Action<List<ReceivedItem>> keep)
             {
-                var stock = (rows ?? new List<EquipmentRow>()).Select(r => (Row: r, Item: state.StockItems.FirstOrDefault(s => s.StockItemId == r.StockItemId))).ToList();
-                if (stock.Any(s => s.Item == null))
+                rows ??= new List<EquipmentRow>();
+                if (rows.Any(r => !state.StockItems.Any(s => s.StockItemId == r.StockItemId)))
                     return "ไม่พบสินค้าในระบบ";
-                keep(stock.Select(s =>
-                {
-                    var item = FromStock(state, s.Item, s.Row.SerialNo, s.Row.PhoneNo, s.Row.OldQty);
-                    item.QtyReceived = s.Row.Qty;
-                    return item;
-                }).ToList());
+                keep(rows.Select(r => FromStock(state, state.StockItems.First(s => s.StockItemId == r.StockItemId), r.SerialNo, r.PhoneNo, r.OldQty, r.Qty)).ToList());
                 return null;
             }
             app.MapPost("/api/closejob/Equipment/Use", (HttpRequest request, Guid outboundRequest, List<EquipmentRow> items) =>
@@ -126,7 +119,7 @@ namespace DALTAVO.Server
             {
                 lock (state)
                 {
-                    var job = Own(request, outboundRequestId);
+                    var job = state.JobOf(request, outboundRequestId);
                     if (job == null)
                         return Results.Json(new { Result = false, Message = "ไม่พบงาน", Source = (string)null });
                     var assets = state.Assets.Where(a => a.Owner == job.MerchantId).ToList();
@@ -180,7 +173,7 @@ namespace DALTAVO.Server
             app.MapGet("/api/closejob/OverSlaReason/Parameter", (Guid overSLAReasonId) => Reason.FieldRows(state.OverSlaReasons.FirstOrDefault(r => r.Id == overSLAReasonId), null));
             app.MapGet("/api/closejob/Incompletegroup", () => state.IncompleteGroups.OrderBy(r => r.Ranking).Select(r => new { InCompleteGroupId = r.Id, r.Name, r.Ranking }));
             app.MapGet("/api/closejob/OperationTask", (HttpRequest request, Guid outboundRequestId) =>
-                Own(request, outboundRequestId) is Job job
+                state.JobOf(request, outboundRequestId) is Job job
                     ? Results.Json(state.OperationTasks.Where(t => t.JobType == job.JobType).OrderBy(t => t.Ranking).Select(t => new
                     {
                         job.OutboundRequestId, OperationTaskListConfigId = t.Id, t.Ranking, ProfileName = job.JobType, TaskName = t.Name,
@@ -188,7 +181,7 @@ namespace DALTAVO.Server
                     }))
                     : StubServer.Error(404, "ไม่พบงาน"));
             app.MapGet("/api/closejob/OperationResult", (HttpRequest request, Guid outboundRequestId) =>
-                Own(request, outboundRequestId) is Job job
+                state.JobOf(request, outboundRequestId) is Job job
                     ? Results.Json(new
                     {
                         job.OnsiteReasonId, OnCallReasonId = job.CallReasonId, job.InCompleteGroupId, job.OverSLAReasonId,
@@ -229,7 +222,7 @@ namespace DALTAVO.Server
             // The customer's signature (or the photo of the person who received the work); with none sent,
             // the signature given for another job of the same merchant.
             app.MapGet("/api/closejob/Signature", (HttpRequest request, Guid outboundRequestId) =>
-                Own(request, outboundRequestId) is Job job ? Results.Json(job.Signature) : StubServer.Error(404, "ไม่พบงาน"));
+                state.JobOf(request, outboundRequestId) is Job job ? Results.Json(job.Signature) : StubServer.Error(404, "ไม่พบงาน"));
             app.MapPost("/api/closejob/Signature", (HttpRequest request, Guid outboundRequestId, string signatureName, SignatureBody body) =>
                 Step(request, outboundRequestId, SignatureStep, job =>
                 {
@@ -246,10 +239,13 @@ namespace DALTAVO.Server
 
             // The point recorded by the location step; none (nulls) until it is recorded.
             app.MapGet("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId) =>
-                Own(request, outboundRequestId) is Job job
-                    ? Results.Json(job.ReadySteps.Contains(LocationStep)
-                        ? new { job.OutboundRequestId, Ladtitude = job.MerchantLatitude, Longitude = job.MerchantLongitude }
-                        : new { job.OutboundRequestId, Ladtitude = (double?)null, Longitude = (double?)null })
+                state.JobOf(request, outboundRequestId) is Job job
+                    ? Results.Json(new
+                    {
+                        job.OutboundRequestId,
+                        Ladtitude = job.ReadySteps.Contains(LocationStep) ? job.MerchantLatitude : null,
+                        Longitude = job.ReadySteps.Contains(LocationStep) ? job.MerchantLongitude : null,
+                    })
                     : StubServer.Error(404, "ไม่พบงาน"));
             app.MapPost("/api/closejob/MerchantLocation", (HttpRequest request, Guid outboundRequestId, double ladtitute, double longtitude) =>
                 Step(request, outboundRequestId, LocationStep, job =>

@@ -164,14 +164,11 @@ namespace DALTAVO.Server
 
         public static void MapJobs(this WebApplication app, State state)
         {
-            // The caller's own job (any job for a sysadmin), or null.
-            Job Mine(HttpRequest request, Guid id) => state.JobOf(request, id);
-
             IResult Change(HttpRequest request, Guid id, Func<Job, string> refusal, Action<Job> change, string done)
             {
                 lock (state)
                 {
-                    var job = Mine(request, id);
+                    var job = state.JobOf(request, id);
                     var refused = job == null ? "ไม่พบงานนี้ในรายการของคุณ" : refusal(job);
                     if (refused != null)
                         return Results.Json(StubServer.Mrm(false, refused));
@@ -215,7 +212,7 @@ namespace DALTAVO.Server
                 Reason.FieldRows(state.CallReasons.FirstOrDefault(r => r.Id == callReasonId), null));
 
             app.MapGet("/api/closejob/CallLog", (HttpRequest request, Guid outboundRequestId) =>
-                Mine(request, outboundRequestId)?.CallLogs.OrderByDescending(l => l.CallDate) ?? Enumerable.Empty<CallLog>());
+                state.JobOf(request, outboundRequestId)?.CallLogs.OrderByDescending(l => l.CallDate) ?? Enumerable.Empty<CallLog>());
 
             app.MapPost("/api/closejob/OncallReason", (HttpRequest request, Guid outboundRequest, Guid onsiteReasonId, double ladtitude, double longtitude, OncallBody body) =>
             {
@@ -294,7 +291,7 @@ namespace DALTAVO.Server
 
             app.MapGet("/api/closejob/Link/Worksheet", (HttpRequest request, Guid outboundRequestId) =>
             {
-                var job = Mine(request, outboundRequestId);
+                var job = state.JobOf(request, outboundRequestId);
                 if (job == null || !job.IsSignature || job.WorksheetKey == null)
                     return StubServer.Error(404, "ไม่พบ Worksheet ของงานนี้");
                 return Results.Json(new
