@@ -149,7 +149,7 @@ namespace DALTAVO.Server
                     {
                         var item = job.Items.FirstOrDefault(x => x.FTP3MelvonorId == i.FTP3MelvonorId);
                         if (item == null)
-                            job.Items.Add(item = new ReceiveItem { IsNewInsert = true, Qty = i.Qty, StockItemId = i.StockItemId, StockItemCategoryId = i.StockItemCategoryId, ModelName = i.ModelName, PartNo = i.PartNo, IsSerial = i.IsSerial });
+                            job.Items.Add(item = new ReceiveItem { IsNewInsert = true, Qty = i.Qty, StockItemId = i.StockItemId, StockItemCategoryId = i.StockItemCategoryId ?? state.StockItems.FirstOrDefault(s => s.StockItemId == i.StockItemId)?.StockItemCategoryId, ModelName = i.ModelName, PartNo = i.PartNo, IsSerial = i.IsSerial });
                         item.QtyReceived = i.QtyReceived;
                         item.IsReceived = i.QtyReceived > 0;
                         item.SerialNo = i.SerialNo ?? item.SerialNo;

@@ -33,7 +33,8 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "type searchBar JB2612-0101", "enter searchBar",
-                    "tap ยืนยันรับสินค้า", "type searchBar A920SN0002", "enter searchBar",
+                    "tap ยืนยันรับสินค้า", "type searchBar A920SN0002", "enter searchBar", "type searchBar A920SN0009", "enter searchBar", "ตกลง",
+                    "tap Model Name", "pick 2", "tap Serial Number", "กรอกข้อมูล Serial No", "type serialNo A920SN0009", "tap บันทึก", "tap บันทึก",
                     "pick 2", "type simNo 4567", "enter simNo", "type simSerial 8966000000001", "tap บันทึก",
                     "tap ยืนยันรับสินค้า", "ตกลง", "pick 1"));
                 Assert.Contains("[alert] แจ้งเตือน: คุณยังไม่ได้รับสินค้า [ยกเลิก]", output);
@@ -46,6 +47,8 @@ namespace DALTAVO.Tests
                 Assert.StartsWith("=== JB2612-0101 ===", reopened);
                 Assert.DoesNotContain("ยืนยันรับสินค้า", reopened);
                 Assert.DoesNotContain("+ เพิ่มรายการ", reopened);
+                Assert.Contains("3. A920 | 1 | 1 | PN: A920-KIT | SN: ******0009", reopened);
+                Assert.Contains("[alert] แจ้งเตือน: ไม่พบ Serial A920SN0009\n", output.Replace("\r", ""));
             }
         }
 
