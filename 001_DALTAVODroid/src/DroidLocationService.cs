@@ -103,7 +103,7 @@ namespace DALTAVO.Droid
                 // the timeout, completes the task, unsubscribes and stops updates.
                 MessagingCenter.Subscribe<LocationModel>(this, "Location", (s) =>
                 {
-                    tcs.SetResult(s);
+                    tcs.TrySetResult(s);
                     MessagingCenter.Unsubscribe<LocationModel>(this, "Location");
                     Stop();
                 });
@@ -112,8 +112,9 @@ namespace DALTAVO.Droid
                 // After 10 seconds without a fix, falls back to the last known location, or an
                 // empty LocationModel if there is none.
                 aSource.CancelAfter(10000);     // could be any amount of time between 1ms and 999999999ms (too large of numbers will overflow)
-                aSource.Token.Register(() => {
-                    if (_locationManager != null)
+                var request = tcs;
+                aSource.Token.Register(() => Device.BeginInvokeOnMainThread(() => {
+                    if (_locationManager != null && tcs == request && !request.Task.IsCompleted)
                     {
                         _currentLocation = _locationManager.GetLastKnownLocation(provider);
                         if (_currentLocation == null)
@@ -125,7 +126,7 @@ namespace DALTAVO.Droid
                             MessagingCenter.Send<LocationModel>(new LocationModel { Latitude = _currentLocation.Latitude, Longitude = _currentLocation.Longitude }, "Location");
                         }
                     }
-                });
+                }));
                 return tcs.Task;
             }
             else
