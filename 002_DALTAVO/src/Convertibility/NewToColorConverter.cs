@@ -17,8 +17,8 @@ namespace DALTAVO.Convertibility
 			Color color = Color.Black;
 
 
-			// A null or non-bool value throws on this unbox.
-			if ((bool)value)
+			// A null or non-bool value leaves the color black.
+			if (value is bool && (bool)value)
 			{
                 color = Color.DodgerBlue;
 
