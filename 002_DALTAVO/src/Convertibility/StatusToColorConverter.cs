@@ -14,8 +14,8 @@ namespace DALTAVO.Convertibility {
         {
 
 
-            // A null value throws here.
-            var status = value.ToString();
+            // A null value stays black.
+            var status = value?.ToString();
 			Color color = Color.Black;
 			switch (status)
 			{
