@@ -108,8 +108,9 @@ namespace CoreLibrary.Network
             HttpClientResult result = new HttpClientResult();
             foreach (var header in DefaultRequestHeaders)
             {
-                // Headers are added on every call to the reused HttpClient. A second request on
-                // the same instance adds a duplicate value, for example a repeated Authorization.
+                // Headers are set on every call to the reused HttpClient, replacing any earlier
+                // value of the same name.
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
 
@@ -121,6 +122,7 @@ namespace CoreLibrary.Network
         {
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
 
@@ -136,6 +138,7 @@ namespace CoreLibrary.Network
 
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             httpContent = new StringContent(JsonConvert.SerializeObject(content), System.Text.Encoding.UTF8, "application/json");
@@ -147,6 +150,7 @@ namespace CoreLibrary.Network
         {
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             var httpResult = await _client.PostAsync(DALTAVO.Conf.Route(url), content, _cancellationSource.Token);
@@ -157,6 +161,7 @@ namespace CoreLibrary.Network
         {
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
 
@@ -169,6 +174,7 @@ namespace CoreLibrary.Network
             HttpClientResult result = new HttpClientResult();
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             var httpContent = new StringContent(JsonConvert.SerializeObject(content), System.Text.Encoding.UTF8, "application/json");
@@ -181,6 +187,7 @@ namespace CoreLibrary.Network
             HttpClientResult result = new HttpClientResult();
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             var httpResult = await _client.PutAsync(DALTAVO.Conf.Route(url), httpContent, _cancellationSource.Token);
@@ -192,6 +199,7 @@ namespace CoreLibrary.Network
             HttpClientResult result = new HttpClientResult();
             foreach (var header in DefaultRequestHeaders)
             {
+                _client.DefaultRequestHeaders.Remove(header.Key);
                 _client.DefaultRequestHeaders.Add(header.Key, header.Value);
             }
             var httpResult = await _client.DeleteAsync(DALTAVO.Conf.Route(url), _cancellationSource.Token);
@@ -319,9 +327,9 @@ namespace CoreLibrary.Network
 				var result = await response.Parse<T>();
 				tcs.SetResult(result);
 			} else if (response.StatusCode == HttpStatusCode.Unauthorized) {
-				// On 401 the method returns nothing: the task source is never completed, so the
-				// awaiting caller waits indefinitely while the login reset runs.
+				// On 401 the login reset starts and the awaiting caller receives the default value.
 				GotoLogin(response.Message);
+				tcs.SetResult(default(T));
 			} else {
 				throw new Exception(response.Message);
 			}
@@ -340,6 +348,7 @@ namespace CoreLibrary.Network
 				tcs.SetResult(result);
 			} else if (response.StatusCode == HttpStatusCode.Unauthorized) {
 				GotoLogin(response.Message);
+				tcs.SetResult(default(T));
 			} else {
 				throw new Exception(response.Message);
 			}
@@ -357,6 +366,7 @@ namespace CoreLibrary.Network
 				tcs.SetResult(result);
 			} else if (response.StatusCode == HttpStatusCode.Unauthorized) {
 				GotoLogin(response.Message);
+				tcs.SetResult(default(T));
 			} else {
 				throw new Exception(response.Message);
 			}
