@@ -13,7 +13,7 @@ namespace DALTAVO.Extensions
         {
             try
             {
-                var page = new ContentPage();
+                var page = Application.Current.MainPage;
                 return await page.Navigation.PopAsync(animate);
             }
             catch
