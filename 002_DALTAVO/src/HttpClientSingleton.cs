@@ -60,17 +60,18 @@ namespace DALTAVO
                 }
                 else if (result.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    // On 401 the task is never completed, so the awaiting caller does not resume
-                    // or receive a result.
+                    // On 401 the task is cancelled, so the awaiting caller resumes with a
+                    // cancellation instead of a result.
                     GotoLogin(result.Message);
+                    tcs.SetCanceled();
                 }
                 else
                 {
                     throw new Exception(result.Message);
                 }
 
-                // Only the OK branch sets a result; other statuses either throw or leave this
-                // await pending.
+                // Only the OK branch sets a result; other statuses either throw or cancel this
+                // await.
                 return await tcs.Task;
             }
         }
@@ -94,6 +95,7 @@ namespace DALTAVO
                 else if (result.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
                     GotoLogin(result.Message);
+                    tcs.SetCanceled();
                 }
                 else
                 {
@@ -122,6 +124,7 @@ namespace DALTAVO
                 else if (result.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
                     GotoLogin(result.Message);
+                    tcs.SetCanceled();
                 }
                 else
                 {
@@ -137,7 +140,13 @@ namespace DALTAVO
         /// </summary>
         public void Cancel()
         {
-            _cts?.Cancel();
+            try
+            {
+                _cts?.Cancel();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private async void GotoLogin(string message)
