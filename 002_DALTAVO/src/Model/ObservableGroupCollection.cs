@@ -1,13 +1,23 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace DALTAVO.Model
 {
     /// <summary>
-    /// Nothing assigns _key, so Key always returns default(S).
+    /// A collection of items grouped under a common key.
     /// </summary>
     public class ObservableGroupCollection<S, T> : ObservableCollection<T>
     {
         private readonly S _key;
         public S Key { get { return _key; } }
+
+        public ObservableGroupCollection()
+        {
+        }
+
+        public ObservableGroupCollection(S key, IEnumerable<T> items) : base(items)
+        {
+            _key = key;
+        }
     }
 }
