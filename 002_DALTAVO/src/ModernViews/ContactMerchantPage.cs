@@ -62,7 +62,10 @@ namespace DALTAVO.ModernViews
                                 return;
                             }
                             else
+                            {
+                                f.UserData = tmp;
                                 continue;
+                            }
                         }
 
 						f.UserData = tmp;
