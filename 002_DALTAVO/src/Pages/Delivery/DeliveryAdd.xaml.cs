@@ -85,11 +85,15 @@ namespace DALTAVO.Pages.Delivery
                 item.PartNo = partNo.Text;
                 item.IsSerial = AssetType.On;
                 item.IsNewInsert = true;
-                // Convert.ToInt32 returns 0 for null and throws on non-numeric text, which is not
-                // caught here.
-                item.Qty = Convert.ToInt32(receivedQty.Text);
-                item.QtyReceived = Convert.ToInt32(receivedQty.Text);
-				cansave = true;
+                // A null quantity counts as 0; non-numeric text blocks saving.
+                int qty = 0;
+                cansave = receivedQty.Text == null || int.TryParse(receivedQty.Text, out qty);
+                item.Qty = qty;
+                item.QtyReceived = qty;
+				if (!cansave)
+				{
+					await DisplayAlert("แจ้งเตือน", "กรุณาระบุจำนวน", "ตกลง");
+				}
 				if(item.IsSerial == true && string.IsNullOrEmpty(serialNo.Text))
                 {
 					cansave = false;
@@ -146,6 +150,10 @@ namespace DALTAVO.Pages.Delivery
 				// A serialised asset is a single unit, so quantity is forced to 1.
 				receivedQty.Text = "1";
 				receivedQty.IsEnabled = false;
+			}
+			else
+			{
+				receivedQty.IsEnabled = true;
 			}
 		}
 
