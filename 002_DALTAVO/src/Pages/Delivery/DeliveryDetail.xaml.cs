@@ -85,6 +85,8 @@ namespace DALTAVO.Pages.Delivery
         }
         public void Search(string text)
         {
+            if (Items == null)
+                return;
             listView.IsRefreshing = true;
             var result = Items.Where(x => x.JobNo.ToLower() == text.ToLower()).FirstOrDefault();
             if (result != null)
@@ -125,6 +127,8 @@ namespace DALTAVO.Pages.Delivery
         }
         private void searchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
+            if (Items == null)
+                return;
             var result = new ObservableCollection<DeliveryJobViewModel>(from x in Items where x.JobNo.StartsWith(e.NewTextValue) select x);
             this.listView.ItemsSource = result;
         }
