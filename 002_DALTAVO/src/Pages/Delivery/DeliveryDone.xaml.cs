@@ -52,7 +52,7 @@ namespace DALTAVO.Pages.Delivery
 
             // Search needs an exact, case-sensitive JobNo match, unlike the prefix filter as you
             // type.
-            var m = Items.Where(x => x.JobNo == text).FirstOrDefault();
+            var m = Items?.Where(x => x.JobNo == text).FirstOrDefault();
             if (m != null)
             {
                 GotoDetail(m);
