@@ -157,7 +157,7 @@ namespace DALTAVO.Pages.Delivery
         /// </summary>
         private async void btnCloseJobInComplete_Clicked(object sender, EventArgs e)
         {
-            var listItem = Items.ToList();
+            var listItem = Items?.ToList() ?? new List<ReceiveJobItemViewModel>();
 
             StringBuilder content = new StringBuilder();
             foreach (var v in listItem)
@@ -166,7 +166,7 @@ namespace DALTAVO.Pages.Delivery
                     content.AppendLine($"รับ {v.ModelName} ไม่ครบ");
             }
 
-            var userAccept = Items.Count();
+            var userAccept = listItem.Count();
             var isReceive = listItem.Where(x => x.QtyReceived > 0).Count();
 
             // Confirm is refused until at least one item has QtyReceived above zero. Partial
@@ -253,7 +253,7 @@ namespace DALTAVO.Pages.Delivery
 
                     listView.IsRefreshing = true;
 
-                    var newItems = Items.ToList();
+                    var newItems = Items?.ToList() ?? new List<ReceiveJobItemViewModel>();
                     Items = null;
                     Items = new ObservableCollection<ReceiveJobItemViewModel>(newItems);
                     listView.ItemsSource = Items;
@@ -293,11 +293,11 @@ namespace DALTAVO.Pages.Delivery
                 if (string.IsNullOrEmpty(item.SerialNo))
                 {
                     // For a scan-required item with no serial yet, the entered serial is written
-                    // onto the first item with the same PartNo. That item then counts up by one.
+                    // onto the tapped item. That item then counts up by one.
                     var sn = await InputSerial();
                     if (!string.IsNullOrEmpty(sn))
                     {
-                        SearchItem = Items.Where(x => x.PartNo == item.PartNo).FirstOrDefault();
+                        SearchItem = item;
                         SearchItem.SerialNo = sn;
 
                         if (SearchItem.QtyReceived == SearchItem.Qty)
@@ -415,7 +415,7 @@ namespace DALTAVO.Pages.Delivery
 
             // A row with a serial is matched by serial. Otherwise the first row with the same
             // PartNo is reset, which may not be the tapped row when PartNo repeats.
-            var SearchItem = Items.Where(x => x.SerialNo == item.SerialNo && item.SerialNo != "").FirstOrDefault();
+            var SearchItem = Items.Where(x => x.SerialNo == item.SerialNo && !string.IsNullOrEmpty(item.SerialNo)).FirstOrDefault();
             if (SearchItem != null)
             {
                 SearchItem.QtyReceived = 0;
@@ -643,16 +643,23 @@ namespace DALTAVO.Pages.Delivery
                         if (Item.StockItemCategoryId == StockItemCategoryId_Sim)
                         {
                             #region Sim No Subscribe
-                            MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "NewSerialSim", (s) =>
+                            MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "NewSerialSim", async (s) =>
                             {
                                 // Unsubscribe to the message.
                                 MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
 
                                 SearchItem = Items.Where(x => x.SerialNo == s.SerialNo && !string.IsNullOrEmpty(s.SerialNo)).FirstOrDefault();
 
-                                SearchItem.SerialNo = s.SerialNo;
-                                SearchItem.PhoneNo = s.PhoneNo;
-                                SearchItem.QtyReceived = s.QtyReceived;
+                                if (SearchItem != null)
+                                {
+                                    SearchItem.SerialNo = s.SerialNo;
+                                    SearchItem.PhoneNo = s.PhoneNo;
+                                    SearchItem.QtyReceived = s.QtyReceived;
+                                }
+                                else
+                                {
+                                    await DisplayAlert("แจ้งเตือน", $"ไม่พบ Serial No. ที่ระบุ โปรดเพิ่มรายการใหม่", "ตกลง");
+                                }
 
                             }, null);
 
@@ -673,7 +680,7 @@ namespace DALTAVO.Pages.Delivery
         /// </summary>
         void UpdateReceiveJobItem(ReceiveJobItemViewModel item)
         {
-            var jbItem = Items.Where(x => x.FTP3MelvonorId == item.FTP3MelvonorId).FirstOrDefault();
+            var jbItem = Items.Contains(item) ? item : Items.Where(x => x.FTP3MelvonorId == item.FTP3MelvonorId).FirstOrDefault();
 
             jbItem.ModelName = item.ModelName;
             jbItem.PartNo = item.PartNo;
@@ -752,7 +759,16 @@ namespace DALTAVO.Pages.Delivery
                     await Navigation.PopAsync();
                 }, null);
                 SerializeItemInput addView = new SerializeItemInput() { Title = "กรอกข้อมูล Serial" };
+                addView.Disappearing += (o, a) =>
+                {
+                    MessagingCenter.Unsubscribe<string>(this, "InputSerialNo");
+                    tcs.TrySetResult(null);
+                };
                 await Navigation.PushAsync(addView);
+            }
+            else
+            {
+                tcs.SetResult(null);
             }
 
             return await tcs.Task;
