@@ -17,7 +17,7 @@ namespace DALTAVO.Pages.Delivery
     {
         /// <summary>
         /// Replaced wholesale by SetItems on every appearance; the search filter and scan lookup
-        /// read it, so both assume SetItems has completed at least once.
+        /// read it, so both allow for it being null until SetItems has completed once.
         /// </summary>
         public ObservableCollection<DeliveryViewModel> Items { get; set; }
         public ObservableCollection<DeliveryGroupViewModel> GroupItems { get; set; }
@@ -78,7 +78,7 @@ namespace DALTAVO.Pages.Delivery
             indicator.IsVisible = true;
             // Match is exact and case-insensitive; a prefix match only filters the list and never
             // triggers a pickup.
-            if (Items.Where(x => x.AWBNumber.ToLower() == text.ToLower()).FirstOrDefault() != null)
+            if (Items != null && Items.Where(x => x.AWBNumber.ToLower() == text.ToLower()).FirstOrDefault() != null)
             {
                 Scan(text);
             }
@@ -187,6 +187,8 @@ namespace DALTAVO.Pages.Delivery
         {
             // Trimmed prefix filter on each keystroke; empty text matches every item, restoring
             // the full list.
+            if (Items == null)
+                return;
             var search = new ObservableCollection<DeliveryViewModel>( Items.Where(x => x.AWBNumber.ToLower().StartsWith(e.NewTextValue.ToLower().Trim())));
             listView.ItemsSource = search;
         }
