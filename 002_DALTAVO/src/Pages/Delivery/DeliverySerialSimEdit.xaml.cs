@@ -25,13 +25,13 @@ namespace DALTAVO.Pages.Delivery
         {
             InitializeComponent();
             this._item = item;
+            // Subscribed before the initial text is assigned, so the limits follow the item's model
+            // from the start.
+            this.lblModelName.PropertyChanged += ModelName_PropertyChanged;
             this.lblModelName.Text = item.ModelName;
             this.lblPartNo.Text = item.PartNo;
             this.simSerial.Text = item.SerialNo;
             this.simNo.Text = item.PhoneNo;
-            // Subscribed after the initial text is assigned, so the limits stay at their field
-            // defaults until a model is picked through modelName_Tapped.
-            this.lblModelName.PropertyChanged += ModelName_PropertyChanged;
         }
 
         private void ModelName_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -41,7 +41,7 @@ namespace DALTAVO.Pages.Delivery
             if (e.PropertyName.ToLower() != "text")
                 return;
             string tmp= lblModelName.Text;
-            if (tmp.Length <= 0)
+            if (string.IsNullOrEmpty(tmp))
                 return;
             // Matching is case-insensitive and "ais" is tested before "net", so a name containing
             // both gets 10/19.
@@ -60,10 +60,17 @@ namespace DALTAVO.Pages.Delivery
                 this.maxPhoneLength = 10;
                 this.maxSerialLength = 18;
             }
-            // Counters reset to zero even if the entries already hold text; they refresh on the
-            // next keystroke in each entry.
-            this.txtCntSimSerial.Text = $"[0/{maxSerialLength}]";
-            this.txtCntSimNo.Text = $"[0/{maxPhoneLength}]";
+            // Counters and save state are recomputed against the new limits using the current text.
+            this.txtCntSimSerial.Text = $"[{this.simSerial.Text?.Length ?? 0}/{maxSerialLength}]";
+            this.txtCntSimNo.Text = $"[{this.simNo.Text?.Length ?? 0}/{maxPhoneLength}]";
+            if (this.CheckShowSave())
+            {
+                this.SetShowSave();
+            }
+            else
+            {
+                this.SetHideSave();
+            }
         }
 
         /// <summary>
