@@ -22,6 +22,9 @@ namespace DALTAVO.Pages.Delivery
         {
             base.OnAppearing();
 
+            // Returning here from the edit page without a saved result ends the pending edit.
+            Xamarin.Forms.MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "EditSim");
+
             lblModelName.Text = _item.Item.ModelName;
             lblPartNo.Text = _item.Item.PartNo;
             lblSerialSim.Text = _item.Item.SerialNo;
