@@ -29,8 +29,7 @@ namespace DALTAVO.Pages.Delivery
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Runs on every appearance, so returning to this page appends a second copy of the
-            // list to Items.
+            // Runs on every appearance, so returning to this page reloads Items from the service.
             SetData();
         }
 
@@ -52,6 +51,7 @@ namespace DALTAVO.Pages.Delivery
             indicator.IsVisible = true;
             var service = new StockItemService();
             var serviceR = await service.GetStockItem(_type);
+            Items.Clear();
             foreach (var item in serviceR)
 			{
                    
