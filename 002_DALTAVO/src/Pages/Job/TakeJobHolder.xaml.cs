@@ -88,6 +88,10 @@ namespace DALTAVO.Pages.Job
         {
             // Filters the full loaded list, not the currently shown one, so deleting text widens
             // the results again; the query trims the typed text.
+            if (Items == null)
+            {
+                return 0;
+            }
             IEnumerable<ViewModel.TakeJobHolderViewModel> newData = Items.Where(x => x.JobNo.Contains(text.Trim()));
             ObservableCollection<ViewModel.TakeJobHolderViewModel> list = new ObservableCollection<ViewModel.TakeJobHolderViewModel>(newData);
             listView.ItemsSource = list;
