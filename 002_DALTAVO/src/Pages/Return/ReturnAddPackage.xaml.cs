@@ -83,7 +83,7 @@ namespace DALTAVO.Pages.Return
                 page.Title = "เพิ่ม " + result;
                 await Navigation.PushAsync(page);
             }
-            else if (result == "ยกเลิก" || result == "ตกลง")
+            else if (result == null || result == "ยกเลิก" || result == "ตกลง")
             {
 
             }
