@@ -61,10 +61,15 @@ namespace DALTAVO.Pages.Return
             model.ModelName = lblModelName.Text;
             model.PartNo = lblPartNo.Text;
             model.IsSerial = false;
-            // Convert.ToInt32 returns 0 for null text and throws FormatException on non-numeric
-            // input, which this handler does not catch.
-            model.Qty = Convert.ToInt32(receivedQty.Text);
-            model.QtyReceived = Convert.ToInt32(receivedQty.Text);
+            // Null text is taken as 0; empty or non-numeric input is rejected with an alert.
+            int qty = 0;
+            if (receivedQty.Text != null && !int.TryParse(receivedQty.Text, out qty))
+            {
+                await DisplayAlert("แจ้งเตือน", "กรุณาระบุจำนวน", "ตกลง");
+                return;
+            }
+            model.Qty = qty;
+            model.QtyReceived = qty;
             model.JobNo = jobNo.Text;
             MessagingCenter.Send(model, "ReturnNoSerialItem");
             // The item is sent before popping, so the return list receives it even if the pop
