@@ -78,11 +78,16 @@ namespace DALTAVO.Pages.Return
             item.SerialNo = lblSerialNo.Text;
             item.PartNo = lblPartNo.Text;
             item.IsSerial = true;
-            // Convert.ToInt32 returns 0 for null text but throws FormatException on non-numeric or
-            // empty-but-not-null input; the field starts at "1".
-            item.Qty = Convert.ToInt32(receivedQty.Text);
+            // The quantity text must parse as an integer; the field starts at "1".
+            int qty;
+            if (!int.TryParse(receivedQty.Text, out qty))
+            {
+                await this.DisplayAlert("แจ้งเตือน", "กรุณาป้อนจำนวนให้ถูกต้อง", "ตกลง");
+                return;
+            }
+            item.Qty = qty;
             // Qty and QtyReceived always carry the same value from this page.
-            item.QtyReceived = Convert.ToInt32(receivedQty.Text);
+            item.QtyReceived = qty;
             item.JobNo = jobNo.Text;
 
             // The item is sent before popping so the calling screen's "ReturnSerialItem"
