@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -214,9 +215,9 @@ namespace DALTAVO.Services
 				var client = new HttpClientWraper(Network.HttpClientFactoryTimeoutMin.Short20S);
 				client.DefaultRequestHeaders.Add("Authorization", token);
 				// The date goes as a JSON string in month/day/year order, for example 3 March 2024
-				// becomes "03/03/2024", and 14 March 2024 becomes "03/14/2024". The format follows
-				// the current culture's separator only where "/" is culture-sensitive.
-				var httpContent = new StringContent(JsonConvert.SerializeObject(date.ToString("MM/dd/yyyy")), Encoding.UTF8, "application/json");
+				// becomes "03/03/2024", and 14 March 2024 becomes "03/14/2024". The format uses
+				// the invariant culture, so the separator is always "/" and the year is Gregorian.
+				var httpContent = new StringContent(JsonConvert.SerializeObject(date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)), Encoding.UTF8, "application/json");
 				var url = "https://delivery-server.example/api/delivery/DeliveryComplete";
 				var response = await client.PostAsync(url, httpContent);
 
