@@ -176,10 +176,10 @@ namespace DALTAVO.View.CloseJob
                 // done.
                 this.stepVoc.TaskStatus = e_ == 0 ? false : true;
             };
-            // Signing inside the VOC page sets the VOC step status to false.
+            // Signing inside the VOC page sets the VOC step status to true.
             control.OnSign += (s, e_) =>
             {
-                this.stepVoc.TaskStatus = false;
+                this.stepVoc.TaskStatus = true;
             };
             var cancelItem = new ToolbarItem
             {
