@@ -47,12 +47,11 @@ namespace DALTAVO.View.CloseJob
                         // Only the returned-items step carries this id; recording used items
                         // invalidates whatever was returned, so that step is cleared back to null
                         // (neither done nor failed) and the server copy is reset too.
-                        if (reset.CloseJobProcessStepId == Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"))
+                        if (e.IsSuccess && reset.CloseJobProcessStepId == Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"))
                         {
                             reset.TaskStatus = null;
-                            // Runs on every save result, including a failed one, so the
-                            // returned-items record is reset even when recording used items did
-                            // not succeed.
+                            // Runs only on a successful save result, so the returned-items record
+                            // is kept when recording used items did not succeed.
                             await new Services.CloseJobService().ResetReturnItem(App.Token, _jobView.OutboundRequestId);
                         }
                     }
