@@ -119,6 +119,7 @@ namespace DALTAVO.View.CloseJob
                 // mark the main menu item.
                 if (System.IO.File.Exists(fullname))
                 {
+                    jobCard.TaskStatus = true;
                     this.HandleCompleteTask(jobCard);
                     return;
                 }
