@@ -177,13 +177,13 @@ namespace DALTAVO.View.CloseJob
                 Text = "แนบภาพแสกน Check list",
                 Description = "เลือกภาพแสกนเอกสาร Check list เฉพาะลูกค้าหรือโครงการ โปรดตรวจสอบแบบฟอร์มให้ถูกต้องกับลูกค้าหรือโครงการด้วย"
             };
-            menuCaptureCheckList.OnClick += (s, e) =>
+            menuCaptureCheckList.OnClick += async (s, e) =>
             {
                 // The checklist photo page opens only when the job already has checklist entries.
                 // Otherwise an alert is shown and the click ends without navigating.
                 if (_jobView.JobChecklist.Count <= 0)
                 {
-                    System.Threading.Tasks.Task<_genericResult> result = TaskChecklistHelper.Instances.LoadLocalOnly(_jobView.OutboundRequestId);
+                    _genericResult result = await TaskChecklistHelper.Instances.LoadLocalOnly(_jobView.OutboundRequestId);
                     if (_jobView.JobChecklist.Count <= 0)
                     {
                         Page dummy = new Page();
