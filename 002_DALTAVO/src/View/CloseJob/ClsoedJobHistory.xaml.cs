@@ -125,8 +125,8 @@ namespace DALTAVO.View.CloseJob
         {
             str = (str ?? string.Empty).Trim();
             // An empty or whitespace keyword matches every job, since Contains with an empty
-            // string is true. The match is case-sensitive, and a null JobNo or TerminalId throws.
-            var result = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
+            // string is true. The match is case-sensitive, and a null JobNo or TerminalId counts as empty.
+            var result = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
             // The filtered list is a copy, so Items itself keeps every loaded job for later
             // searches.
             listView.ItemsSource = new ObservableCollection<JobListViewModel>(result);
@@ -164,8 +164,8 @@ namespace DALTAVO.View.CloseJob
 
             if (selected == actionList[0])
             {
-                // Upload is skipped when there is no OutboundRequestId, but the detail and preview
-                // actions read .Value and need it to be set.
+                // Upload is skipped when there is no OutboundRequestId, and so are the detail and
+                // preview actions.
                 if (model.OutboundRequestId != null)
                 {
                     var page = new UploadWorksheet(model.OutboundRequestId.Value) { Title = "Upload Worksheet" };
@@ -191,12 +191,14 @@ namespace DALTAVO.View.CloseJob
 
         private async void GotoDetail(JobListViewModel jobListViewModel)
         {
+            if (jobListViewModel.OutboundRequestId == null) return;
             var page = new JobDetailPage(jobListViewModel.OutboundRequestId.Value);
             await Navigation.PushAsync(page);
         }
 
         public async void WorksheetInfo(JobListViewModel param, string title)
         {
+            if (param.OutboundRequestId == null) return;
             var page = new DALTAVO.View.CloseJob.ProcessStep.PreviewWorksheet(param.OutboundRequestId.Value) { Title = title };
             await Navigation.PushModalAsync(page);
         }
