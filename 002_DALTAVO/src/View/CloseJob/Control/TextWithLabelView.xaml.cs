@@ -28,8 +28,8 @@ namespace DALTAVO.View.CloseJob.Control
 
         public string LabelWidth
         {
-            get { return (string)GetValue(LabelWidthProperty); }
-            set { SetValue(LabelWidthProperty, value); }
+            get { return GetValue(LabelWidthProperty)?.ToString(); }
+            set { SetValue(LabelWidthProperty, int.Parse(value)); }
         }
 
 
