@@ -146,9 +146,8 @@ namespace DALTAVO.View.CloseJob.ProcessStep
 
                     if (!string.IsNullOrEmpty(serial))
                     {
-                        // Takes the first row with the same part number, which may not be the
-                        // tapped row when several rows share a part number.
-                        SearchItem = Items.Where(x => x.PartNo == item.PartNo).FirstOrDefault();
+                        // Uses the tapped row itself, since several rows may share a part number.
+                        SearchItem = item;
                         SearchItem.SerialNo = serial;
 
                         // Stops counting once the received quantity reaches the listed quantity.
@@ -511,6 +510,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     ReceiveJobItemViewModel SearchItem = null;
                     // For non-serial rows, any counted quantity is accepted, including more than
                     // listed. The message then reports the excess as QtyReceived minus Qty.
+                    MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "ReceiveItem");
                     MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "ReceiveItem", (s) =>
                     {
                         MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "ReceiveItem");
@@ -545,6 +545,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     {
                         // The SIM page's reply replaces the serial, phone number and received
                         // count of the tapped row itself.
+                        MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
                         MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "NewSerialSim", (s) =>
                         {
                             MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
@@ -641,13 +642,22 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 {
                     Title = "กรอกข้อมูล Serial"
                 };
+                input.Disappearing += (o, a) =>
+                {
+                    MessagingCenter.Unsubscribe<string>(this, "InputSerialNo");
+                    tcs.TrySetResult(null);
+                };
                 await Navigation.PushAsync(input);
 
             }
+            else
+            {
+                tcs.SetResult(null);
+            }
 
             // Completes either when the scanner returns a value or when the "InputSerialNo"
-            // message arrives. If the sheet is dismissed with any other choice, nothing ever sets
-            // the result and this await does not return.
+            // message arrives. If the sheet is dismissed with any other choice, or the input page
+            // is left without a serial, the result is null.
             return await tcs.Task;
         }
 
