@@ -217,6 +217,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     // The subscription is registered before the page is pushed, so the reply from
                     // DeliverySerialSimAdd cannot be missed. The handler unsubscribes first, so
                     // later "NewSerialSim" messages are not applied to this row.
+                    MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
                     MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "NewSerialSim", (s) =>
                     {
                         MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
@@ -470,14 +471,13 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     {
                         if (item.StockItemCategoryId == SimCard)//ถ้าเป็น Sim Card
                         {
+                            MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
                             MessagingCenter.Subscribe<ReceiveJobItemViewModel>(this, "NewSerialSim", (s) =>
                             {
                                 MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
 
-                                // The row is found by the serial that came back, not by the tapped
-                                // row. If the returned serial is empty or matches no row,
-                                // SearchItem is null and the following assignments throw.
-                                SearchItem = Items.Where(x => x.SerialNo == s.SerialNo && !string.IsNullOrEmpty(s.SerialNo)).FirstOrDefault();
+                                // The values that came back are applied to the tapped row.
+                                SearchItem = Items.ElementAtOrDefault(Items.IndexOf(item));
                                 SearchItem.SerialNo = s.SerialNo;
                                 SearchItem.PhoneNo = s.PhoneNo;
                                 SearchItem.QtyReceived = s.QtyReceived;
@@ -570,12 +570,20 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 });
 
                 var view = new Item.SerializeItemInput() { Title = "กรอกข้อมูล Serial" };
+                view.Disappearing += (o, a) =>
+                {
+                    MessagingCenter.Unsubscribe<string>(this, "InputSerialNo");
+                    tcs.TrySetResult(null);
+                };
                 await Navigation.PushAsync(view);
+            }
+            else
+            {
+                tcs.SetResult(null);
             }
             // Completes only after a value is set: Scan sets it right away, manual entry sets it
             // when the "InputSerialNo" message arrives. If the sheet is dismissed with "ยกเลิก" or
-            // "ตกลง", nothing sets the result, so the await here does not return and the caller
-            // stays suspended.
+            // "ตกลง", or the input page is left without a serial, the result is null.
             return await tcs.Task;
         }
         #endregion
