@@ -708,6 +708,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
             {
                 if(item.IsSerial == false)
                 {
+                    MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "ReceiveItem");
                     MessagingCenter.Subscribe<
                         ReceiveJobItemViewModel
                     >(
@@ -762,6 +763,7 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                         // page; other serial rows do nothing on tap.
                         if (item.StockItemCategoryId == Sim)
                         {
+                            MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "NewSerialSim");
                             MessagingCenter.Subscribe<
                                ReceiveJobItemViewModel
                            >(
@@ -906,12 +908,21 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 {
                     Title = "กรอกข้อมูล Serial"
                 };
+                contactpage.Disappearing += (o, a) =>
+                {
+                    MessagingCenter.Unsubscribe<string>(this, "InputSerialNo");
+                    tcs.TrySetResult(null);
+                };
                 await Navigation.PushAsync(contactpage);
             }
+            else
+            {
+                tcs.SetResult(null);
+            }
 
-            // Completes only when a scanned value or a typed serial arrives; either branch above
-            // sets the result exactly once, and the typed path unsubscribes first so a second
-            // "InputSerialNo" message cannot set it again.
+            // Completes when a scanned value or a typed serial arrives, or with null when the
+            // sheet or the input page is left without one; the typed path unsubscribes first so
+            // a second "InputSerialNo" message cannot set it again.
             return await tcs.Task;
         }
     }
