@@ -43,6 +43,8 @@ namespace DALTAVO.View.CloseJob.ProcessStep
         private async void Button_Clicked(object sender, EventArgs e)
         {
             var stream = await this.signPad.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png);
+            if (stream == null)
+                return;
             // SignatureBase64 must be set before SaveSignPadCommand runs so the command sees the
             // image just drawn, not an earlier one.
             vm.SignatureBase64 =stream.ToBase64String();
