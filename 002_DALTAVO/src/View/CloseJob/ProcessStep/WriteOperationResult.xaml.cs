@@ -171,6 +171,10 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     }
 
                 }
+                catch (Exception)
+                {
+                    // A failed load leaves the list empty, as a non-OK status does.
+                }
                 finally
                 {
                     OperationTaskView.IsRefreshing = false;
