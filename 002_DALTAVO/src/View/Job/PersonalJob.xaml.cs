@@ -180,9 +180,8 @@ namespace DALTAVO.View.Job
             // Filtering always starts from the full Items list rather than what is on screen. An
             // empty string matches every job because Contains("") is true, so clearing the box
             // shows all jobs again.
-            var result = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
-            // The list now shows a separate copy, so later changes to Items, such as a removed
-            // closed job, do not appear until the next search or reload.
+            var result = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
+            // The list now shows a separate copy, so a closed job is removed from both.
             listView.ItemsSource = new ObservableCollection<JobListViewModel>(result);
         }
         private async void SetData()
@@ -323,8 +322,10 @@ namespace DALTAVO.View.Job
                     {
                         var jobItem = Items.Where(x => x.OutboundRequestId == item.OutboundRequestId).FirstOrDefault();
                         jobItem.IsCheckIn = false;
+                        indicator.SetMessage(result.Message);
                     }
-                    indicator.SetMessage(result.Message);
+                    else
+                        indicator.SetError(rs.Message, TextAlignment.Center);
                 }
                 else
                     indicator.SetError(result.Message, TextAlignment.Center);
@@ -386,8 +387,10 @@ namespace DALTAVO.View.Job
                     {
                         var jobItem = Items.Where(x => x.OutboundRequestId == job.OutboundRequestId).FirstOrDefault();
                         jobItem.IsCheckOut = false;
+                        indicator.SetMessage(result.Message);
                     }
-                    indicator.SetMessage(result.Message);
+                    else
+                        indicator.SetError(rs.Message, TextAlignment.Center);
                 }
                 else
                     indicator.SetError(result.Message, TextAlignment.Center);
@@ -411,6 +414,7 @@ namespace DALTAVO.View.Job
                     }
                     catch { }
                     Items.Remove(param);
+                    (listView.ItemsSource as ObservableCollection<JobListViewModel>)?.Remove(param);
                };
                 cjService.OnCheckout += (s, e) =>
                 {
@@ -542,7 +546,7 @@ namespace DALTAVO.View.Job
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var searchBar = sender as SearchBar;
-            Search(searchBar.Text);
+            Search(searchBar.Text ?? string.Empty);
         }
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
