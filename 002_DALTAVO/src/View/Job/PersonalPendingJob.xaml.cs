@@ -124,7 +124,7 @@ namespace DALTAVO.View.Job
             str = (str ?? string.Empty).Trim();
             // This filters a copy, so Items always keeps the full list. An empty or blank search
             // matches every job, because Contains("") is true.
-            var re = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
+            var re = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
             listView.ItemsSource = new ObservableCollection<JobListViewModel>(re);
         }
 
@@ -171,6 +171,7 @@ namespace DALTAVO.View.Job
                     // The job leaves the pending list once it is closed. Items.Remove finds it by
                     // reference.
                     Items.Remove(param);
+                    (listView.ItemsSource as ObservableCollection<JobListViewModel>)?.Remove(param);
 
                 };
                 closeJobIndex.OnCheckout += (s, e) =>
