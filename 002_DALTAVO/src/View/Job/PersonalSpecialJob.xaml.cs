@@ -221,12 +221,12 @@ namespace DALTAVO.View.Job
         /// <summary>
         /// Filters the full Items list each time, so deleting characters widens the result again.
         /// The copy holds the same objects, so later flag changes on Items rows also show in the
-        /// filtered view. Null JobNo or TerminalId values would throw here.
+        /// filtered view. A null JobNo or TerminalId counts as empty.
         /// </summary>
         private void Search(string str)
         {
-            str = str.Trim();
-            List<JobListViewModel> objs = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
+            str = (str ?? string.Empty).Trim();
+            List<JobListViewModel> objs = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
             listView.ItemsSource = new ObservableCollection<JobListViewModel>(objs);
         }
 
@@ -379,8 +379,10 @@ namespace DALTAVO.View.Job
                         // Unlike DoCheckIn, this assumes the row is still present. FirstOrDefault
                         // returning null would throw here.
                         Items.Where(x => x.OutboundRequestId == item.OutboundRequestId).FirstOrDefault().IsCheckIn = false;
+                        indicator.SetMessage(response.Message);
                     }
-                    indicator.SetMessage(response.Message);
+                    else
+                        indicator.SetError(response.Message);
                 }
                 else
                 {
@@ -458,8 +460,10 @@ namespace DALTAVO.View.Job
                     {
                         // Assumes the row still exists, like DoClearCheckIn.
                         Items.Where(x => x.OutboundRequestId == job.OutboundRequestId).FirstOrDefault().IsCheckOut = false;
+                        indicator.SetMessage(response.Message);
                     }
-                    indicator.SetMessage(response.Message);
+                    else
+                        indicator.SetError(response.Message);
                 }
                 else
                 {
@@ -489,6 +493,7 @@ namespace DALTAVO.View.Job
                 {
                     await DoPopAsync();
                     Items.Remove(param);
+                    (listView.ItemsSource as ObservableCollection<JobListViewModel>)?.Remove(param);
                 };
 
                 await this.Navigation.PushAsync(vm, true);
