@@ -17,7 +17,7 @@ namespace DALTAVO.ViewModel.Item
         private bool _isConfirm = false;
         private bool _isValid = false;
         /// <summary>
-        /// IsValid raises no change event, and nothing shown sets it to true.
+        /// IsValid raises no change event; the save command sets it from the confirmed entries.
         /// </summary>
         public bool IsValid { get { return _isValid; } set { _isValid = value; } }
         public string DisplaySerial { get { return _displaySerial; } set { _displaySerial = value; if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("DisplaySerial")); } } }
@@ -82,6 +82,7 @@ namespace DALTAVO.ViewModel.Item
             {
                 return new Command(execute: () =>
                 {
+                    IsValid = IsConfirm && !String.IsNullOrEmpty(Serial) && Serial == ConfirmSerial;
                     if (IsValid)
                     {
                         Save();
