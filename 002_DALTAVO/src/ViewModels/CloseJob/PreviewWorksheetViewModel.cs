@@ -113,6 +113,8 @@ namespace DALTAVO.ViewModels.CloseJob
 
             private void ExecuteOpenUrlCommand()
         {
+            if (string.IsNullOrEmpty(Link))
+                return;
             MessageService.Show("กำลังเปิดลิงค์ กรุณารอสักครู่");
             Device.OpenUri(new Uri(Link));
         }
