@@ -59,11 +59,18 @@ namespace DALTAVO.ViewModels.Inventory
             // category then sets both from the category.
             IsSerial = true;
             SelectCategoryCommand = new Command(async () => await ExecuteSelectCategoryCommand());
-            // StockItemCategoryId.Value throws while no category is chosen, so the category must
-            // be picked before the model.
-            SelectModelCommand = new Command(async () => await ExecuteSelectModelCommand(StockItem.StockItemCategoryId.Value));
-            // Needs both the category and the model already chosen, or .Value throws.
-            SelectPartCommand = new Command(async () => await ExecuteSelectPartCommand(StockItem.StockItemCategoryId.Value, StockItem.AssetModelId.Value));
+            // The category must be picked before the model; until then a tap does nothing.
+            SelectModelCommand = new Command(async () =>
+            {
+                if (StockItem.StockItemCategoryId.HasValue)
+                    await ExecuteSelectModelCommand(StockItem.StockItemCategoryId.Value);
+            });
+            // Needs both the category and the model already chosen; until then a tap does nothing.
+            SelectPartCommand = new Command(async () =>
+            {
+                if (StockItem.StockItemCategoryId.HasValue && StockItem.AssetModelId.HasValue)
+                    await ExecuteSelectPartCommand(StockItem.StockItemCategoryId.Value, StockItem.AssetModelId.Value);
+            });
             ScanCommand = new Command(async () => await ExecuteScanCommand());
             SearchCommand = new Command(async () => await ExecuteSearchCommand());
             ConfirmCommand = new Command(async () => await ExecuteConfirmCommandAsync());
