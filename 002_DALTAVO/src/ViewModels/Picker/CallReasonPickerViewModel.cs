@@ -68,7 +68,7 @@ namespace DALTAVO.ViewModels.Picker
             SearchItemCommand = new Command<object>((e) =>
             {
                 Items.Clear();
-                var q = PersistanceItems.Where(x => x.OncallReasonName.Contains(SearchText?.Trim())).ToList();
+                var q = PersistanceItems.Where(x => x.OncallReasonName.Contains(SearchText?.Trim() ?? string.Empty)).ToList();
 
                 foreach (var item in q)
                 {
