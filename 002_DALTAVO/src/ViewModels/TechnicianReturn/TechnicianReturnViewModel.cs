@@ -32,8 +32,7 @@ namespace DALTAVO.ViewModels.TechnicianReturn
             LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand());
             CreateDocCommand = new Command(async () => await ExecuteCreateDocCommand());
             // SearchParameter is read when the command runs, not when it is built. A null value
-            // makes ExecuteSearchCommand throw on param.ToString(), and the catch shows that as an
-            // indicator error.
+            // makes ExecuteSearchCommand return early and leave Items as they were.
             SearchCommand = new Command(async () => await ExecuteSearchCommand(SearchParameter));
             // Loading starts from the constructor and is not awaited; Items fills in after the
             // view model is returned.
@@ -126,6 +125,10 @@ namespace DALTAVO.ViewModels.TechnicianReturn
 
         public async Task ExecuteSearchCommand(object param)
         {
+            if (param == null)
+            {
+                return;
+            }
             using (var indicator = new WorkingIndicator())
             {
                 indicator.Show("กำลังค้นหา...");
