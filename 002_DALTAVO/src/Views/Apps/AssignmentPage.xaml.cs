@@ -84,9 +84,12 @@ namespace DALTAVO.Views.Apps
             }
 
             var product = EqmPicker.SelectedItem as ProductModel;
-            // Convert.ToInt32 throws FormatException or OverflowException for text that is not a
-            // whole number in int range.
-            var qty = Convert.ToInt32(Qty.Text);
+            // Text that is not a whole number in int range is rejected with the quantity prompt.
+            if (!int.TryParse(Qty.Text, out var qty))
+            {
+                await DisplayAlert("กรุณาระบุจำนวน", null, "Ok");
+                return;
+            }
             var tech = Technician;
             using (var loader = new WorkingIndicator())
             {
