@@ -107,10 +107,18 @@ namespace DALTAVO.Views.Equipment
                 Padding = new Thickness(15)
             };
 
-            // At first only Model and Part are shown. The Serial, Phone and Quantity cells appear
-            // only after a model is picked and SetupView runs.
-            _section.Add(_modelCell);
-            _section.Add(_partCell);
+            // For a new entry only Model and Part are shown at first. The Serial, Phone and Quantity
+            // cells appear only after a model is picked and SetupView runs. An existing entry shows
+            // them straight away.
+            if (equipment != null)
+            {
+                SetupView(action, this.Item);
+            }
+            else
+            {
+                _section.Add(_modelCell);
+                _section.Add(_partCell);
+            }
         }
 
         private async void ModelSelector(Action action)
