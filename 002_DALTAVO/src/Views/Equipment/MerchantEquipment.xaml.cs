@@ -8,13 +8,21 @@ namespace DALTAVO.Views.Equipment
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MerchantEquipment : ContentPage
     {
-        public Guid OutboundRequestId { get; set; }
+        private Guid _outboundRequestId;
+        public Guid OutboundRequestId
+        {
+            get { return _outboundRequestId; }
+            set
+            {
+                _outboundRequestId = value;
+                (BindingContext as MerchantEquipmentViewModel)?.ReceiveItemCommand.Execute(value);
+            }
+        }
         public MerchantEquipment()
         {
             InitializeComponent();
             var _viewModel = new MerchantEquipmentViewModel();
-            // The receive command runs on the view model before it becomes the BindingContext.
-            _viewModel.ReceiveItemCommand.Execute(OutboundRequestId);
+            // The receive command runs on the view model when OutboundRequestId is set.
             BindingContext = _viewModel;
         }
     }
