@@ -33,7 +33,7 @@ namespace DALTAVO.Views.Inventory
             // Filters a copy of the view model's list and rebinds the ListView directly, leaving
             // the view model's collection untouched; matching ignores case.
             var list = ((BindingContext as StockItemModelSelectorViewModel).StockItemModel
-                .Where(x => x.Name.ToLower().Contains(e.NewTextValue?.ToLower()))).ToList();
+                .Where(x => x.Name.ToLower().Contains((e.NewTextValue ?? string.Empty).ToLower()))).ToList();
             ModelListView.ItemsSource = list;
         }
 
@@ -42,7 +42,7 @@ namespace DALTAVO.Views.Inventory
             var search = (sender as SearchBar);
             // Repeats the text filter when search is pressed, in case no change event fired.
             var list = ((BindingContext as StockItemModelSelectorViewModel).StockItemModel
-                .Where(x => x.Name.ToLower().Contains(search.Text?.ToLower()))).ToList();
+                .Where(x => x.Name.ToLower().Contains((search.Text ?? string.Empty).ToLower()))).ToList();
             ModelListView.ItemsSource = list;
         }
     }
