@@ -140,17 +140,19 @@ namespace DALTAVO.Views.Return
                             var re = await result.Parse<List<ReturnTransactionModel>>();
                             if (re.Count > 0)
                             {
-                                // Groups are keyed by OutboundRequestId, but each group's rows are
-                                // picked by JobNo below; if two requests share a JobNo, both
-                                // groups get the same rows.
+                                // Groups are keyed by OutboundRequestId, and each group's rows are
+                                // picked by OutboundRequestId below, so requests that share a JobNo
+                                // keep their own rows.
                                 foreach (var item in re.GroupBy(x => x.OutboundRequestId, (key, g) => g.OrderBy(o => o.OutboundRequestId).FirstOrDefault()).ToList())
                                 {
+                                    if (Items.Any(x => x.JobNo != _otherItem && x.OutboundRequestId == item.OutboundRequestId))
+                                        continue;
                                     TransactionGroupViewModel group = new TransactionGroupViewModel
                                     {
                                         OutboundRequestId = item.OutboundRequestId,
                                         JobNo = item.JobNo
                                     };
-                                    foreach (var child in re.Where(x => x.JobNo == item.JobNo).ToList())
+                                    foreach (var child in re.Where(x => x.OutboundRequestId == item.OutboundRequestId).ToList())
                                     {
                                         group.Transactions.Add(new TransactionViewModel
                                         {
@@ -163,9 +165,9 @@ namespace DALTAVO.Views.Return
                                         });
                                     }
                                     // Each group goes in at index 0, so a search adds its groups
-                                    // above earlier results and keeps them. Searching the same
-                                    // code twice lists the same rows twice, and Save sends every
-                                    // copy.
+                                    // above earlier results and keeps them. A request already
+                                    // listed is skipped, so searching the same code twice does
+                                    // not list its rows again.
                                     Items.Insert(0, group);
                                 }
                             }
