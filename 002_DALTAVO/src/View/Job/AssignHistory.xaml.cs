@@ -98,9 +98,8 @@ namespace DALTAVO.View.Job
         private void Search(string str)
         {
             str = (str ?? string.Empty).Trim();
-            // Ordinal, case-sensitive substring match; a null JobNo or TerminalId on any item
-            // makes this throw.
-            var result = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
+            // Ordinal, case-sensitive substring match; a null JobNo or TerminalId counts as empty.
+            var result = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
             listView.ItemsSource = new ObservableCollection<JobListViewModel>(result);
         }
 

@@ -234,7 +234,7 @@ namespace DALTAVO.View.Job
             str = str.Trim();
             // Only the search text is trimmed, not the job fields. An empty string matches every
             // row, because Contains("") is true, so clearing the box shows the full list again.
-            List<JobListViewModel> query = Items.Where(x => x.JobNo.Contains(str) || x.TerminalId.Contains(str)).ToList();
+            List<JobListViewModel> query = Items.Where(x => (x.JobNo ?? string.Empty).Contains(str) || (x.TerminalId ?? string.Empty).Contains(str)).ToList();
             // Items always keeps the full list. A search only swaps in a new filtered collection
             // as the ItemsSource, so the next search always starts from every loaded job.
             listView.ItemsSource = new ObservableCollection<DALTAVO.ViewModel.CloseJob.JobListViewModel>(query);
