@@ -35,9 +35,11 @@ namespace DALTAVO.Tests
                 var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "type searchBar JB2612-0101", "enter searchBar",
                     "tap ยืนยันรับสินค้า", "type searchBar A920SN0002", "enter searchBar", "type searchBar A920SN0009", "enter searchBar", "ตกลง",
                     "tap Model Name", "pick 2", "tap Serial Number", "กรอกข้อมูล Serial No", "type serialNo A920SN0009", "tap บันทึก", "tap บันทึก",
+                    "pick 2", "type simNo 0899999999", "type simSerial 8966000000999", "tap บันทึก",
                     "pick 2", "type simNo 4567", "enter simNo", "type simSerial 8966000000001", "tap บันทึก",
                     "tap ยืนยันรับสินค้า", "ตกลง", "pick 1"));
                 Assert.Contains("[alert] แจ้งเตือน: คุณยังไม่ได้รับสินค้า [ยกเลิก]", output);
+                Assert.Contains("[alert] แจ้งเตือน: ไม่พบ Serial No. ที่ระบุ โปรดเพิ่มรายการใหม่ [ตกลง]", output);
                 Assert.Contains("[alert] แจ้งเตือน: ยืนยันรับสินค้าสำเร็จ [ตกลง]", output);
                 var job = server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0101");
                 Assert.True(job.IsComplete);

@@ -36,8 +36,9 @@ namespace DALTAVO.Tests
             {
                 var output = phone.Run(Login.Concat(new[] { "menu", "tap คืนของ", "tap shopping_bag", "tap เพิ่มสินค้าที่คืน", "EDC", "tap บันทึก",
                     "tap modelName", "pick 1", "tap Serial Number", "OLDVX0050", "type jobNo JB2611-0050", "tap บันทึก",
-                    "tap เพิ่มสินค้าที่คืน", "ACCESSORY", "tap modelName", "pick 4", "type receivedQty 2", "tap บันทึก", "pick 2" }).ToArray());
+                    "tap เพิ่มสินค้าที่คืน", "ACCESSORY", "tap modelName", "pick 4", "type receivedQty", "tap บันทึก", "type receivedQty 2", "tap บันทึก", "pick 2" }).ToArray());
                 Assert.Contains("[alert] แจ้งเตือน: กรุณาเลือก Model ก่อน [ตกลง]", output);
+                Assert.Contains("[alert] แจ้งเตือน: กรุณาระบุจำนวน [ตกลง]", output);
                 Assert.Contains("1. VX520 | 1 | PN: VX520-KIT | SN: OLDVX0050", output);
                 Assert.Contains("Paper 57mm\npartNo\nROLL-57\nSerial Number\nQty\n2", output.Substring(output.LastIndexOf("=== ")).Replace("\r", ""));
             }
@@ -50,7 +51,7 @@ namespace DALTAVO.Tests
             using (var phone = new Phone())
             {
                 var output = phone.Run(Login.Concat(new[] { "menu", "tap แพ็คของคืน", "tap สร้างรายการคืนของ", "type #1 JB2611-9999", "enter #1", "tap OK",
-                    "type #1 JB2611-0033", "enter #1", "tap เพิ่มอุปกรณ์อื่นๆ", "tap Model Name", "pick 4", "tap บันทึก", "ตกลง", "tap บันทึกข้อมูล", "ตกลง" }).ToArray());
+                    "type #1 JB2611-0033", "enter #1", "enter #1", "tap เพิ่มอุปกรณ์อื่นๆ", "tap Model Name", "pick 4", "tap บันทึก", "ตกลง", "tap บันทึกข้อมูล", "ตกลง" }).ToArray());
                 var packing = Assert.Single(server.State.Packings);
                 Assert.Contains("ไม่พบรายการของคืน", output);
                 Assert.Equal(new[] { "OLDVX0033", null }, packing.Items.Select(i => i.SerialNo));
@@ -67,9 +68,10 @@ namespace DALTAVO.Tests
             {
                 var output = phone.Run(Login.Concat(new[] { "menu", "tap อุปกรณ์ของฉัน", "pick 1", "ติดตั้ง", "tap บันทึก",
                     "type MerchantName ร้านข้าวมันไก่ประตูน้ำ", "tap บันทึก", "Ok", "tap OK",
-                    "tap สำหรับผู้มอบหมาย", "tap EqmPicker", "กล่องเสียงแจ้งยอด", "type Qty 3", "tap แตะเพื่อเลือกช่าง", "type #1 สมปอง", "pick 1", "tap บันทึก", "tap OK" }).ToArray());
+                    "tap สำหรับผู้มอบหมาย", "tap EqmPicker", "กล่องเสียงแจ้งยอด", "type Qty 2.5", "tap แตะเพื่อเลือกช่าง", "type #1 สมปอง", "pick 1", "tap บันทึก", "type Qty 3", "tap บันทึก", "tap OK" }).ToArray());
                 var products = server.State.Products;
                 Assert.Contains("[alert] โปรดป้อนชื่อร้านค้า", output);
+                Assert.Contains("[alert] กรุณาระบุจำนวน", output);
                 Assert.Equal("ร้านข้าวมันไก่ประตูน้ำ", Assert.Single(products[0].Installations));
                 Assert.Equal(4, products[0].Stock[server.State.FindUser("tech1").ContactId]);
                 Assert.Equal(3, products[1].Stock[server.State.FindUser("tech2").ContactId]);
