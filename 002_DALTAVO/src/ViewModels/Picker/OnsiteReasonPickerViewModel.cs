@@ -73,7 +73,7 @@ namespace DALTAVO.ViewModels.Picker
             SearchItemCommand = new Command<object>((e) =>
             {
                 Items.Clear();
-                var q = PersistanceItems.Where(x => x.OnsiteReasonName.ToLower().Contains(SearchText?.Trim()?.ToLower())).ToList();
+                var q = PersistanceItems.Where(x => x.OnsiteReasonName.ToLower().Contains(SearchText?.Trim()?.ToLower() ?? string.Empty)).ToList();
 
                 foreach (var item in q)
                 {
