@@ -26,6 +26,8 @@ namespace DALTAVO.Pages.Delivery
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Returning here from the edit page without a saved result ends the pending edit.
+            MessagingCenter.Unsubscribe<ReceiveJobItemViewModel>(this, "EditNoSerial");
 
             lblModelName.Text = _item.Item.ModelName;
             lblPartNo.Text = _item.Item.PartNo;
