@@ -98,7 +98,7 @@ namespace DALTAVO.Server
             ReturnDoc Draft(HttpRequest request) =>
                 state.ReturnDocs.FirstOrDefault(d => d.Technician == state.UserOf(request).UserName && d.ReturnStatusId == null);
 
-            // T1: what the technician holds and has not put in a document yet.
+            // What the technician holds and has not put in a document yet.
             app.MapGet("/v2/return/items", (HttpRequest request) =>
                 state.HeldItems.Where(i => i.Technician == state.UserOf(request).UserName && i.MaterialReturnDocId == null).Select(Row));
 
@@ -133,7 +133,7 @@ namespace DALTAVO.Server
                 }
             });
 
-            // T2: the draft, its rows, taking a row out and confirming it.
+            // The draft, its rows, taking a row out and confirming it.
             app.MapGet("/v2/return/docs/latest", (HttpRequest request) => Draft(request) is ReturnDoc draft ? Doc(draft) : null);
             app.MapGet("/v2/return/docs/{id:guid}", (Guid id) => state.HeldItems.Where(i => i.MaterialReturnDocId == id).Select(Row));
             app.MapGet("/v2/return/docs/{detailId:guid}/{rawId:guid}/delete", (HttpRequest request, Guid detailId, Guid rawId) =>
@@ -161,14 +161,14 @@ namespace DALTAVO.Server
                 }
             });
 
-            // T3: the confirmed documents, newest first; a search matches the document no., a serial or a job no. in it.
+            // The confirmed documents, newest first; a search matches the document no., a serial or a job no. in it.
             app.MapGet("/v2/return/docs", (HttpRequest request, string search) =>
                 state.ReturnDocs.Where(d => d.Technician == state.UserOf(request).UserName && d.ReturnStatusId != null
                         && (string.IsNullOrEmpty(search) || d.MaterialReturnDocNo.Contains(search, StringComparison.OrdinalIgnoreCase)
                             || state.HeldItems.Any(i => i.MaterialReturnDocId == d.MaterialReturnDocId && (i.SerialNo == search || i.JobId == search))))
                     .OrderByDescending(d => d.CreateDate).Select(Doc));
 
-            // R2: equipment returned in a confirmed document and not packed yet, by job no. or serial.
+            // Equipment returned in a confirmed document and not packed yet, by job no. or serial.
             app.MapGet("/api/delivery/return/search", (string text) =>
                 state.HeldItems.Where(i => i.StockPackingId == null && (i.JobId == text || i.SerialNo == text)
                         && state.ReturnDocs.Any(d => d.MaterialReturnDocId == i.MaterialReturnDocId && d.ReturnStatusId != null))

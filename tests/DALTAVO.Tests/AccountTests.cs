@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // A2 version check, A3 push token, A4 log in, A5 log out, A6 About, L1 landing tiles, L2 master menu.
+    // Version check, push token, log in, log out, About, landing tiles, master menu.
     public class AccountTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // The close-job screen: C0 steps ticked from the server, C1 equipment used, C2 equipment at the merchant, C3 equipment taken back, C4 operation result, C5 odometer, C6 information, C7 location, C8 signature, C9 photo, C10 paper worksheet, C11 survey, C12 check-out, C13 submit.
+    // The close-job screen: steps ticked from the server, equipment used, equipment at the merchant, equipment taken back, operation result, odometer, information, location, signature, photo, paper worksheet, survey, check-out, submit.
     public class CloseJobTests
     {
         static readonly string[] OpenCloseJob =

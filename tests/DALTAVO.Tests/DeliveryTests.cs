@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // D1–D4 receiving goods, H1 taking a job from the holder, I1 the stock-item selectors.
+    // Receiving goods, taking a job from the holder, the stock-item selectors.
     public class DeliveryTests
     {
         static string[] Tech(params string[] lines) =>

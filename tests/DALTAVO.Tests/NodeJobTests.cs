@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // O1–O5 node jobs and take-back, J1 map, S1–S3 search, X1–X3 closed history, U1–U2 bulk uploads.
+    // Node jobs and take-back, the map, search, closed history, bulk uploads.
     public class NodeJobTests
     {
         static string[] As(string user, string password, params string[] lines) =>

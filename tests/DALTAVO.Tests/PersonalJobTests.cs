@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // P1–P11: the assigned-jobs tile of a seeded technician.
+    // The assigned-jobs tile of a seeded technician.
     public class PersonalJobTests
     {
         static readonly string[] LogIn = { "type txtUser tech1", "type txtPass tech1234", "tap Login", "gps 13.7367 100.5608", "tap งานที่ได้รับมอบหมาย" };

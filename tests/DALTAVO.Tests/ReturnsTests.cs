@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // T1–T3 technician returns, R1 return package, R2 return packing, AP1–AP3 backpack apps, C-1 announcements.
+    // Technician returns, return package, return packing, backpack apps, announcements.
     public class ReturnsTests
     {
         static readonly string[] Login = { "type txtUser tech1", "type txtPass tech1234", "tap Login" };

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALTAVO.Tests
 {
-    // A1: start the app, restore the session; Back on Login leaves the app.
+    // Start the app, restore the session; Back on Login leaves the app.
     public class StartTests
     {
         [Fact]
