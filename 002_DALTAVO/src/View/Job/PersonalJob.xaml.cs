@@ -402,9 +402,9 @@ namespace DALTAVO.View.Job
             var jobDetail = await GetJobDetail(param);
             if (jobDetail != null)
             {
-                CloseJobIndex cjService = new CloseJobIndex(jobDetail, param.Bank);
-                cjService.Title = $"{param.JobNo}-{param.MerchantName}";
-                cjService.OnJobClosed += async (s, e) =>
+                CloseJobIndex closeJobIndex = new CloseJobIndex(jobDetail, param.Bank);
+                closeJobIndex.Title = $"{param.JobNo}-{param.MerchantName}";
+                closeJobIndex.OnJobClosed += async (s, e) =>
                 {
                     try
                     {
@@ -416,7 +416,7 @@ namespace DALTAVO.View.Job
                     Items.Remove(param);
                     (listView.ItemsSource as ObservableCollection<JobListViewModel>)?.Remove(param);
                };
-                cjService.OnCheckout += (s, e) =>
+                closeJobIndex.OnCheckout += (s, e) =>
                 {
                     // The row is found by reference, so param must still be the same object held
                     // in Items.
@@ -424,7 +424,7 @@ namespace DALTAVO.View.Job
                     var jobSelected = Items.ElementAt(jobIndex);
                     jobSelected.IsCheckOut = true;
                 };
-                await Navigation.PushAsync(cjService, true);
+                await Navigation.PushAsync(closeJobIndex, true);
             }
         }
         private async void PreCall(JobListViewModel param,string title)

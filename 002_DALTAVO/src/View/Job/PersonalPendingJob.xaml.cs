@@ -151,8 +151,8 @@ namespace DALTAVO.View.Job
 
         private async void CloseJob(JobListViewModel param)
         {
-            var js = new DALTAVO.View.Job.PersonalJob(true);
-            var JobDetail = await js.GetJobDetail(param);
+            var personalJob = new DALTAVO.View.Job.PersonalJob(true);
+            var JobDetail = await personalJob.GetJobDetail(param);
             if (JobDetail != null)
             {
                 CloseJobIndex closeJobIndex = new CloseJobIndex(JobDetail, param.Bank)

@@ -135,14 +135,14 @@ namespace DALTAVO.View.CloseJob.ProcessStep
 
                 if (string.IsNullOrEmpty(item.SerialNo))
                 {
-                    string command = await InputSerial();
-                    if (!string.IsNullOrEmpty(command))
+                    string serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
                         // The row is taken by its index in Items, and SerialNo is set before the
                         // quantity check, so a serial is stored even when the row is already full.
                         var index = Items.IndexOf(item);
                         SearchItem = Items.ElementAt(index);
-                        SearchItem.SerialNo = command;
+                        SearchItem.SerialNo = serial;
                         if (SearchItem.QtyReceived >= SearchItem.Qty)
                         {
                             await DisplayAlert("แจ้งเตือน", SearchItem.ModelName + " ครบแล้ว", "ตกลง");
@@ -161,10 +161,10 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 }
                 else
                 {
-                    string command = await InputSerial();
-                    if (!string.IsNullOrEmpty(command))
+                    string serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
-                        OnReceiveSerial(item, command);
+                        OnReceiveSerial(item, serial);
                     }
                 }
             }
@@ -172,14 +172,14 @@ namespace DALTAVO.View.CloseJob.ProcessStep
             {
                 if (string.IsNullOrEmpty(item.SerialNo))
                 {
-                    string command = await InputSerial();
-                    if (!string.IsNullOrEmpty(command))
+                    string serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
                         var index = Items.IndexOf(item);
                         SearchItem = Items.ElementAtOrDefault(index);
                         if (SearchItem != null)
                         {
-                            SearchItem.SerialNo = command;
+                            SearchItem.SerialNo = serial;
 
                             // New rows are created with QtyReceived equal to Qty, so this branch
                             // normally hits the already-complete alert.
@@ -202,10 +202,10 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 }
                 else
                 {
-                    string command = await InputSerial();
-                    if (!string.IsNullOrEmpty(command))
+                    string serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
-                        OnReceiveSerial(item, command);
+                        OnReceiveSerial(item, serial);
                     }
                 }
             }

@@ -160,14 +160,14 @@ namespace DALTAVO.View.CloseJob.ProcessStep
             {
                 if (string.IsNullOrEmpty(item.SerialNo))
                 {
-                    var action = await InputSerial();
-                    if (!string.IsNullOrEmpty(action))
+                    var serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
                         var vindex = Items.IndexOf(item);
                         Searchitem = Items.ElementAtOrDefault(vindex);
                         if (Searchitem != null)
                         {
-                            Searchitem.SerialNo = action;
+                            Searchitem.SerialNo = serial;
 
                             // The check for a full row runs after the serial has been stored, so a
                             // full row still has its serial overwritten but its count does not
@@ -207,10 +207,10 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 }
                 else
                 {
-                    var action = await InputSerial();
-                    if (!string.IsNullOrEmpty(action))
+                    var serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
-                        OnReceiveSerial(item, action);
+                        OnReceiveSerial(item, serial);
                     }
                 }
             }
@@ -223,14 +223,14 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 // Rows added on this page follow the same serial rules as server rows.
                 if (string.IsNullOrEmpty(item.SerialNo))
                 {
-                    var action = await InputSerial();
-                    if (!string.IsNullOrEmpty(action))
+                    var serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
                         var vindex = Items.IndexOf(item);
                         Searchitem = Items.ElementAtOrDefault(vindex);
                         if (Searchitem != null)
                         {
-                            Searchitem.SerialNo = action;
+                            Searchitem.SerialNo = serial;
                             if (Searchitem.QtyReceived == Searchitem.Qty)
                             {
                                 #region limit alert
@@ -263,10 +263,10 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                 }
                 else
                 {
-                    var action = await InputSerial();
-                    if (!string.IsNullOrEmpty(action))
+                    var serial = await InputSerial();
+                    if (!string.IsNullOrEmpty(serial))
                     {
-                        OnReceiveSerial(item, action);
+                        OnReceiveSerial(item, serial);
                     }
                 }
             }
@@ -676,30 +676,30 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                     || item.StockItemCategoryName == "BSS"
                     || item.StockItemCategoryName == "BASE")
                 {
-                    DeliverySerialView uploadPage =
+                    DeliverySerialView page =
                    new DeliverySerialView(viewmodel)
                    {
                        Title = item.StockItemCategoryName
                    };
-                    Navigation.PushAsync(uploadPage);
+                    Navigation.PushAsync(page);
                 }
                 else if (item.StockItemCategoryName == "SIM")
                 {
-                    DeliverySerialSimView uploadPage =
+                    DeliverySerialSimView page =
                            new DeliverySerialSimView(viewmodel)
                            {
                                Title = item.StockItemCategoryName
                            };
-                    Navigation.PushAsync(uploadPage);
+                    Navigation.PushAsync(page);
                 }
                 else
                 {
-                    DeliveryNoSerialView uploadPage =
+                    DeliveryNoSerialView page =
                            new DeliveryNoSerialView(viewmodel)
                            {
                                Title = item.StockItemCategoryName
                            };
-                    Navigation.PushAsync(uploadPage);
+                    Navigation.PushAsync(page);
                 }
 
                 #endregion
@@ -745,8 +745,8 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                             #endregion
                         }
                     );
-                    DeliveryInputQty uploadPage = new DeliveryInputQty(item);
-                    Navigation.PushAsync(uploadPage);
+                    DeliveryInputQty page = new DeliveryInputQty(item);
+                    Navigation.PushAsync(page);
                     
                 }
                 else if (item.IsSerial == true)
@@ -783,9 +783,9 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                                }
                            );
 
-                            DeliverySerialSimAdd uploadPage =
+                            DeliverySerialSimAdd page =
                                 new DeliverySerialSimAdd(item);
-                            Navigation.PushAsync(uploadPage);
+                            Navigation.PushAsync(page);
                         }
                     }
 
@@ -904,16 +904,16 @@ namespace DALTAVO.View.CloseJob.ProcessStep
                         await Navigation.PopAsync();
                     }
                 );
-                var contactpage = new SerializeItemInput
+                var inputPage = new SerializeItemInput
                 {
                     Title = "กรอกข้อมูล Serial"
                 };
-                contactpage.Disappearing += (o, a) =>
+                inputPage.Disappearing += (o, a) =>
                 {
                     MessagingCenter.Unsubscribe<string>(this, "InputSerialNo");
                     tcs.TrySetResult(null);
                 };
-                await Navigation.PushAsync(contactpage);
+                await Navigation.PushAsync(inputPage);
             }
             else
             {
