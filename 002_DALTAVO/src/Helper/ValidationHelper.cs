@@ -17,7 +17,7 @@ namespace DALTAVO.Helper
         {
             var closeJobService = new CloseJobService();
             var response = await closeJobService.GetSerialValidationAsync<SerialValidationViewModel>(App.Token, outboundRequestId, type, serial, phone);
-            if ((int)response.Code == (int)System.Net.HttpStatusCode.OK)
+            if (response.Code == System.Net.HttpStatusCode.OK)
             {
                 // The "as" cast yields null instead of throwing when Data has another type, so
                 // callers may receive null.

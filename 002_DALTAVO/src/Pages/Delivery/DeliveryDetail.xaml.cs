@@ -51,16 +51,16 @@ namespace DALTAVO.Pages.Delivery
             var result = new System.Collections.Generic.List<DeliveryJobViewModel>();
             var serv = new DeliveryService();
             var response = await serv.GetDeliveryJobs(App.Token,sgsid.Value);
-            if ((int)response.Code == (int)System.Net.HttpStatusCode.OK)
+            if (response.Code == System.Net.HttpStatusCode.OK)
             {
                 result = (System.Collections.Generic.List<DeliveryJobViewModel>)response.Data;
             }
-            else if ((int)response.Code == (int)System.Net.HttpStatusCode.Unauthorized)
+            else if (response.Code == System.Net.HttpStatusCode.Unauthorized)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Pages.Account.Login());
             }
-            else if ((int)response.Code == (int)System.Net.HttpStatusCode.BadRequest)
+            else if (response.Code == System.Net.HttpStatusCode.BadRequest)
             {
                 await DisplayAlert("แจ้งเตือน", response.Message, "ตกลง");
                 await Navigation.PushAsync(new Pages.Account.Login());

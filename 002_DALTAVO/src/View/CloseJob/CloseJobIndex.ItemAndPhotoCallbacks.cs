@@ -47,7 +47,7 @@ namespace DALTAVO.View.CloseJob
                         // Only the returned-items step carries this id; recording used items
                         // invalidates whatever was returned, so that step is cleared back to null
                         // (neither done nor failed) and the server copy is reset too.
-                        if (e.IsSuccess && reset.CloseJobProcessStepId == Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"))
+                        if (e.IsSuccess && reset.CloseJobProcessStepId == menuReturnItem.CloseJobProcessStepId)
                         {
                             reset.TaskStatus = null;
                             // Runs only on a successful save result, so the returned-items record

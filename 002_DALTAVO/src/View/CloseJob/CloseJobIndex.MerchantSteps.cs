@@ -62,7 +62,7 @@ namespace DALTAVO.View.CloseJob
                         var temp = child as CloseJobMenuItemView;
                         // Only the menu item with this fixed step id is reset; a second item
                         // sharing the id would also be reset and trigger another server call.
-                        if (temp.CloseJobProcessStepId == Guid.Parse("73DCDAF8-F349-466E-837E-E0E6B0DC9084"))
+                        if (temp.CloseJobProcessStepId == menuReturnItem.CloseJobProcessStepId)
                         {
                             // Re-saving merchant items clears the status of this other step and
                             // asks the server to reset its return items, so that step must be
