@@ -82,7 +82,7 @@ namespace DALTAVO.Pages.Return
             int qty;
             if (!int.TryParse(receivedQty.Text, out qty))
             {
-                await this.DisplayAlert("แจ้งเตือน", "กรุณาป้อนจำนวนให้ถูกต้อง", "ตกลง");
+                await this.DisplayAlert("แจ้งเตือน", "กรุณาระบุจำนวน", "ตกลง");
                 return;
             }
             item.Qty = qty;
