@@ -54,6 +54,9 @@ namespace DALTAVO.Tests
                 var page = (ModernViews.JobDetailPage)((NavigationPage)Screen.Application.MainPage).CurrentPage;
                 var steps = ((ViewModels.CloseJob.JobDetailViewModel)page.BindingContext).CloseJobSteps;
                 Assert.Equal(new[] { "บันทึกผลการดำเนินงาน" }, steps.Where(s => s.IsReady == true).Select(s => s.StepName));
+
+                var gone = phone.Run("1", () => server.State.Jobs.RemoveAll(j => j.JobNo == "JB2612-0002"), Then("pick 2", "1"));
+                Assert.Contains("[toast] Code 404:", gone);
             }
         }
 

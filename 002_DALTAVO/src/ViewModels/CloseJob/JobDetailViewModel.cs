@@ -129,8 +129,9 @@ namespace DALTAVO.ViewModels.CloseJob
                     await GetStepList(reqId);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageService.Show(ex.Message);
             }
             finally
             {
