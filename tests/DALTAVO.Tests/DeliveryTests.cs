@@ -116,17 +116,24 @@ namespace DALTAVO.Tests
         [Fact]
         public void AnItemNotOnTheListIsChosenByCategoryModelAndPartAndKeptWithItsQuantity()
         {
-            using (var server = new Backend())
+            var roll10 = new StockItem { StockItemId = Guid.NewGuid(), PartNo = "ROLL-57-10" };
+            using (var server = new Backend(s => { var roll = s.StockItems.Single(i => i.PartNo == "ROLL-57"); (roll10.StockItemCategoryId, roll10.AssetModelId) = (roll.StockItemCategoryId, roll.AssetModelId); s.StockItems.Add(roll10); }))
             using (var phone = new Phone())
             {
                 var output = phone.Run(Tech("tap รับสินค้า", "pick 2", "pick 1", "tap + เพิ่ม", "tap Confirm",
                     "tap แตะเพื่อเลือกประเภท", "tap กระดาษ", "tap แตะเพื่อเลือก Model", "tap Paper", "tap แตะเพื่อเลือก Part", "pick 1",
-                    "type #2 3", "tap Confirm", "type searchBar A920SN0002", "enter searchBar", "tap ยืนยันรับสินค้า", "ตกลง", "ตกลง", "pick 1"));
+                    "type #2 3", "tap Confirm", "pick 3", "tap แก้ไข", "tap Model Name", "pick 2", "tap บันทึก", "back",
+                    "tap + เพิ่ม", "tap แตะเพื่อเลือกประเภท", "tap EDC", "type #1 VX520SN0001", "tap image", "tap Confirm", "pick 4", "tap แก้ไข", "tap Model Name", "pick 2", "tap บันทึก", "back",
+                    "type searchBar A920SN0002", "enter searchBar", "tap ยืนยันรับสินค้า", "ตกลง", "ตกลง", "pick 1"));
                 Assert.Contains("[alert] ตรวจสอบข้อมูล: กรุณาตรวจสอบข้อมูลให้ครบถ้วนและบันทึกอีกครั้ง [Ok]", output);
                 Assert.Contains("[alert] แจ้งเตือน: รับ AIS 3G ไม่ครบ", output);
                 var page = Phone.LastScreen(output);
                 Assert.StartsWith("=== JB2612-0101 ===", page);
                 Assert.Contains("3. Paper 57mm | 3 | 3 | ", page);
+                // A model changed on the edit page carries its own stock item.
+                var items = server.State.DeliveryJobs.Single(j => j.JobNo == "JB2612-0101").Items;
+                Assert.Equal(roll10.StockItemId, items.Single(i => i.PartNo == "ROLL-57-10").StockItemId);
+                Assert.Equal(server.State.StockItems.Single(i => i.PartNo == "A920-KIT").StockItemId, items.Single(i => i.SerialNo == "VX520SN0001").StockItemId);
             }
         }
 

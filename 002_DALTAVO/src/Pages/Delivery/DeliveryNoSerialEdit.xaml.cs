@@ -16,6 +16,7 @@ namespace DALTAVO.Pages.Delivery
     public partial class DeliveryNoSerialEdit : ContentPage
     {
         private ReceiveJobItemViewModel _model;
+        private Guid? _stockItemId;
         public DeliveryNoSerialEdit(ReceiveJobItemViewModel model)
         {
             InitializeComponent();
@@ -45,14 +46,15 @@ namespace DALTAVO.Pages.Delivery
 
         private void modelName_Tapped(object sender, EventArgs e)
         {
-            // The handler unsubscribes itself, so each tap takes exactly one pick. Only the labels
-            // change; StockItemId and the other fields of _model stay as they were.
+            // The handler unsubscribes itself, so each tap takes exactly one pick. It updates the
+            // labels and keeps the picked stock item; _model is written on save.
             MessagingCenter.Subscribe<EquipmentModel>(this, "SelectStockItem",
                 s =>
                 {
                     MessagingCenter.Unsubscribe<EquipmentModel>(this, "SelectStockItem");
                     lblModelName.Text = s.ModelName;
                     lblPartNo.Text = s.PartNo;
+                    _stockItemId = s.StockItemId;
                 });
             DeliveryStockItemList page = new DeliveryStockItemList(_model.StockItemCategoryName)
             {
@@ -81,6 +83,7 @@ namespace DALTAVO.Pages.Delivery
             }
             _model.ModelName = lblModelName.Text;
             _model.PartNo = lblPartNo.Text;
+            _model.StockItemId = _stockItemId ?? _model.StockItemId;
             _model.QtyReceived = Convert.ToInt32(receivedQty.Text);
             // _model is the caller's instance, already changed in place before the message is
             // sent.

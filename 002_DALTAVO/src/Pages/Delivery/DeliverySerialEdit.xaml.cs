@@ -13,6 +13,7 @@ namespace DALTAVO.Pages.Delivery
     public partial class DeliverySerialEdit : ContentPage
     {
         ReceiveJobItemViewModel _model;
+        Guid? _stockItemId;
         public DeliverySerialEdit(ReceiveJobItemViewModel model)
         {
             InitializeComponent();
@@ -47,13 +48,14 @@ namespace DALTAVO.Pages.Delivery
         private void modelName_Tapped(object sender, EventArgs e)
         {
             // One-shot subscription: the handler unsubscribes itself, so only the first selection
-            // from the pushed list is applied. It updates the labels only; _model is written on
-            // save.
+            // from the pushed list is applied. It updates the labels and keeps the picked stock
+            // item; _model is written on save.
             MessagingCenter.Subscribe<EquipmentModel>(this, "SelectStockItem", (s) =>
             {
                 MessagingCenter.Unsubscribe<EquipmentModel>(this, "SelectStockItem");
                 lblModelName.Text = s.ModelName;
                 lblPartNo.Text = s.PartNo;
+                _stockItemId = s.StockItemId;
             });
             var list = new DeliveryStockItemList(_model.StockItemCategoryName);
             list.Title = "รายการ " + _model.StockItemCategoryName;
@@ -109,6 +111,7 @@ namespace DALTAVO.Pages.Delivery
             _model.ModelName = lblModelName.Text;
             _model.SerialNo = lblSerialNo.Text;
             _model.PartNo = lblPartNo.Text;
+            _model.StockItemId = _stockItemId ?? _model.StockItemId;
             // Send happens before the pop, so the delivery job gets the edited item while this
             // page is still on the stack.
             MessagingCenter.Send<ReceiveJobItemViewModel>(_model, "EditSerial");

@@ -13,6 +13,7 @@ namespace DALTAVO.Pages.Delivery
     public partial class DeliverySerialSimEdit : ContentPage
     {
         private ReceiveJobItemViewModel _item;
+        private Guid? _stockItemId;
 
 
         /// <summary>
@@ -99,6 +100,7 @@ namespace DALTAVO.Pages.Delivery
                 MessagingCenter.Unsubscribe<EquipmentModel>(this, "SelectStockItem");
                 this.lblModelName.Text = s.ModelName;
                 this.lblPartNo.Text = s.PartNo;
+                this._stockItemId = s.StockItemId;
             });
             string text = "SIM";
             DeliveryStockItemList page = new DeliveryStockItemList(text)
@@ -131,6 +133,7 @@ namespace DALTAVO.Pages.Delivery
             }
             this._item.ModelName = this.lblModelName.Text;
             this._item.PartNo = this.lblPartNo.Text;
+            this._item.StockItemId = this._stockItemId ?? this._item.StockItemId;
             this._item.SerialNo = this.simSerial.Text;
             this._item.PhoneNo = this.simNo.Text;
             // Listeners receive the same item instance that was passed in, already mutated.
