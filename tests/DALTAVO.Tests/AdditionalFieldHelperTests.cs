@@ -47,6 +47,26 @@ namespace DALTAVO.Tests
             Assert.Equal("7", helper.GetAdditionalFieldValue(views, Field("qty", "NUMBER")));
             ((Entry)views[0]).Text = "1.5";
             Assert.Throws<FormatException>(() => helper.GetAdditionalFieldValue(views, Field("qty", "NUMBER")));
+            ((Entry)views[0]).Text = "";
+            Assert.Null(helper.GetAdditionalFieldValue(views, Field("qty", "NUMBER")));
+        }
+
+        [Fact]
+        public void AScanKeepsTheMatchAtItsPositionOrTheWholeCodeWhenThereIsNone()
+        {
+            using (var phone = new Phone())
+            {
+                string Scan(int position, string code) => phone.Call(async () =>
+                {
+                    var entry = (Editor)helper.GetFieldViews("tid", "QRCODE", null, null, QrExpression: @"\d+", QrExpressionPosition: position)[0];
+                    ((IElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                    await System.Threading.Tasks.Task.Yield();
+                    return entry.Text;
+                }, code);
+
+                Assert.Equal("34", Scan(1, "AB12CD34"));
+                Assert.Equal("AB12CD34", Scan(2, "AB12CD34"));
+            }
         }
 
         [Fact]

@@ -93,16 +93,15 @@ namespace DALTAVO.Helper.UI
 						if(result != null)
 						{
                             // With no pattern, the whole scanned text is kept. With a pattern but
-                            // no match, the raw scan is kept too.
+                            // no match at the match index, the raw scan is kept too.
                             if(!string.IsNullOrWhiteSpace(entry.RegexPattern))
                             {
                                 var regex = new System.Text.RegularExpressions.Regex(entry.RegexPattern);
                                 var matches = regex.Matches(result);
-                                if(matches.Count > 0)
+                                if(matches.Count > (entry.RegexMatchPosition ?? 0))
                                 {
                                     // The match index picks one of several matches. For example,
-                                    // with pattern "\d+" on "AB12CD34", index 1 gives "34". An
-                                    // index at or beyond the match count is not checked here.
+                                    // with pattern "\d+" on "AB12CD34", index 1 gives "34".
                                     if(entry.RegexMatchPosition != null)
                                     {
                                         result = matches[entry.RegexMatchPosition ?? 0]?.Value;
@@ -127,7 +126,8 @@ namespace DALTAVO.Helper.UI
                 else if (fieldType.ToUpper().Trim() == "NUMBER")
                 {
                     // The numeric keyboard only limits input on screen. The reader still calls
-                    // Convert.ToInt32, which throws on text that is not an integer.
+                    // Convert.ToInt32, which throws on text that is not an integer; empty text
+                    // reads as no value.
                     Entry entry = new Entry()
                     {
                         AutomationId = fieldName,
@@ -232,7 +232,7 @@ namespace DALTAVO.Helper.UI
                 {
                     var input = LayoutChild.AsEnumerable().Where(x => x.AutomationId == model.FieldName).FirstOrDefault() as Entry;
                     var result = input.Text;
-                    if (result != null)
+                    if (!string.IsNullOrEmpty(result))
                     {
                         // Re-formats through int, so "007" becomes "7". Text such as "1.5" throws
                         // a FormatException.
@@ -261,7 +261,8 @@ namespace DALTAVO.Helper.UI
                     var result = inputDate.Date + inputTime.Time;
                     return result.Ticks.ToString();
                 }
-                // Reached by TEXT, QRCODE and NUMBER when the input Text is null.
+                // Reached by TEXT, QRCODE and NUMBER when the input Text is null, and by an empty
+                // NUMBER.
                 return default(string);
             }
             throw new Exception("field type is not support");
