@@ -66,10 +66,13 @@ namespace DALTAVO.Tests
             using (var server = new Backend())
             using (var phone = new Phone())
             {
-                var output = phone.Run(Then("pick 1", "2", "back", "pick 1", "2", "tap แตะเพื่อเลือก", "tap นัดหมาย", "tap บันทึก", "type ContactName คุณเอ", "tap บันทึก", "tap OK", "pick 1"));
+                var loads = 0;
+                var output = phone.Run("tap นัดหมาย", () => ((ViewModels.CloseJob.ContactMerchantViewModel)((NavigationPage)Screen.Application.MainPage).CurrentPage.BindingContext).AdditionalFieldChange += (s, e) => loads++,
+                    Then("pick 1", "2", "back", "pick 1", "2", "tap แตะเพื่อเลือก", "back", "tap แตะเพื่อเลือก", "tap นัดหมาย", "tap บันทึก", "type ContactName คุณเอ", "tap บันทึก", "tap OK", "pick 1"));
 
                 Assert.DoesNotContain("=== HOME ===", output.Substring(output.IndexOf("=== JB2612-0001 ร้านกาแฟดอยช้าง ===")));
                 Assert.Contains("[alert] แจ้งเตือน: ชื่อผู้ติดต่อ [ตกลง]", output);
+                Assert.Equal(1, loads);
                 Assert.Contains("บันทึกผลการโทรสำเร็จ", output);
                 Assert.Contains("  2. ยกเลิกการติดต่อร้านค้า\n  3. บันทึกเวลาเริ่มงาน", output.Replace("\r", ""));
                 var job = Job(server, "JB2612-0001");

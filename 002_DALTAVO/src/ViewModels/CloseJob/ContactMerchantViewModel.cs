@@ -128,6 +128,8 @@ namespace DALTAVO.ViewModels.CloseJob
         {
             if (Application.Current.MainPage.Navigation.ModalStack.Where(x => x.GetType() == typeof(CallReasonPicker)).Count() <= 0)
             {
+                // A picker closed without a pick leaves its subscription behind; drop it first.
+                MessagingCenter.Unsubscribe<Picker.CallReasonPickerViewModel, OncallReasonModel>(this, "PickCallReason");
                 MessagingCenter.Subscribe<Picker.CallReasonPickerViewModel, OncallReasonModel>(this, "PickCallReason", async (obj, item) =>
                 {
                     if (Application.Current.MainPage.Navigation.ModalStack.Count > 0)
