@@ -102,9 +102,6 @@ namespace DALTAVO.Services
 					// NullReferenceException.
 					resultData = JsonConvert.DeserializeObject<ScanItemResultViewModel>(await response.Content.ReadAsStringAsync());
 
-					// Both branches set the same Code and Message; the server's Result flag only
-					// changes the early return, so callers must not rely on Code to tell success
-					// from refusal.
 					if (resultData.Result)
 					{
 						result.Code = response.StatusCode;
@@ -112,7 +109,8 @@ namespace DALTAVO.Services
 					}
 					else
 					{
-						result.Code = response.StatusCode;
+						// A refusal (Result false) must not read as success to the caller.
+						result.Code = System.Net.HttpStatusCode.Conflict;
 						result.Message = resultData.Message;
 						return result;
 					}
@@ -459,7 +457,8 @@ namespace DALTAVO.Services
 					}
 					else
 					{
-						result.Code = response.StatusCode;
+						// A refusal (Result false) must not read as success to the caller.
+						result.Code = System.Net.HttpStatusCode.Conflict;
 						result.Message = resultData.Message;
 						return result;
 					}
