@@ -153,6 +153,8 @@ namespace DALTAVO.ViewModels.CloseJob
                         CloseJobSteps.Add(itm);
                 }
             }
+            else
+                MessageService.Show(res.Message);
         }
     }
 }
